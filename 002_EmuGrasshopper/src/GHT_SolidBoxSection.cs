@@ -1,0 +1,107 @@
+using System;
+using Emu.Structural.CrossSection;
+
+namespace Emu.Grasshopper
+{
+	public class GHT_SolidBoxSection : GHT_XSection
+	{
+		SolidBox _innerSection = null;
+
+		public int Index { get; set; }
+
+		public double Height { get; set; }
+
+		public double Width { get; set; }
+
+		/// <summary>
+		/// Before conversion the property values come from Width and Height. After conversion they
+		/// come from the cached engine section.
+		/// </summary>
+		public double Area
+		{
+			get
+			{
+				if (_innerSection == null)
+					return SolidBox.CalculateArea(Width, Height);
+				else
+					return _innerSection.A;
+			}
+		}
+
+		public double Ix
+		{
+			get
+			{
+				if (_innerSection == null)
+					return SolidBox.CalculateIx(Width, Height);
+				else
+					return _innerSection.Ix;
+			}
+		}
+
+		public double Iy
+		{
+			get
+			{
+				if (_innerSection == null)
+					return SolidBox.CalculateIy(Width, Height);
+				else
+					return _innerSection.Iy;
+			}
+		}
+
+		public double J
+		{
+			get
+			{
+				if (_innerSection == null)
+					return SolidBox.CalculateJ(Width, Height);
+				else
+					return _innerSection.J;
+			}
+		}
+
+		public override string XSecDescription
+		{
+			get
+			{
+				if (_innerSection != null)
+					return _innerSection.ToString();
+				else
+					return SolidBox.Description(Width, Height);
+			}
+		}
+
+		public GHT_SolidBoxSection()
+		{
+		}
+
+
+		/// <summary>
+		/// The engine section is created on the first call and reused afterwards. On reuse the text
+		/// index, index, height and width are copied onto the cached instance.
+		/// </summary>
+		public override XSection ToEmuXSection(GHT_Model model)
+		{
+			if (_innerSection == null)
+			{
+				this._innerSection = model.Model.XSectionFactory.CreateSolidBoxSection(Index, Width, Height, TextIndex);
+
+			}
+			else
+			{
+				_innerSection.TextIndex = TextIndex;
+				_innerSection.Index = Index;
+				this._innerSection.H = Height;
+				this._innerSection.B = Width;
+			}
+
+			return _innerSection;
+		}
+
+		public override void Clear()
+		{
+			this._innerSection = null;
+		}
+	}
+}

@@ -1,0 +1,167 @@
+using Grasshopper.Kernel;
+using System;
+using System.IO;
+using Emu.Structural.Actions;
+using Emu.Structural.Elements;
+using Emu.Structural.Settings;
+using Emu.Structural;
+using System.Diagnostics;
+using Emu.Structural.Flags;
+using Rhino.Geometry;
+using Emu.Grasshopper.Properties;
+using Emu.HTTP;
+using Emu.Structural.Isoparametric;
+using Rhino;
+using Emu.Structural.BoundaryConditions;
+using Emu.Structural.Material;
+using Emu.Structural.CrossSection;
+using Emu.Structural.Repositories;
+using Emu.Structural.Database;
+using System.Windows.Forms;
+
+namespace Emu.Grasshopper
+{
+    /// <summary>
+    /// An over class for all Emu Grasshopp components.
+    /// </summary>
+    public abstract class GH_EmuComponent : GH_Component
+    {
+        
+        private readonly String _name;
+        private int _numberOfHits;
+        private int _elementsModified;
+        protected static bool _isInvalid;
+        private static bool _firstToBeAdded = true;
+        private DateTime startTime;
+
+        /// <inheritdoc />
+        public GH_EmuComponent(string name, string nickname, string description, string category, string subCategory)
+            : base(name, nickname, description, category, subCategory)
+        {
+
+            this._name = this.GetType().ToString();
+            _numberOfHits = 0;
+            // _isInvalid is static, so creating any component resets it for all Emu components.
+            _isInvalid = false;
+        }
+
+        /// <inheritdoc />
+        public override void DocumentContextChanged(GH_Document document, GH_DocumentContext context)
+        {
+            base.DocumentContextChanged(document, context);
+
+            switch (context)
+            {
+                case (GH_DocumentContext.Unloaded):
+
+                    LogData();
+                    break;
+
+                case (GH_DocumentContext.Loaded):
+
+                    // Loading resets the timer and hit count, so the runtime measured in LogData
+                    // covers only the current document session.
+                    startTime = DateTime.Now;
+                    _numberOfHits = 0;
+                    break;
+            }
+        }
+
+        /// <inheritdoc />
+        public override void AddedToDocument(GH_Document document)
+        {
+        }
+
+        #region Emu Management
+
+        
+        private void CheckForUpdates()
+        {
+        }
+
+
+        private void SnoozeUpdateVersion()
+        {
+            DataLog.SubmitWithTime("Emu.Grasshopper.GH_SnoozeUpdateVersion", ReturnStatus.Success, 0, EmuPlugin.Version.ToString(),EmuPlugin.CurrentMetadataFile.Guid);
+        }
+
+        private void DownloadClicked()
+        {
+            DataLog.SubmitWithTime("Emu.Grasshopper.GH_DownloadClicked", ReturnStatus.Success, 0, EmuPlugin.Version.ToString(), EmuPlugin.CurrentMetadataFile.Guid);
+        }
+
+
+        /// <inheritdoc />
+        public override void RemovedFromDocument(GH_Document document)
+        {
+            base.RemovedFromDocument(document);
+            LogData();
+        }
+
+        private void LogData()
+        {
+            // If the component never saw a Loaded context, startTime is still default(DateTime),
+            // so the measured runtime is very large.
+            long runTime = (long)(DateTime.Now - startTime).TotalMilliseconds;
+            int errors = this.RuntimeMessages(GH_RuntimeMessageLevel.Error).Count;
+
+            string version = EmuPlugin.Version.ToString();
+            string id = EmuPlugin.CurrentMetadataFile.Guid;
+        }
+
+        /// <inheritdoc />
+        protected override void AfterSolveInstance()
+        {
+            base.AfterSolveInstance();
+            foreach (var input in base.Params.Input)
+            {
+                // This accumulates the volatile item count of all inputs over every solve, and it
+                // is never reset.
+                _elementsModified += input.VolatileDataCount;
+            }
+            _numberOfHits++;
+        }
+
+        /// <inheritdoc />
+        public override bool AppendMenuItems(ToolStripDropDown menu)
+        {
+            bool baseReturn = base.AppendMenuItems(menu);
+
+
+            var openFolder = new ToolStripButton(Resources.EmuTutorials);
+            // The menu item opens the Emu website, not the local folder.
+            openFolder.Click += OpenEmuSite;
+            menu.Items.Add(openFolder);
+
+            return baseReturn;
+        }
+
+        private void OpenEmuFolder(object sender, EventArgs e)
+        {
+            try
+            {
+                System.Diagnostics.Process.Start(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), @"Emu"));
+            }
+            catch (Exception expt)
+            {
+                System.Windows.Forms.MessageBox.Show(String.Format(
+                    "Error occured when trying to open Emu Example folder: {0}", expt.Message));
+            }
+        }
+
+        private void OpenEmuSite(object sender, EventArgs e)
+        {
+            try
+            {
+                System.Diagnostics.Process.Start(String.Format("http://www.plugin-site.example/emu"));
+            }
+            catch (Exception expt)
+            {
+                System.Windows.Forms.MessageBox.Show(String.Format(
+                    "Error occured when trying to open Emu website: {0}", expt.Message));
+            }
+        }
+
+        #endregion Emu Management
+    }
+}

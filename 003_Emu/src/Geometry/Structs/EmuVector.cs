@@ -1,0 +1,828 @@
+using System;
+using System.Runtime.InteropServices;
+using System.Runtime.Serialization;
+using Emu.Data;
+using Emu.Geometry.Base;
+namespace Emu.Geometry.Structs
+{
+    /// <summary>
+    /// Represent a point with three double precision floating point coordinates.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential)]
+    [Serializable()]
+    public struct EmuVector : IComparable<EmuVector>, IComparable, ICartesian, ISerializable, IEquatable<EmuVector>
+    {
+        /// <summary>
+        /// Backing field for X; the fields keep X, Y, Z order so the sequential layout matches a
+        /// three-double array.
+        /// </summary>
+        internal double rz;
+
+        internal double sa;
+
+        internal double sb;
+
+        #region Constructors
+
+        /// <summary>
+        /// Constructs a new vector from three values.
+        /// </summary>
+        public EmuVector(double x, double y, double z)
+        {
+            this.rz = x;
+            this.sa = y;
+            this.sb = z;
+        }
+
+        /// <summary>
+        /// Constructs a new vector from another vector.
+        /// </summary>
+        public EmuVector(EmuVector pt)
+        {
+            this.rz = pt.rz;
+            this.sa = pt.sa;
+            this.sb = pt.sb;
+        }
+
+        /// <summary>
+        /// Constructs a new vector from a point.
+        /// </summary>
+        public EmuVector(EmuPoint pt)
+        {
+            this.rz = pt.rr;
+            this.sa = pt.rs;
+            this.sb = pt.rt;
+        }
+
+        /// <summary>
+        /// Constructs a new vector from an array of double precision floating point values.
+        /// </summary>
+        public EmuVector(double[] coord)
+        {
+            // Only the first three entries are read; a shorter array throws
+            // IndexOutOfRangeException and extra entries are ignored.
+            this.rz = coord[0];
+            this.sa = coord[1];
+            this.sb = coord[2];
+        }
+
+        #endregion Constructors
+
+        /// <summary>
+        /// Gets a deeply unset point where X, Y, Z = Rhino.RhinoMath.UnsetValue.
+        /// A call to IsUnset will return true.
+        /// </summary>
+        public static EmuVector Unset
+        {
+            // Every coordinate holds the same sentinel, and VectorAngle returns this value when a
+            // vector cannot be unitized, so callers can test a result against it.
+            get { return new EmuVector(-1.23432101234321e+308, -1.23432101234321e+308, -1.23432101234321e+308); }
+        }
+
+        /// <summary>
+        /// The X coordinate of this vector. 
+        /// </summary>
+        public double X
+        {
+            get { return this.rz; }
+            set { this.rz = value; }
+        }
+
+        /// <summary>
+        /// The Y coordinate of this vector. 
+        /// </summary>
+        public double Y
+        {
+            get { return this.sa; }
+            set { this.sa = value; }
+        }
+
+        /// <summary>
+        /// The Z coordinate of this vector.
+        /// </summary>
+        public double Z
+        {
+            get { return this.sb; }
+            set { this.sb = value; }
+        }
+
+        /// <summary>
+        /// Gets the greatest coordinate value of the Vector3.
+        /// </summary>
+        public double MaxCoordinate
+        {
+            get { return DataUtilities.GetMaxValue(rz, sa, sb); }
+        }
+        /// <summary>
+        /// Gets the least coordinate value of the Vector3.
+        /// </summary>
+        public double MinCoordinate
+        {
+            get { return DataUtilities.GetMinValue(rz, sa, sb); }
+        }
+
+        /// <summary>
+        /// Zero all coordinates of the Vector3.
+        /// </summary>
+        public void Zero()
+        {
+            this.rz = 0;
+            this.sa = 0;
+            this.sb = 0;
+        }
+
+        /// <summary>
+        /// Tests if all coordinates of the Vector3 have valid double precision values.
+        /// </summary>
+        public bool IsValid
+        {
+            get
+            {
+                if (!DataUtilities.IsValidDouble(rz) || !DataUtilities.IsValidDouble(sa) || !DataUtilities.IsValidDouble(sb)) return false;
+                return true;
+            }
+        }
+
+        /// <summary>
+        /// Gets the minimum coordinate value of this point.
+        /// </summary>
+        public double MinimumCoordinate
+        {
+            get
+            {
+                EmuPoint pt = new EmuPoint(this);
+                return pt.MinCoordinate;
+            }
+        }
+        /// <summary>
+        /// Gets the maximum coordinate value of this point.
+        /// </summary>
+        public double MaximumCoordinate
+        {
+            get
+            {
+                EmuPoint pt = new EmuPoint(this);
+                return pt.MaxCoordinate;
+            }
+        }
+
+        /// <summary>
+        ///  Gets the length of this Vector3.
+        /// </summary>
+        public double Length
+        {
+            get
+            {
+                return Hypotenuse(rz, sa, sb);
+            }
+        }
+
+        /// <summary>
+        /// Gets the squared length of this Vector3.
+        /// </summary>
+        public double SquareLength
+        {
+            get
+            {
+                return rz * rz + sa * sa + sb * sb;
+            }
+        }
+        /// <summary>
+        /// Tests if the length of the Vector3 is 1.0 or not.
+        /// </summary>
+        public bool IsUnitVector
+        {
+            get
+            {
+                // The tolerance is about the square root of double epsilon, so a length such as
+                // 1.00000001 still counts as a unit vector.
+                return Math.Abs(Hypotenuse(rz, sa, sb) - 1) <= 1.490116119385e-08;
+            }
+        }
+
+        #region Declare implemented methods and properties
+        int IComparable.CompareTo(object obj)
+        {
+            if (!(obj is EmuVector))
+            {
+                throw new ArgumentException("Could not perform 'compare to' because argument was not a Vector3", nameof(obj));
+            }
+            return CompareTo((EmuVector)obj);
+        }
+
+        /// <summary>
+        /// Compare from one point to another, first by X, then by Y and eventually by Z.
+        /// </summary>
+        public int CompareTo(EmuVector other)
+        {
+            if (this.rz < other.rz)
+                return -1;
+
+            if (this.rz > other.rz)
+                return +1;
+
+            if (this.sa < other.sa)
+                return -1;
+
+            if (this.sa > other.sa)
+                return +1;
+
+            if (this.sb < other.sb)
+                return -1;
+
+            if (this.sb > other.sb)
+                return +1;
+
+            return 0;
+        }
+
+        /// <summary>
+        /// Converts this vector to unit length and returns true if successful.
+        /// </summary>
+        public bool Unitize()
+        {
+            // Tiny vectors (length under 1e-12) and vectors with invalid coordinates are left
+            // unchanged, so dividing by a near-zero length can never produce huge or non-finite
+            // values.
+            if (!IsTiny() && IsValid)
+            {
+                double num = Length;
+                rz /= num;
+                sa /= num;
+                sb /= num;
+                return true;
+
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Rotates this Vector3 around an arbitrary axis.
+        /// This assumes that the Vector3 is unitized.
+        /// </summary>
+        public bool Rotate(double angleRadians, EmuVector rotationAxis)
+        {
+            // An invalid vector, angle or axis, or a zero axis, makes the method return false with
+            // the vector unchanged.
+            if (!IsValid || !rotationAxis.IsValid || rotationAxis.IsZero || !DataUtilities.IsValidDouble(angleRadians)
+              )
+                return false;
+
+            double zeroTolerance = 1.0E-09;
+            // The axis is a copy, so unitizing it here does not change the caller's vector.
+            rotationAxis.Unitize();
+            double d1 = Math.Sin(angleRadians);
+            double d2 = Math.Cos(angleRadians);
+            double rotationAxisX = rotationAxis.rz;
+            double rotationAxisY = rotationAxis.sa;
+            double rotationAxisZ = rotationAxis.sb;
+            double x = this.rz;
+            double y = this.sa;
+            double z = this.sb;
+            // Rotation about a unit coordinate axis uses the short planar formulas; only the
+            // positive axes get this path, and a negative axis falls through to the general
+            // Rodrigues form, which gives the same result.
+            if (Math.Abs(rotationAxisX - 1) < zeroTolerance)
+            {
+                y = d2 * this.sa - d1 * this.sb;
+                z = d1 * this.sa + d2 * this.sb;
+            }
+            else if (Math.Abs(rotationAxisY - 1) < zeroTolerance)
+            {
+                x = d2 * this.rz + d1 * this.sb;
+                z = (-d1) * this.rz + d2 * this.sb;
+            }
+            else if (Math.Abs(rotationAxisZ - 1) < zeroTolerance)
+            {
+                x = d2 * this.rz - d1 * this.sa;
+                y = d1 * this.rz + d2 * this.sa;
+            }
+            else
+            {
+                // Rodrigues rotation matrix applied to the original components, so every output is
+                // computed from unchanged inputs before any field is written.
+                x = (this.rz * (d2 + rotationAxisX * rotationAxisX * (1.0 - d2)) + this.sa * (rotationAxisX * rotationAxisY * (1.0 - d2) - rotationAxisZ * d1) + this.sb * (rotationAxisX * rotationAxisZ * (1.0 - d2) + rotationAxisY * d1));
+                y = (this.rz * (rotationAxisY * rotationAxisX * (1.0 - d2) + rotationAxisZ * d1) + this.sa * (d2 + rotationAxisY * rotationAxisY * (1.0 - d2)) + this.sb * (rotationAxisY * rotationAxisZ * (1.0 - d2) - rotationAxisX * d1));
+                z = (this.rz * (rotationAxisZ * rotationAxisX * (1.0 - d2) - rotationAxisY * d1) + this.sa * (rotationAxisZ * rotationAxisY * (1.0 - d2) + rotationAxisX * d1) + this.sb * (d2 + rotationAxisZ * rotationAxisZ * (1.0 - d2)));
+            }
+
+            rz = x;
+            sa = y;
+            sb = z;
+            return true;
+        }
+
+        /// <summary>
+        /// Reverses the Vector3
+        /// </summary>
+        public bool Reverse()
+        {
+            if (!IsValid)
+                return false;
+
+            rz = -rz;
+            sa = -sa;
+            sb = -sb;
+            return true;
+        }
+        /// <summary>
+        /// Gets a value indicating whether or not two vectors are parallel.
+        /// </summary>
+        public int IsParallelTo(EmuVector other)
+        {
+            // The default tolerance is in radians and is roughly 0.1 degree.
+            return this.IsParallelTo(other, 0.0017239487234092835);
+        }
+        /// <summary>
+        /// Gets a value indicating whether or not two vectors are parallel.
+        /// </summary>
+        public int IsParallelTo(EmuVector other, double angleTolerance)
+        {
+            if (this.IsValid && other.IsValid && (DataUtilities.IsValidDouble(angleTolerance)))
+            {
+                double num = EmuVector.VectorAngle(this, other);
+                // The angle from VectorAngle is never negative, so only the lower bound matters
+                // here; the sentinel returned for an unitizable vector fails both tests, so the
+                // result is 0.
+                if (num < angleTolerance && num > -angleTolerance)
+                    return 1;
+                if (num < Math.PI + angleTolerance && num > Math.PI - angleTolerance)
+                    return -1;
+            }
+            return 0;
+        }
+        /// <summary>
+        /// Returns true if the vectors are perpendicular (to within the specified tollerance) and false otherwise.
+        /// </summary>
+        public bool IsPerpendicularTo(EmuVector other)
+        {
+            // The default tolerance is one degree in radians.
+            return this.IsPerpendicularTo(other, 0.017453292519943295);
+        }
+        /// <summary>
+        /// Returns true if the vectors are perpendicular (to within the specified tollerance) and false otherwise.
+        /// </summary>
+        public bool IsPerpendicularTo(EmuVector other, double angleTolerance)
+        {
+            bool flag = false;
+            double num = this.Length * other.Length;
+            // The normalized dot product is the cosine of the angle, and a perpendicular pair
+            // keeps it within sin(tolerance) of zero. With a zero-length vector the product is 0,
+            // so the result is false.
+            if ((num > 0.0) && (Math.Abs((rz * other.rz + sa * other.sa + sb * other.sb) / num) <= Math.Sin(angleTolerance)))
+                flag = true;
+            return flag;
+        }
+
+
+        #endregion
+
+        #region statics
+        internal static double Hypotenuse(double x, double y, double z)
+        {
+            if (!DataUtilities.IsValidDouble(x) || !DataUtilities.IsValidDouble(y) || !DataUtilities.IsValidDouble(z))
+                return 0.0;
+            double a = Math.Abs(x);
+            double num1 = Math.Abs(y);
+            double num2 = Math.Abs(z);
+            // The largest magnitude is swapped into a, so the two ratios below stay within [0, 1]
+            // and squaring cannot overflow. For example, (3, 4, 0) gives a = 4, ratios 0.75 and 0,
+            // and 4 * sqrt(1.5625) = 5.
+            if (num1 >= a && num1 >= num2)
+            {
+                double num3 = a;
+                a = num1;
+                num1 = num3;
+            }
+            else if (num2 >= a && num2 >= num1)
+            {
+                double num3 = a;
+                a = num2;
+                num2 = num3;
+            }
+            // The threshold is the smallest normal double; below it, taking 1/a could overflow, so
+            // a subnormal a is returned as the length.
+            if (a > 2.2250738585072014E-308)
+            {
+                double num3 = 1.0 / a;
+                double num4 = num1 * num3;
+                double num5 = num2 * num3;
+                return a * Math.Sqrt(1.0 + num4 * num4 + num5 * num5);
+            }
+            else if (a > 0.0 && DataUtilities.IsValidDouble(a))
+                return a;
+            else
+                return 0.0;
+        }
+        /// <summary>
+        /// Computes the cross product of two vectors.
+        /// </summary>
+        public static EmuVector CrossProduct(EmuVector a, EmuVector b)
+        {
+            // Standard right-handed cross product: (ay*bz - az*by, az*bx - ax*bz, ax*by - ay*bx).
+            return new EmuVector(a.sa * b.sb - b.sa * a.sb, a.sb * b.rz - b.sb * a.rz, a.rz * b.sa - b.rz * a.sa);
+        }
+
+        /// <summary>
+        /// Returns the dot product of two vectors.
+        /// </summary>
+        public static double DotProduct(EmuVector a, EmuVector b)
+        {
+            return a.rz * b.rz + a.sa * b.sa + a.sb * b.sb;
+        }
+
+        /// <summary>
+        /// Returns the angle between two vectors (in radians)
+        /// </summary>
+        public static double VectorAngle(EmuVector a, EmuVector b)
+        {
+            // a and b are copies, so unitizing them leaves the caller's vectors unchanged.
+            if (!a.Unitize() || !b.Unitize())
+            {
+                return -1.23432101234321e+308;
+            }
+            double c = EmuVector.DotProduct(a, b);
+            // Rounding can push the dot product of two unit vectors slightly past ±1, and
+            // Math.Acos would then return NaN.
+            if (c > 1.0)
+            {
+                c = 1.0;
+            }
+            if (c < -1.0)
+            {
+                c = -1.0;
+            }
+            return Math.Acos(c);
+        }
+
+        public static double VectorAngle(EmuVector a, EmuVector b, EmuVector normal)
+        {
+            if (!a.Unitize() || !b.Unitize())
+            {
+                return -1.23432101234321e+308;
+            }
+            double c = EmuVector.DotProduct(a, b);
+            if (c > 1.0)
+            {
+                c = 1.0;
+            }
+            if (c < -1.0)
+            {
+                c = -1.0;
+            }
+            // The sign comes from whether the cross product points within 90 degrees of normal. A
+            // parallel pair has a zero cross product, which gives the sentinel, so the result is
+            // then -Acos(c).
+            return (EmuVector.VectorAngle(EmuVector.CrossProduct(a, b), normal) < 1.5707963267948966) ? Math.Acos(c) : (-Math.Acos(c));
+        }
+        #endregion
+
+        #region serialization
+        private EmuVector(SerializationInfo info, StreamingContext context)
+        {
+            this.rz = info.GetDouble("x");
+            this.sa = info.GetDouble("y");
+            this.sb = info.GetDouble("z");
+        }
+
+        void ISerializable.GetObjectData(SerializationInfo info, StreamingContext context)
+        {
+            info.AddValue("x", this.rz);
+            info.AddValue("y", this.sa);
+            info.AddValue("z", this.sb);
+        }
+        #endregion
+
+        /// <summary>
+        /// Determines whether or not a EmuVector is very tiny.
+        /// </summary>
+        /// <param name="tolerance">
+        /// The length of the vector must be &lt; tolerance.
+        /// </param>
+        /// <returns>
+        /// true if the vector length is &lt; tolerance.
+        /// </returns>
+        public bool IsTiny(double tolerance)
+        {
+            return (this.Length < tolerance);
+        }
+
+        /// <summary>
+        /// Determines whether or not a EmuVector is very tiny.
+        /// true if the vector length is &lt; 1.0e-12.
+        /// </summary>
+        public bool IsTiny()
+        {
+            return (IsTiny(1.0e-12));
+        }
+        /// <summary>
+        /// Returns true if all coordinates of the vector are 0.0 and false otherwise.
+        /// </summary>
+        public bool IsZero
+        {
+            get
+            {
+                return ((this.rz == 0.0) && (this.sa == 0.0) && (this.sb == 0.0));
+            }
+        }
+
+        /// <summary>
+        /// The angle between two vectors taking a reference plane into account
+        /// </summary>
+        public static double VectorAngle(EmuVector a, EmuVector b, EmuPlane plane)
+        {
+            EmuPoint pt;
+            EmuPoint pt2;
+            // Both vectors are projected onto the plane by moving their tips from the origin to
+            // the closest plane point, so any out-of-plane component is dropped.
+            pt = (plane.Origin + a);
+            pt2 = (plane.Origin + b);
+            pt = plane.ClosestPoint(pt);
+            pt2 = plane.ClosestPoint(pt2);
+            a = pt - plane.Origin;
+            b = pt2 - plane.Origin;
+
+            if (!a.Unitize())
+                return -1.23432101234321e+308;
+
+            if (!b.Unitize())
+                return -1.23432101234321e+308;
+
+            double f = (double)(a * b);
+            if (f >= 1.0)
+                f = 1.0;
+            else if (f < -1.0)
+                f = -1.0;
+            double ff = Math.Acos(f);
+            // Exact 0 and pi are returned before the cross product, because the cross product of
+            // parallel vectors is zero and has no direction.
+            if (Math.Abs(ff) < 1.0E-064)
+                return 0.0;
+            if (Math.Abs(ff - Math.PI) < 1.0E-064)
+                return Math.PI;
+            EmuVector p3 = CrossProduct(a, b);
+            // If the cross product points along the plane normal, the turn from a to b is
+            // counter-clockwise, so the acute angle is kept; otherwise the reflex angle 2*pi - ff
+            // is returned, which gives a range of [0, 2*pi).
+            if (plane.ZAxis.IsParallelTo(p3) == 1)
+                return ff;
+            return 2.0 * Math.PI - ff;
+        }
+
+        /// <summary>
+        /// The angle (counter-clockwise) between two vectors taking a reference plane into account.
+        /// </summary>
+        public static double VectorAngle(EmuVector a, EmuVector b, EmuPlane plane, bool counterClockwise)
+        {
+            if (counterClockwise)
+                return VectorAngle(a, b, plane);
+            EmuPoint pt = (plane.Origin + a);
+            EmuPoint pt2 = (plane.Origin + b);
+            pt = plane.ClosestPoint(pt);
+            pt2 = plane.ClosestPoint(pt2);
+            a = pt - plane.Origin;
+            b = pt2 - plane.Origin;
+
+            if (!a.Unitize())
+                return -1.23432101234321e+308;
+
+            if (!b.Unitize())
+                return -1.23432101234321e+308;
+
+            double f = (double)(a * b);
+            if (f >= 1.0)
+                f = 1.0;
+            else if (f < -1.0)
+                f = -1.0;
+            double ff = Math.Acos(f);
+            if (Math.Abs(ff) < 1.0E-064)
+                return 0.0;
+            if (Math.Abs(ff - Math.PI) < 1.0E-064)
+                return Math.PI;
+            // In the clockwise case no orientation test is made, so the result stays in [0, pi].
+            return ff;
+        }
+
+        public static EmuVector operator *(EmuVector vector, double t)
+        {
+            return (new EmuVector(vector.rz * t, vector.sa * t, vector.sb * t));
+        }
+        public static EmuVector Multiply(EmuVector vector, double t)
+        {
+            return (new EmuVector(vector.rz * t, vector.sa * t, vector.sb * t));
+        }
+
+        public static EmuVector operator *(double t, EmuVector vector)
+        {
+            return (new EmuVector(vector.rz * t, vector.sa * t, vector.sb * t));
+        }
+
+        public static EmuVector Multiply(double t, EmuVector vector)
+        {
+            return (new EmuVector(vector.rz * t, vector.sa * t, vector.sb * t));
+        }
+
+        /// <summary>
+        /// Division by zero follows double rules and yields infinities or NaN without throwing.
+        /// </summary>
+        public static EmuVector operator /(EmuVector vector, double t)
+        {
+            return (new EmuVector(vector.rz / t, vector.sa / t, vector.sb / t));
+        }
+
+        public static EmuVector Divide(EmuVector vector, double t)
+        {
+            return (new EmuVector(vector.rz / t, vector.sa / t, vector.sb / t));
+        }
+
+        public static EmuVector operator +(EmuVector vector1, EmuVector vector2)
+        {
+            return (new EmuVector(vector1.rz + vector2.rz, vector1.sa + vector2.sa, vector1.sb + vector2.sb));
+        }
+
+        public static EmuVector Add(EmuVector vector1, EmuVector vector2)
+        {
+            return (new EmuVector(vector1.rz + vector2.rz, vector1.sa + vector2.sa, vector1.sb + vector2.sb));
+        }
+
+        public static EmuVector operator -(EmuVector vector1, EmuVector vector2)
+        {
+            return (new EmuVector(vector1.rz - vector2.rz, vector1.sa - vector2.sa, vector1.sb - vector2.sb));
+        }
+
+        public static EmuVector Subtract(EmuVector vector1, EmuVector vector2)
+        {
+            return (new EmuVector(vector1.rz - vector2.rz, vector1.sa - vector2.sa, vector1.sb - vector2.sb));
+        }
+
+        /// <summary>
+        /// This operator returns the scalar dot product, not a vector.
+        /// </summary>
+        public static double operator *(EmuVector vector1, EmuVector vector2)
+        {
+            return (vector1.rz * vector2.rz + vector1.sa * vector2.sa + vector1.sb * vector2.sb);
+        }
+
+        public static double Multiply(EmuVector vector1, EmuVector vector2)
+        {
+            return (vector1.rz * vector2.rz + vector1.sa * vector2.sa + vector1.sb * vector2.sb);
+        }
+
+        public static EmuVector operator -(EmuVector vector)
+        {
+            return (new EmuVector(-vector.rz, -vector.sa, -vector.sb));
+        }
+
+        public static EmuVector Negate(EmuVector vector)
+        {
+            return (new EmuVector(-vector.rz, -vector.sa, -vector.sb));
+        }
+
+        public static Boolean operator ==(EmuVector a, EmuVector b)
+        {
+            // Exact comparison, so NaN components make a vector unequal to itself; EqualsAlmost
+            // gives a tolerant comparison.
+            return (a.rz == b.rz && a.sa == b.sa && a.sb == b.sb);
+        }
+
+        public static Boolean operator !=(EmuVector a, EmuVector b)
+        {
+            return (a.rz != b.rz || a.sa != b.sa || a.sb != b.sb);
+        }
+
+        /// <summary>
+        /// This is the same lexicographic X, Y, Z ordering as CompareTo.
+        /// </summary>
+        public static Boolean operator <(EmuVector a, EmuVector b)
+        {
+            if (a.X < b.X)
+                return true;
+            if (a.X == b.X)
+            {
+                if (a.Y < b.Y)
+                    return true;
+                if (a.Y == b.Y)
+                    if (a.Z < b.Z)
+                        return true;
+            }
+            return false;
+        }
+
+        public static Boolean operator <=(EmuVector a, EmuVector b)
+        {
+            return a.CompareTo(b) <= 0;
+        }
+
+        public static Boolean operator >(EmuVector a, EmuVector b)
+        {
+            if (a.X > b.X)
+                return true;
+            if (a.X == b.X)
+            {
+                if (a.Y > b.Y)
+                    return true;
+                if (a.Y == b.Y)
+                    if (a.Z > b.Z)
+                        return true;
+            }
+            return false;
+        }
+
+        public static Boolean operator >=(EmuVector a, EmuVector b)
+        {
+            return a.CompareTo(b) >= 0;
+        }
+
+        public override bool Equals(object obj)
+        {
+            return (obj is EmuVector && this == ((EmuVector)obj));
+        }
+
+        public bool Equals(EmuVector vector)
+        {
+            return (this == vector);
+        }
+        /// <summary>
+        /// Returns true if the two vectors' components each have a maximum difference less than tol.
+        /// </summary>
+        public bool EqualsAlmost(EmuVector vector, double tol)
+        {
+            EmuPoint pt1, pt2;
+            pt1 = new EmuPoint(this);
+            pt2 = new EmuPoint(vector);
+            return pt1.DistanceTo(pt2) < tol;
+        }
+
+        public override int GetHashCode()
+        {
+            // XOR of the component hashes, so permuted vectors such as (1,2,3) and (3,2,1)
+            // collide; equal vectors still get equal hashes.
+            return rz.GetHashCode() ^ sa.GetHashCode() ^ sb.GetHashCode();
+        }
+
+        public override string ToString()
+        {
+            // The output is rounded to three decimals and formatted with the current culture, so
+            // it is not suited to round-tripping.
+            return (Math.Round(X, 3).ToString() + "," + Math.Round(Y, 3) + "," + Math.Round(Z, 3));
+        }
+
+        public double[] ToArray()
+        {
+            double[] result = { rz, sa, sb };
+            return result;
+        }
+
+        public static EmuVector XAxis
+        {
+            get
+            {
+                return new EmuVector(1.0, 0.0, 0.0);
+            }
+        }
+        public static EmuVector YAxis
+        {
+            get
+            {
+                return new EmuVector(0.0, 1.0, 0.0);
+            }
+        }
+        public static EmuVector ZAxis
+        {
+            get
+            {
+                return new EmuVector(0.0, 0.0, 1.0);
+            }
+        }
+
+        public double GetCoordinate(int axis)
+        {
+            return GeometryUtilities.GetCoordinate((ICartesian)this, axis);
+        }
+
+        public bool PerpendicularTo(EmuVector other)
+        {
+            EmuVector p2 = EmuVector.CrossProduct(this, other);
+            // b × (a × b) is the component of a orthogonal to b, scaled by |b|², so the result is
+            // perpendicular to other but not unit length.
+            this = EmuVector.CrossProduct(other, p2);
+            return true;
+        }
+
+        public void Transform(Transform xform)
+        {
+            double den;
+            // Homogeneous divide: the bottom row of the matrix gives w, and a zero w leaves den at
+            // 0, so the result collapses to the origin instead of dividing by zero.
+            den = xform.qq * rz + xform.qr * sa + xform.qs * sb + xform.qt;
+            if (den != 0.0) den = 1.0 / den;
+
+            double xx = den * (xform.qe * rz + xform.qf * sa + xform.qg * sb + xform.qh);
+            double yy = den * (xform.qi * rz + xform.qj * sa + xform.qk * sb + xform.ql);
+            double zz = den * (xform.qm * rz + xform.qn * sa + xform.qo * sb + xform.qp);
+            rz = xx;
+            sa = yy;
+            sb = zz;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Emu.Structural.Relax.Integration
+{
+    public enum IntegrationTechnique
+    {
+        /// <summary>
+        /// SymplecticEuler is 0 and the default.
+        /// </summary>
+        SymplecticEuler,
+        RungeKutta,
+    }
+}
