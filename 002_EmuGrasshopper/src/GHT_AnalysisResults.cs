@@ -1,7 +1,6 @@
 using Emu.Structural.MatrixStiffness;
 using Emu.Structural.Solvers;
 using Emu.Structural.Data;
-using Emu.Analysis;
 
 namespace Emu.Grasshopper
 {

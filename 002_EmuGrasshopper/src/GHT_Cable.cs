@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Emu.Structural.Elements;
-using Emu.Structural.Properties;
 using Emu.Structural.Material;
 using Rhino.Geometry;
 using Emu.Structural.CrossSection;

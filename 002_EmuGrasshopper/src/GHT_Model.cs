@@ -1,5 +1,4 @@
 using Emu.Geometry.Base;
-using Emu.Structural.Constraint;
 using Emu.Structural.CrossSection;
 using Emu.Structural.Elements;
 using Emu.Structural.Exceptions;

@@ -2,7 +2,6 @@ using Grasshopper.Kernel.Types;
 using Emu.Structural.CrossSection;
 using Emu.Structural.Solvers;
 using Grasshopper.Kernel.Data;
-using Emu.Structural.Model;
 
 namespace Emu.Grasshopper
 {

@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using Emu.Structural.Elements;
-using Emu.Structural.Settings;
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Types;
 using Rhino.Geometry;
-using Emu.Structural.Actions;
 using Emu.Grasshopper.Properties;
 
 namespace Emu.Grasshopper

@@ -3,7 +3,6 @@ namespace Emu.Grasshopper
     using System;
     using System.Collections.Generic;
     using System.Drawing;
-    using Emu.Grasshopper.Materials;
     using Emu.Grasshopper.Properties;
     using global::Grasshopper.Kernel;
     using Emu.Structural;

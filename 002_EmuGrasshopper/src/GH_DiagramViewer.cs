@@ -2,7 +2,7 @@ using Emu.Geometry.Base;
 using Emu.Geometry.Structs;
 using Emu.Grasshopper.Properties;
 using Emu.Structural.Data;
-using Emu.Structural.Enums;
+using static Emu.Structural.Enums;
 using Grasshopper;
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Data;

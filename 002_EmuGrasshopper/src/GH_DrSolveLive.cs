@@ -5,8 +5,6 @@ using Grasshopper.Kernel;
 
 using Emu.Structural.CrossSection;
 using Emu.Structural.Solvers;
-using Emu.Structural.Model;
-using Emu.Structural.Elements.Shell;
 
 namespace Emu.Grasshopper
 {
@@ -85,7 +83,7 @@ namespace Emu.Grasshopper
 				_integrProp.Mass = 0.922;
 				_integrProp.TimeStep = 0.922;
 				_integrProp.Damping = 0.95;
-				_integrProp.IntegrationTechnique = Structural.Relax.Integration.IntegrationTechnique.Chung_Hulbert;
+				_integrProp.IntegrationTechnique = Structural.Relax.Integration.IntegrationTechnique.SymplecticEuler;
 				_integrProp.IterationsPerUpdate = 30;
 				_integrProp.EquilibriumThreshold = 0.001;
 			}

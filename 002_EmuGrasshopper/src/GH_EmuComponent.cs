@@ -1,22 +1,16 @@
 using Grasshopper.Kernel;
 using System;
 using System.IO;
-using Emu.Structural.Actions;
 using Emu.Structural.Elements;
-using Emu.Structural.Settings;
 using Emu.Structural;
 using System.Diagnostics;
-using Emu.Structural.Flags;
 using Rhino.Geometry;
 using Emu.Grasshopper.Properties;
 using Emu.HTTP;
-using Emu.Structural.Isoparametric;
 using Rhino;
-using Emu.Structural.BoundaryConditions;
 using Emu.Structural.Material;
 using Emu.Structural.CrossSection;
 using Emu.Structural.Repositories;
-using Emu.Structural.Database;
 using System.Windows.Forms;
 
 namespace Emu.Grasshopper
@@ -82,12 +76,12 @@ namespace Emu.Grasshopper
 
         private void SnoozeUpdateVersion()
         {
-            DataLog.SubmitWithTime("Emu.Grasshopper.GH_SnoozeUpdateVersion", ReturnStatus.Success, 0, EmuPlugin.Version.ToString(),EmuPlugin.CurrentMetadataFile.Guid);
+            DataLog.SubmitWithTime("Emu.Grasshopper.GH_SnoozeUpdateVersion", ReturnStatus.Success, 0, EmuPlugin.Version.ToString(), EmuPlugin.CurrentMetadataFile.Guid, 0, 0);
         }
 
         private void DownloadClicked()
         {
-            DataLog.SubmitWithTime("Emu.Grasshopper.GH_DownloadClicked", ReturnStatus.Success, 0, EmuPlugin.Version.ToString(), EmuPlugin.CurrentMetadataFile.Guid);
+            DataLog.SubmitWithTime("Emu.Grasshopper.GH_DownloadClicked", ReturnStatus.Success, 0, EmuPlugin.Version.ToString(), EmuPlugin.CurrentMetadataFile.Guid, 0, 0);
         }
 
 
@@ -107,6 +101,7 @@ namespace Emu.Grasshopper
 
             string version = EmuPlugin.Version.ToString();
             string id = EmuPlugin.CurrentMetadataFile.Guid;
+            DataLog.SubmitWithTime(_name, errors > 0 ? ReturnStatus.Failure : ReturnStatus.Success, runTime, version, id, _numberOfHits, _elementsModified);
         }
 
         /// <inheritdoc />

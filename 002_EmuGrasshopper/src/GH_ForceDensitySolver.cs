@@ -5,7 +5,6 @@ using System.Drawing;
 //Import Emu Modules
 using Emu.Geometry;
 using Emu.Geometry.Base;
-using Emu.Analysis;
 using Emu.Structural.Data;
 using Emu.Structural.Solvers;
 using Emu.Structural.ForceDensity;

@@ -1,7 +1,5 @@
 namespace Emu.Grasshopper
 {
-    using Emu.Grasshopper.Materials;
-    using Emu.Structural.Materials;
     using global::Grasshopper.Kernel;
     using System;
     using System.Collections.Generic;
@@ -9,7 +7,6 @@ namespace Emu.Grasshopper
     using Emu.Data;
     using Emu.Grasshopper.Properties;
     using System.Drawing;
-    using Emu.ServiceLayer;
 
     /// <summary>
     /// Reads timber grades from a CSV file, one material per row.

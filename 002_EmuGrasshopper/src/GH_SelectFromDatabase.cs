@@ -1,10 +1,7 @@
 namespace Emu.Grasshopper
 {
     using System;
-    using Emu.Grasshopper.Materials;
     using Emu.Grasshopper.Properties;
-    using Emu.ServiceLayer;
-    using Emu.Structural.Materials;
     using global::Grasshopper.Kernel;
 
 

@@ -77,6 +77,14 @@ namespace Emu.Grasshopper
             return _crv.ClosestPoint(pt, out t, maximumDistance);
         }
 
+        public bool ClosestPoints(IEmuCurve otherCurve, out EmuPoint pointOnThisCurve, out EmuPoint pointOnOtherCurve)
+        {
+            var ok = _crv.ClosestPoints(((RhinoEmuCurve)otherCurve)._crv, out Point3d a, out Point3d b);
+            pointOnThisCurve = new EmuPoint(a.X, a.Y, a.Z);
+            pointOnOtherCurve = new EmuPoint(b.X, b.Y, b.Z);
+            return ok;
+        }
+
         public EmuVector CurvatureAt(double t)
         {
             var vec = _crv.CurvatureAt(t);

@@ -86,7 +86,7 @@ namespace Emu.Grasshopper
 
                 // Any face type other than Triangle is treated as a quad and reads four corner
                 // indices.
-                if (face.Type == Emu.Geometry.Enums.FaceType.Triangle)
+                if (face.Type == EmuWires.Structures.Base.TypeMesh.Triangle)
                 {
                     rMesh.Faces.AddFace(indecies[0], indecies[1], indecies[2]);
                 }

@@ -382,12 +382,12 @@ namespace Emu.Grasshopper
             {
                 // The unroller lays its result out on WorldXY; this moves the joined brep onto the
                 // requested plane. The curves and points below get the same transform.
-                brp.Transform(Transform.PlaneToPlane(Plane.WorldXY, unfoldPlane));
+                brp.Transform(Rhino.Geometry.Transform.PlaneToPlane(Plane.WorldXY, unfoldPlane));
             }
 
             foreach (var crv in curveList)
             {
-                crv.Transform(Transform.PlaneToPlane(Plane.WorldXY, unfoldPlane));
+                crv.Transform(Rhino.Geometry.Transform.PlaneToPlane(Plane.WorldXY, unfoldPlane));
             }
 
             foreach (var pt in ptList1)
@@ -395,7 +395,7 @@ namespace Emu.Grasshopper
                 // Point3d is a struct, so transforming this copy does not change the entry in
                 // ptList1.
                 var transformedPt = pt;
-                transformedPt.Transform(Transform.PlaneToPlane(Plane.WorldXY, unfoldPlane));
+                transformedPt.Transform(Rhino.Geometry.Transform.PlaneToPlane(Plane.WorldXY, unfoldPlane));
                 unrolledPointsList.Add(new Point3d(transformedPt.X, transformedPt.Y, transformedPt.Z));
             }
 
