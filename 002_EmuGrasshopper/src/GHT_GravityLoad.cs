@@ -2,7 +2,6 @@ namespace Emu.Grasshopper
 {
     using Emu.Geometry.Structs;
     using Emu.Structural.Elements;
-    using Emu.Structural.Model;
 
     using Rhino.Geometry;
 
