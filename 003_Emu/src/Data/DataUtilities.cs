@@ -303,6 +303,8 @@ namespace Emu.Data
             return maxValue;
         }
 
+        public static double GetMaxValue(params double[] vals) { return GetMaxValue((IEnumerable<double>)vals); }
+
         /// <summary>
         /// Determines the minimum value of a list of doubles
         /// </summary>
@@ -318,12 +320,14 @@ namespace Emu.Data
             return minValue;
         }
 
+        public static double GetMinValue(params double[] vals) { return GetMinValue((IEnumerable<double>)vals); }
+
         /// <summary>
         /// Checks if a double number is valid (not roo big, not infinity, not NotANumber)
         /// </summary>
         /// <param name="x">the number</param>
         /// <returns></returns>
-        public static bool IsValidDouble(double x)
+        public static bool IsValidDouble(this double x)
         {
             return !(Math.Abs(x + 1.23432101234321E+308) < 0.001 || Double.IsInfinity(x) || Double.IsNaN(x));
         }

@@ -1,5 +1,3 @@
-using Emu.Geometry.Interfaces;
-using Emu.Geometry.Operations;
 using Emu.Geometry.Structs;
 using System.Collections.Generic;
 

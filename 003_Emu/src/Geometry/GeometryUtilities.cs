@@ -142,7 +142,7 @@ namespace Emu.Geometry
         /// Plain arithmetic mean of the points. The list must not be empty, because the sum is
         /// divided by its count.
         /// </summary>
-        public static EmuPoint VertexCentroid(List<EmuPoint> vertices)
+        public static EmuPoint VertexCentroid(this List<EmuPoint> vertices)
         {
             var sum = new EmuPoint();
             for (int i = 0; i < vertices.Count; i++)

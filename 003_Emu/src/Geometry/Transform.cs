@@ -343,6 +343,38 @@ namespace Emu.Geometry
                 qt = 1
             };
         }
+        /// <summary>
+        /// Orthogonal projection onto the plane: P = I - n nᵀ with translation (n·o) n = -d n, where
+        /// n = (a, b, c) is the unit normal and d = -(n·o) from the plane equation.
+        /// </summary>
+        public static Transform PlanarProjection(EmuPlane plane)
+        {
+            double[] equation = plane.PlaneEquation;
+            double a = equation[0];
+            double b = equation[1];
+            double c = equation[2];
+            double d = equation[3];
+
+            return new Transform()
+            {
+                qe = 1 - a * a,
+                qf = -a * b,
+                qg = -a * c,
+                qh = -a * d,
+
+                qi = -a * b,
+                qj = 1 - b * b,
+                qk = -b * c,
+                ql = -b * d,
+
+                qm = -a * c,
+                qn = -b * c,
+                qo = 1 - c * c,
+                qp = -c * d,
+
+                qt = 1
+            };
+        }
         public static Transform ChangeBasis(EmuPlane plane0, EmuPlane plane1) { return PlaneToPlane(plane0, plane1); }
         public static Transform PlaneToPlane(EmuPlane plane0, EmuPlane plane1)
         {

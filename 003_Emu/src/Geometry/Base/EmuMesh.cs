@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using Emu.Geometry.Structs;
-using Emu.Geometry.ManipulationUtilities;
 
 namespace Emu.Geometry.Base
 {

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using Emu.Data;
 using Emu.Geometry.Base;
-using Emu.Geometry.Base.LineWork;
-using Emu.Geometry.Base.SurfaceWork;
 using Emu.Geometry.Structs;
 using static Emu.Geometry.GeometryUtilities;
 
@@ -529,7 +527,7 @@ namespace Emu.Geometry.Base
 
         public double GetCoordinate(int axis)
         {
-            return GeometryUtilities.GetCoordinate(this, axis);
+            return GeometryUtilities.VectorAt(this, axis);
         }
 
         public EmuVertex CloneVertex()

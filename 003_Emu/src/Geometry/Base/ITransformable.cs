@@ -1,4 +1,3 @@
-using Emu.ComputationalKernel;
 using Emu.Geometry.Structs;
 
 namespace Emu.Geometry.Base

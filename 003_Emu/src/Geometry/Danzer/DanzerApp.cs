@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Emu.Geometry.Base;
 using Emu.Geometry.Structs;
-using Emu.Geometry.TesselationModeling;
 namespace Emu.Geometry.Danzer
 {
     public class DanzerApp

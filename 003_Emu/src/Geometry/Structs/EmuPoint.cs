@@ -195,7 +195,7 @@ namespace Emu.Geometry.Structs
 
     public double GetCoordinate(int axis)
     {
-      return GeometryUtilities.GetCoordinate(this, axis);
+      return GeometryUtilities.VectorAt(this, axis);
     }
 
     /// <summary>
@@ -208,12 +208,12 @@ namespace Emu.Geometry.Structs
       double X0 = X;
       double Y0 = Y;
       double Z0 = Z;
-      double x = xform.m00 * X0 + xform.m01 * Y0 + xform.m02 * Z0 + xform.m03;
-      double y = xform.m10 * X0 + xform.m11 * Y0 + xform.m12 * Z0 + xform.m13;
-      double z = xform.m20 * X0 + xform.m21 * Y0 + xform.m22 * Z0 + xform.m23;
+      double x = xform.M00 * X0 + xform.M01 * Y0 + xform.M02 * Z0 + xform.M03;
+      double y = xform.M10 * X0 + xform.M11 * Y0 + xform.M12 * Z0 + xform.M13;
+      double z = xform.M20 * X0 + xform.M21 * Y0 + xform.M22 * Z0 + xform.M23;
       // For an affine transform the last row is 0,0,0,1, so num is 1 and the result is unchanged
       // by the division.
-      double num = xform.m30 * X0 + xform.m31 * Y0 + xform.m32 * Z0 + xform.m33;
+      double num = xform.M30 * X0 + xform.M31 * Y0 + xform.M32 * Z0 + xform.M33;
       if (num != 0.0)
         num = 1.0 / num;
       this.X = num * x;

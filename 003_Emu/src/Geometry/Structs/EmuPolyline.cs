@@ -11,6 +11,7 @@ namespace Emu.Geometry.Structs
   public class EmuPolyline
   {
     internal List<EmuLine> m_segments;
+    internal List<EmuLine> Segments { get { return m_segments; } }
     #region constructors
     public EmuPolyline()
     {

@@ -49,9 +49,9 @@ namespace Emu.Geometry.Structs
         /// </summary>
         public EmuVector(EmuPoint pt)
         {
-            this.rz = pt.rr;
-            this.sa = pt.rs;
-            this.sb = pt.rt;
+            this.rz = pt.m_x;
+            this.sa = pt.m_y;
+            this.sb = pt.m_z;
         }
 
         /// <summary>
@@ -797,7 +797,7 @@ namespace Emu.Geometry.Structs
 
         public double GetCoordinate(int axis)
         {
-            return GeometryUtilities.GetCoordinate((ICartesian)this, axis);
+            return GeometryUtilities.VectorAt((ICartesian)this, axis);
         }
 
         public bool PerpendicularTo(EmuVector other)

@@ -1,4 +1,3 @@
-using Emu.ComputationalKernel;
 using Emu.Geometry;
 using System.Collections.Generic;
 

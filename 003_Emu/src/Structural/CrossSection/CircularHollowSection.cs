@@ -6,7 +6,6 @@ using Emu.Visualization;
 
 using System.ComponentModel;
 using Emu.Structural.Elements;
-using Emu.Geometry.Serialization;
 
 namespace Emu.Structural.CrossSection
 {

@@ -159,7 +159,7 @@ namespace Emu.Structural.Elements
 
     public override IFdElement GetForceDensityElement(Model model)
     {
-      return model.ElementFactory.dh(this);
+      return model.ElementFactory.CreateFdBar(this);
     }
   }
 }

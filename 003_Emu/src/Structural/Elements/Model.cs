@@ -5,7 +5,6 @@ using Emu.Structural.Factory;
 using Emu.Structural.Material;
 using Emu.Structural.Repositories;
 using System.Collections.Generic;
-using Emu.Properties;
 
 namespace Emu.Structural.Elements
 {

@@ -58,7 +58,7 @@ namespace Emu.Structural.Elements
         /// </summary>
         public List<int> AdjacentElements
         {
-            get { return Location.GetRingEdgeIndices; }
+            get { return Location.RingEdges.ConvertAll(e => e.Index); }
         }
 
         public double X
@@ -122,7 +122,7 @@ namespace Emu.Structural.Elements
 
         public double GetCoordinate(int axis)
         {
-            return GeometryUtilities.InternalGetCoordinate(this, axis);
+            return GeometryUtilities.VectorAt(this, axis);
         }
 
         #endregion

@@ -4,7 +4,6 @@ using Emu.Structural.Elements;
 using Emu.Structural.MatrixStiffness;
 using Emu.Structural.Repositories;
 using Emu.Geometry.Base;
-using Emu.Structural.Logic;
 using Emu.Structural.Material;
 using Emu.Structural.Relax.Elements;
 

@@ -111,7 +111,7 @@ namespace Emu.Structural.Support
     #region Methods
     public double GetCoordinate(int axis)
     {
-      return GeometryUtilities.GetCartesianCoordinate(this, axis);
+      return GeometryUtilities.VectorAt(this, axis);
     }
 
     #endregion

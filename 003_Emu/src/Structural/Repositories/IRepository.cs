@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+namespace Emu.Structural.Repositories
+{
+    /// <summary>
+    /// A collection of model items; ListRepository is the implementation.
+    /// </summary>
+    public interface IRepository<T> : ICollection<T>
+    {
+    }
+}

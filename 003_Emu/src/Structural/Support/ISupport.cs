@@ -1,0 +1,11 @@
+using Emu.Geometry.Base;
+
+namespace Emu.Structural.Support
+{
+    /// <summary>
+    /// A support of the model; NodalSupport is the implementation.
+    /// </summary>
+    public interface ISupport : IIndexable
+    {
+    }
+}
