@@ -116,6 +116,133 @@ namespace Emu.Structural.Data
             return null;
         }
 
+        /// <summary>
+        /// Every element gets stations carrying only its normal force; bars of the force density
+        /// method carry no moments or shear.
+        /// </summary>
+        public override void RecomputeElementForces(int i, int numStations)
+        {
+            double normal = NormalMagnitude(i);
+            SetBeamResults(i, GenerateEmptyFrameResults(numStations).Select(r => { r.N = normal; return r; }).ToList());
+        }
+
+        public override ICartesian NodeDisplacement(INode node)
+        {
+            return NodeDisplacement(node.Index);
+        }
+
+        public override ICartesian TranslationalAccelerationInNode(int index)
+        {
+            return EmuPoint.Origin;
+        }
+
+        public override ICartesian TranslationalVelocitynNode(int index)
+        {
+            return EmuPoint.Origin;
+        }
+
+        public override double TranslationalMassInNode(int index)
+        {
+            return 0.0;
+        }
+
+        public override ICartesian ForceInNode(int index)
+        {
+            return new EmuVector();
+        }
+
+        public override ICartesian MomentInNode(int index)
+        {
+            return new EmuVector(0, 0, 0);
+        }
+
+        public override EmuPlane NodeCoordinateSystem(int index)
+        {
+            return EmuPlane.Unset;
+        }
+
+        /// <summary>
+        /// At a supported node the reaction balances the forces of the bars meeting there,
+        /// -sum q (x_other - x_node) at the solved positions; free nodes get a zero vector.
+        /// </summary>
+        public override ICartesian NodeReactionForce(int index)
+        {
+            EmuVector reaction = new EmuVector();
+            if (_model.InnerModel.Supports.GetSupportFromNodeIndex(index) == null)
+            {
+                return reaction;
+            }
+
+            EmuPoint node = (EmuPoint)DisplacedNode(index);
+            foreach (FdBar bar in _model.Elements)
+            {
+                if (bar.Start.Index == index)
+                {
+                    reaction -= bar.ForceDensity * ((EmuPoint)DisplacedNode(bar.End.Index) - node);
+                }
+                else if (bar.End.Index == index)
+                {
+                    reaction -= bar.ForceDensity * ((EmuPoint)DisplacedNode(bar.Start.Index) - node);
+                }
+            }
+
+            return reaction;
+        }
+
+        /// <summary>
+        /// X, Y and Z give the components of the reaction force; the bars take no moments, so
+        /// rotations give 0.
+        /// </summary>
+        public override double NodeReactionForce(int index, DofType dof)
+        {
+            return dof < DofType.XX ? NodeReactionForce(index).GetCoordinate((int)dof) : 0.0;
+        }
+
+        public override ICartesian[] StressesInElementNodes(int index, int numStations)
+        {
+            ICartesian[] stresses = new ICartesian[Math.Max(0, numStations)];
+            for (int i = 0; i < stresses.Length; i++)
+                stresses[i] = new EmuVector();
+
+            return stresses;
+        }
+
+        public override ICartesian[] StressesInElementNodes(int index)
+        {
+            return StressesInElementNodes(index, 2);
+        }
+
+        public override ICartesian[] ShearForceInElementNodes(int index)
+        {
+            return new ICartesian[] { new EmuVector(), new EmuVector() };
+        }
+
+        /// <summary>
+        /// The end planes are built from the solved line direction at the amplified end points, as
+        /// the relax results do for bars, since form finding changes the element directions.
+        /// Returns null for elements that are not line elements.
+        /// </summary>
+        public override EmuPlane[] ElementCoordSystems(int index, double amplificaition)
+        {
+            int[] ends = LinearElementEndIndex(index);
+            if (ends == null)
+                return null;
+
+            EmuPoint start = (EmuPoint)DisplacedNode(ends[0], amplificaition);
+            EmuPoint end = (EmuPoint)DisplacedNode(ends[1], amplificaition);
+            return new EmuPlane[] { Element1D.CreateDefualtCoords(start, end - start), Element1D.CreateDefualtCoords(end, end - start) };
+        }
+
+        /// <summary>
+        /// Normal force = force density x solved length, for example q = 2 and a new length of 3
+        /// give 6 (tension).
+        /// </summary>
+        public override double NormalMagnitude(int index)
+        {
+            FdBar bar = (FdBar)_model.Elements.ElementAt(index);
+            return bar.ForceDensity * ((EmuPoint)DisplacedNode(bar.End.Index) - (EmuPoint)DisplacedNode(bar.Start.Index)).Length;
+        }
+
         public IFeMatrix NewCoord
         {
             get { return _newCoord; }

@@ -270,6 +270,39 @@ namespace Emu.Structural.Data
       return results;
     }
 
+    /// <summary>
+    /// Stations come from the relax-style moments, so there are at least 2; ghost elements give
+    /// null and elements that are not beams give zero vectors.
+    /// </summary>
+    public override ICartesian[] StressesInElementNodes(int index, int numStations)
+    {
+      var moments = MomentsInElementNodeRelaxStyle(index, numStations);
+      var beam = m_model.ElemDict[index] as RelaxBeam;
+      if (moments == null || beam == null)
+      {
+        return moments;
+      }
+
+      return moments.Select(m => CalculateStresses(m, beam.CrossSection, beam.NormalForce)).ToArray();
+    }
+
+    /// <summary>
+    /// The shear of a beam is read from its start end for both ends; ghost elements give null and
+    /// elements that are not beams give zero vectors.
+    /// </summary>
+    public override ICartesian[] ShearForceInElementNodes(int index)
+    {
+      var element = m_model.ElemDict[index];
+      if (element.IsGhost)
+      {
+        return null;
+      }
+
+      var beam = element as RelaxBeam;
+      var shear = beam == null ? new EmuVector() : beam.ShearForce1;
+      return new ICartesian[] { shear, shear };
+    }
+
     public override ICartesian NodeDisplacement(int index)
     {
       var displacedPt = (EmuPoint)DisplacedNode(index);
@@ -282,6 +315,21 @@ namespace Emu.Structural.Data
     {
       // The reaction is the internal force with its sign flipped.
       return -1.0 * m_model.NodeDict[index].InternalForce;
+    }
+
+    /// <summary>
+    /// X, Y and Z give the components of the reaction force; XX, YY and ZZ the flipped internal
+    /// moment of a node with rotational freedom, else 0.
+    /// </summary>
+    public override double NodeReactionForce(int index, DofType dof)
+    {
+      if (dof < DofType.XX)
+      {
+        return NodeReactionForce(index).GetCoordinate((int)dof);
+      }
+
+      var node6Dof = m_model.NodeDict[index] as RelaxNode6Dof;
+      return node6Dof == null ? 0.0 : -node6Dof.RotDof.InternalMoment.GetCoordinate((int)dof - (int)DofType.XX);
     }
 
     /// <summary>
@@ -620,8 +668,8 @@ namespace Emu.Structural.Data
     }
 
     /// <summary>
-    /// i is a position in the inner model's element sequence. Elements that are neither Beam nor
-    /// Bar are left unchanged.
+    /// i is a position in the inner model's element sequence. Elements that are not Beams get
+    /// empty frame results.
     /// </summary>
     public override void RecomputeElementForces(int i, int numStations)
     {
@@ -632,13 +680,9 @@ namespace Emu.Structural.Data
       {
         newStations = CreateDefaultFrameResults(elem as Beam, numStations);
       }
-      else if (elem is Bar)
-      {
-        newStations = GenerateEmptyFrameResults(numStations);
-      }
       else
       {
-        return;
+        newStations = GenerateEmptyFrameResults(numStations);
       }
 
       SetBeamResults(i, newStations);

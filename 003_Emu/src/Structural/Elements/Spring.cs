@@ -1,4 +1,6 @@
 using Emu.Geometry.Base;
+using Emu.Structural.ForceDensity;
+using Emu.Structural.MatrixStiffness;
 using Emu.Structural.Relax.Elements;
 
 namespace Emu.Structural.Elements
@@ -62,6 +64,22 @@ namespace Emu.Structural.Elements
         public override RelaxElement GetRelaxElement(Model model)
         {
             return new RelaxSpring(this);
+        }
+
+        /// <summary>
+        /// A spring has no material or section, so it has no matrix-stiffness element.
+        /// </summary>
+        public override MatrixElement GetMatrixElement(Model model)
+        {
+            throw new System.NotSupportedException("Springs are not supported by the matrix stiffness method");
+        }
+
+        /// <summary>
+        /// In the force density method a spring is a bar like any other, with the density of its group.
+        /// </summary>
+        public override IFdElement GetForceDensityElement(Model model)
+        {
+            return new FdBar(this);
         }
 
         /// <summary>

@@ -168,6 +168,19 @@ namespace Emu.Structural.Elements
             return model.ElementFactory.CreateRelaxSpringSurfaceController(this);
         }
 
+        /// <summary>
+        /// The controller has no nodes and only acts during relaxation.
+        /// </summary>
+        public override MatrixStiffness.MatrixElement GetMatrixElement(Model model)
+        {
+            throw new System.NotSupportedException("A spring surface controller is only supported by dynamic relaxation");
+        }
+
+        public override ForceDensity.IFdElement GetForceDensityElement(Model model)
+        {
+            throw new System.NotSupportedException("A spring surface controller is only supported by dynamic relaxation");
+        }
+
         #region ProjectionFrequency
         public int ProjectionFrequency
         {

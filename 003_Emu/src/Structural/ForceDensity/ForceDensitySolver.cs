@@ -117,13 +117,12 @@ namespace Emu.Structural.ForceDensity
     }
 
     /// <summary>
-    /// The free column count is nodes minus supports, which matches only when each support sits on
-    /// exactly one distinct node.
+    /// The free column count is nodes minus prescribed nodes.
     /// </summary>
     IFeMatrix CreateFreeForceMatrix(ForceDensityModel a, HashSet<int> b)
     {
       int count = a.Nodes.Count;
-      IFeMatrix iFeMatrix = MatrixFactory.CreateDefaultMatrix(3, count - a.Support.Count);
+      IFeMatrix iFeMatrix = MatrixFactory.CreateDefaultMatrix(3, count - b.Count);
       int num = 0;
       foreach (IFdNode node in a.Nodes)
       {
