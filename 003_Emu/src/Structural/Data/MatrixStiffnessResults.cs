@@ -164,6 +164,22 @@ namespace Emu.Structural.Data
             return null;
         }
 
+        /// <summary>
+        /// World XY plane moved to the displaced node and turned by the node's rotation.
+        /// </summary>
+        public override EmuPlane NodeCoordinateSystem(int index)
+        {
+            return UpdateCoord(EmuPlane.WorldXY, (EmuPoint)DisplacedNode(index), (EmuVector)NodeRotation(index), 1);
+        }
+
+        /// <summary>
+        /// Shear forces (Vz, Vy, 0) at both ends, as in ForceInElementNodes.
+        /// </summary>
+        public override ICartesian[] ShearForceInElementNodes(int index)
+        {
+            return ForceInElementNodes(index);
+        }
+
         public override ICartesian ForceInNode(int index)
         {
             return new EmuVector();
@@ -215,7 +231,7 @@ namespace Emu.Structural.Data
         /// </summary>
         public IFeMatrix GetEdMatrixForBeam(int index)
         {
-            List<MatrixElement> elementList = _model.Elements;
+            List<MatrixElement> elementList = _model.Elements.ToList();
             MatrixElement element = elementList.ElementAt(index);
 
             double[,] values = new double[1, element.DegreesOfFreedom.Count];
@@ -447,5 +463,47 @@ namespace Emu.Structural.Data
     public class NodeResults
     {
         public NodeResults() { }
+    }
+
+    /// <summary>
+    /// Displacement, rotation and support reaction of one node, filled dof by dof. Dofs a node does
+    /// not have stay zero.
+    /// </summary>
+    public class MatrixNodeResults : NodeResults
+    {
+        private double[] _dofResults = new double[6];
+        private double[] _reactions = new double[6];
+
+        public MatrixNodeResults() { }
+
+        public void SetDofResult(DofType dof, double value)
+        {
+            _dofResults[(int)dof] = value;
+        }
+
+        public void SetReactionForce(DofType dof, double value)
+        {
+            _reactions[(int)dof] = value;
+        }
+
+        public ICartesian Displacement
+        {
+            get { return new EmuVector(_dofResults[0], _dofResults[1], _dofResults[2]); }
+        }
+
+        public ICartesian Rotation
+        {
+            get { return new EmuVector(_dofResults[3], _dofResults[4], _dofResults[5]); }
+        }
+
+        public ICartesian SupportReaction
+        {
+            get { return new EmuVector(_reactions[0], _reactions[1], _reactions[2]); }
+        }
+
+        public double SupportReactionFromDof(DofType dof)
+        {
+            return _reactions[(int)dof];
+        }
     }
 }

@@ -238,7 +238,7 @@ namespace Emu.Structural.MatrixStiffness
 
         public EmuVector LineVector
         {
-            get { throw new NotImplementedException(); }
+            get { return _bar.LineVector; }
         }
 
         public IMaterial Material
@@ -269,6 +269,15 @@ namespace Emu.Structural.MatrixStiffness
             {
                 return _bar;
             }
+        }
+
+        /// <summary>
+        /// A bar carries no moment, so it takes only the X, Y and Z dofs of its nodes, also at a
+        /// node that a beam makes rotatable.
+        /// </summary>
+        public override ICollection<FeDof> DegreesOfFreedom
+        {
+            get { return _nodes.SelectMany(n => n.DegreesOfFreedom.Where(d => d.DofType <= DofType.Z)).ToList(); }
         }
 
         public override IFeMatrix GetElementStiffnessMatrix(ElementStiffnessMatrixFactory factory)
