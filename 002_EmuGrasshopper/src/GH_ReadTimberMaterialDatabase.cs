@@ -88,8 +88,8 @@ namespace Emu.Grasshopper
                 E0mean = double.Parse(stringArr[8]) * Math.Pow(10, 6),
                 E90mean = double.Parse(stringArr[9]) * Math.Pow(10, 6),
                 Gmean = double.Parse(stringArr[10]) * Math.Pow(10, 6),
-                Rho_k = double.Parse(stringArr[11]) * Math.Pow(10, 6),
-                Rho_mean = double.Parse(stringArr[12]) * Math.Pow(10, 6),
+                Rho_k = double.Parse(stringArr[11]),
+                Rho_mean = double.Parse(stringArr[12]),
             };
             // The result of ToString is discarded.
             createdMaterial.ToString();
