@@ -78,6 +78,7 @@ namespace Rhino.Geometry
         public Vector3d TangentAtEnd => throw Support.NotSupported();
         public bool ClosestPoint(Point3d testPoint, out double t) => throw Support.NotSupported();
         public bool ClosestPoint(Point3d testPoint, out double t, double maximumDistance) => throw Support.NotSupported();
+        public bool ClosestPoints(Curve otherCurve, out Point3d pointOnThisCurve, out Point3d pointOnOtherCurve) => throw Support.NotSupported();
         public Vector3d CurvatureAt(double t) => throw Support.NotSupported();
         public bool IsPlanar() => throw Support.NotSupported();
         public bool IsPlanar(double tolerance) => throw Support.NotSupported();

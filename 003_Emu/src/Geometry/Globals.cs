@@ -28,7 +28,7 @@ namespace EmuWires.Structures.Base
     /// <summary>
     /// Face types by corner count, compared with EmuFace.Type.
     /// </summary>
-    internal static class TypeMesh
+    public static class TypeMesh
     {
         public const int Triangle = 3;
         public const int Quadrilateral = 4;
