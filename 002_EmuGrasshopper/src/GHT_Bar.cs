@@ -74,8 +74,7 @@ namespace Emu.Grasshopper
                 {
                     var start = new GHT_Node(_tempLines[j].From);
                     var end = new GHT_Node(_tempLines[j].To);
-                    // Group is not passed here, so a new bar's group comes from the factory.
-                    _innerBars.Add(model.Model.ElementFactory.CreateLinearBar(start.ToEmuNode(), end.ToEmuNode(), emuMat, emuSec));
+                    _innerBars.Add(model.Model.ElementFactory.CreateLinearBar(start.ToEmuNode(), end.ToEmuNode(), emuMat, emuSec, Group));
                 }
             }
         }
