@@ -1,0 +1,74 @@
+using System;
+using Emu.Geometry;
+using Emu.Geometry.Structs;
+using Emu.Structural.CrossSection;
+using Xunit;
+
+namespace Emu.Tests
+{
+    public class CoreTests
+    {
+        static void Near(double expected, double actual) => Assert.Equal(expected, actual, 9);
+
+        static void Near(EmuPoint expected, EmuPoint actual)
+        {
+            Near(expected.X, actual.X);
+            Near(expected.Y, actual.Y);
+            Near(expected.Z, actual.Z);
+        }
+
+        [Fact]
+        public void LineClosestPointAndSegmentDistance()
+        {
+            var line = new EmuLine(0, 0, 0, 2, 0, 0);
+            Near(new EmuPoint(1, 0, 0), line.ClosestPoint(new EmuPoint(1, 3, 4), true));
+            Near(new EmuPoint(5, 0, 0), line.ClosestPoint(new EmuPoint(5, 1, 0), false));
+            Near(new EmuPoint(2, 0, 0), line.ClosestPoint(new EmuPoint(5, 1, 0), true));
+            Near(Math.Sqrt(10), line.DistanceTo(new EmuPoint(5, 1, 0), true));
+
+            // Skew segments that pass over each other, segments whose lines cross beyond an end, parallel segments.
+            Near(1, line.MinimumDistanceTo(new EmuLine(1, -1, 1, 1, 1, 1)));
+            Near(3, line.MinimumDistanceTo(new EmuLine(5, -1, 0, 5, 1, 0)));
+            Near(Math.Sqrt(2), line.MinimumDistanceTo(new EmuLine(3, 1, 0, 4, 1, 0)));
+        }
+
+        [Fact]
+        public void SectionProperties()
+        {
+            double r = 0.1, ri = 0.08;
+            var circle = new CircularHollowSection(0, r, r - ri);
+            Near(Math.PI * (r * r - ri * ri), circle.A);
+            Near(Math.PI * (Math.Pow(r, 4) - Math.Pow(ri, 4)) / 4, circle.Ix);
+            Near(2 * circle.Iy, circle.J);
+
+            var solid = new SolidBox(0, 0.1, 0.3);
+            Near(0.03, solid.A);
+            Near(0.1 * Math.Pow(0.3, 3) / 12, solid.Ix);
+            Near(0.3 * Math.Pow(0.1, 3) / 12, solid.Iy);
+
+            double b = 0.2, h = 0.3, t = 0.01;
+            var hollow = new HollowBox(0, b, h, t);
+            Near(b * h - (b - 2 * t) * (h - 2 * t), hollow.A);
+            Near((b * Math.Pow(h, 3) - (b - 2 * t) * Math.Pow(h - 2 * t, 3)) / 12, hollow.Ix);
+            Near((h * Math.Pow(b, 3) - (h - 2 * t) * Math.Pow(b - 2 * t, 3)) / 12, hollow.Iy);
+            // Bredt: 4 Am^2 / (mid-line perimeter / t).
+            Near(4 * Math.Pow((b - t) * (h - t), 2) * t / (2 * (b - t) + 2 * (h - t)), hollow.J);
+
+            // Unequal flanges: Ix about the section's own centroid, from the three rectangles' centroids.
+            var ishape = new IShape("I", 0.2, 0.02, 0.3, 0.03, 0.25, 0.01);
+            double[] area = { 0.2 * 0.02, 0.3 * 0.03, 0.01 * 0.25 }, y = { 0.29, 0.015, 0.155 }, own = { 0.2 * Math.Pow(0.02, 3) / 12, 0.3 * Math.Pow(0.03, 3) / 12, 0.01 * Math.Pow(0.25, 3) / 12 };
+            double A = area[0] + area[1] + area[2], centroid = (area[0] * y[0] + area[1] * y[1] + area[2] * y[2]) / A, Ix = 0;
+            for (int i = 0; i < 3; i++) Ix += own[i] + area[i] * Math.Pow(y[i] - centroid, 2);
+            Near(A, ishape.A);
+            Near(Ix, ishape.Ix);
+            Near((0.02 * Math.Pow(0.2, 3) + 0.03 * Math.Pow(0.3, 3) + 0.25 * Math.Pow(0.01, 3)) / 12, ishape.Iy);
+        }
+
+        [Fact]
+        public void PlanarProjectionDropsPointsOntoThePlane()
+        {
+            var plane = new EmuPlane(new EmuPoint(1, 0, 0), new EmuVector(1, 1, 0));
+            Near(new EmuPoint(1.5, -0.5, 7), Transform.PlanarProjection(plane) * new EmuPoint(3, 1, 7));
+        }
+    }
+}

@@ -1,0 +1,91 @@
+using System;
+using System.Linq;
+using Emu.Grasshopper;
+using Emu.Structural.MatrixStiffness;
+using Emu.Structural.Support;
+using Grasshopper.Kernel;
+using Rhino.Geometry;
+using Xunit;
+
+namespace Emu.Tests
+{
+    public class MatrixStiffnessTests
+    {
+        // The defaults GH_Bar and GH_Beam assign: steel E 2.1e11 on a solid circle of radius 0.05.
+        const double E = 2.1E11, P = 10000, Radius = 0.05;
+
+        /// <summary>Elements → restraints → point load → model → matrix stiffness solver, with the result viewers wired to it.</summary>
+        static (GH_LinearStaticSolver solver, GH_Component[] viewers) Solve<TElement>(Line[] lines, Point3d[] supported, bool clamped,
+            Point3d[] heldInY, Point3d loaded) where TElement : GH_Component, new()
+        {
+            var doc = new GH_Document();
+            var elements = doc.Add<TElement>();
+            elements.Set(0, lines.Cast<object>().ToArray());
+            var model = doc.Add<GH_Model>();
+            model.Wire(0, elements);
+            var supports = doc.Add<GH_Restraint>();
+            supports.Set(0, supported.Cast<object>().ToArray());
+            if (clamped) { supports.Set(4, true); supports.Set(5, true); supports.Set(6, true); }
+            model.Wire(4, supports);
+            if (heldInY.Length > 0)
+            {
+                var guide = doc.Add<GH_Restraint>();
+                guide.Set(0, heldInY.Cast<object>().ToArray());
+                guide.Set(1, false);
+                guide.Set(3, false);
+                model.Wire(4, guide);
+            }
+            var load = doc.Add<GH_PointLoad>();
+            load.Set(0, loaded);
+            load.Set(1, new Vector3d(0, 0, -P));
+            model.Wire(3, load);
+            var solver = doc.Add<GH_LinearStaticSolver>();
+            solver.Wire(0, model);
+            var viewers = new GH_Component[] { doc.Add<GH_ReactionForces>(), doc.Add<GH_ForceViewer>(), doc.Add<GH_CenterlineViewer>(),
+                doc.Add<GH_ElementForceViewer>(), doc.Add<GH_DiagramViewer>(), doc.Add<GH_SectionViewer>() };
+            foreach (var viewer in viewers) viewer.Wire(0, solver);
+            doc.NewSolution(false);
+            Assert.All(viewers.Append<GH_Component>(solver), c => Assert.Empty(c.Errors()));
+            Assert.All(viewers, c => Assert.NotEmpty(c.Params.Output[0].VolatileData.AllData(false)));
+            return (solver, viewers);
+        }
+
+        static (GH_LinearStaticSolver solver, GH_Component[] viewers) Cantilever(double length) =>
+            Solve<GH_Beam>(new[] { new Line(new Point3d(0, 0, 0), new Point3d(length, 0, 0)) }, new[] { new Point3d(0, 0, 0) }, true, new Point3d[0], new Point3d(length, 0, 0));
+
+        [Fact]
+        public void TwoBarTrussGivesHandBarForcesAndDisplacement()
+        {
+            // Bars from (±3, 0, 0) to the loaded top (0, 0, 4): L = 5, sin α = 0.8; the top is held in Y only.
+            var top = new Point3d(0, 0, 4);
+            var (solver, viewers) = Solve<GH_Bar>(new[] { new Line(new Point3d(-3, 0, 0), top), new Line(new Point3d(3, 0, 0), top) },
+                new[] { new Point3d(-3, 0, 0), new Point3d(3, 0, 0) }, false, new[] { top }, top);
+
+            double N = P / (2 * 0.8), area = Math.PI * Radius * Radius;
+            Assert.All(viewers[3].Out<double>(2), n => Assert.Equal(-N, n, 6));
+            Assert.Equal(N * 5 / (E * area) / 0.8, solver.First<double>(1), 12);
+            Assert.Equal(4 - N * 5 / (E * area) / 0.8, viewers[2].Out<Point3d>(0).Single(p => p.Z > 1).Z, 12);
+        }
+
+        [Fact]
+        public void CantileverTipDeflectsByPL3Over3EI()
+        {
+            double L = 2, I = Math.PI * Math.Pow(Radius, 4) / 4;
+            var (solver, viewers) = Cantilever(L);
+            Assert.Equal(-P * L * L * L / (3 * E * I), viewers[2].Out<Point3d>(0).Single(p => p.X > 1).Z, 9);
+        }
+
+        [Fact]
+        public void SupportReactionsBalanceTheLoad()
+        {
+            var (solver, viewers) = Cantilever(2);
+            Assert.Equal(new Vector3d(0, 0, P), viewers[0].First<Vector3d>(1));
+            Assert.Equal(P, viewers[0].First<double>(3), 6);
+
+            // The root also takes the moment of the tip load about it.
+            var results = solver.First<GHT_AnalysisResults>(0);
+            int root = ((NodalSupport)results.Model.Model.Supports.Single()).IndexInModel;
+            Assert.Equal(-P * 2, results.Result.NodeReactionForce(root, DofType.YY), 6);
+        }
+    }
+}
