@@ -69,8 +69,6 @@ namespace Emu.Grasshopper
             if (!DA.GetDataList(1, points)) return;
             if (!DA.GetData(2, ref k)) return;
             if (!DA.GetData(3, ref targetLength)) return;
-            // The approximation mode is read and checked for presence, but it is never assigned to
-            // the spring surface.
             if (!DA.GetData(4, ref surfApprox)) return;
             if (!DA.GetData(5, ref projFrequency)) return;
             if (!DA.GetData(6, ref designParams))
@@ -87,6 +85,7 @@ namespace Emu.Grasshopper
             // The point list is assigned as is, not copied.
             _innerSpringSurf.Nodes = points;
             _innerSpringSurf.ProjectionFrequency = projFrequency;
+            _innerSpringSurf.ProjectionMethod = surfApprox;
             _innerSpringSurf.DesignParams = designParams;
             DA.SetData(0, _innerSpringSurf);
         }

@@ -78,9 +78,9 @@ namespace Emu.Structural.Factory
 
         public Spring CreateSpring(EmuPoint tempNode1, EmuPoint tempNode2, double springConstant, double targetLength)
         {
-            // Free points enter as vertices with index -1, so the mesh has to give them real
+            // Free points enter as vertices with no index set, so the mesh gives them real
             // indices when the edge is added.
-            var tempEdge = new EmuEdge(new EmuVertex(tempNode1, -1), new EmuVertex(tempNode2, -1), _repo.Count);
+            var tempEdge = new EmuEdge(new EmuVertex(tempNode1.X, tempNode1.Y, tempNode1.Z), new EmuVertex(tempNode2.X, tempNode2.Y, tempNode2.Z), _repo.Count);
             return CreateSpring(tempEdge, springConstant, targetLength);
         }
 

@@ -1,0 +1,116 @@
+using System;
+using System.IO;
+using System.Linq;
+using Emu.Grasshopper;
+using Grasshopper.Kernel;
+using Rhino.Geometry;
+using Xunit;
+
+namespace Emu.Tests
+{
+    public class MeshToolsTests
+    {
+        [Fact]
+        public void VertexNormalsOfFlatQuadMeshPointAlongItsNormalAndAreasSumToMeshArea()
+        {
+            // 2 x 1 quads in the plane z = 1, counter-clockwise seen from +z.
+            var mesh = new Mesh();
+            for (int j = 0; j <= 1; j++)
+                for (int i = 0; i <= 2; i++) mesh.Vertices.Add(new Point3d(i, j, 1));
+            mesh.Faces.AddFace(0, 1, 4, 3);
+            mesh.Faces.AddFace(1, 2, 5, 4);
+            var doc = new GH_Document();
+            var normals = doc.Add<GH_GetVextexNormals>();
+            normals.Set(0, mesh);
+            doc.NewSolution(false);
+            Assert.Empty(normals.Errors());
+            var vectors = normals.Out<Vector3d>(0);
+            Assert.Equal(6, vectors.Count);
+            Assert.All(vectors, v => { Assert.True(v.Unitize()); Assert.Equal(new Vector3d(0, 0, 1), v); });
+            Assert.Equal(new Point3d(2, 1, 1), normals.Out<Point3d>(1)[5]);
+            Assert.Equal(2, normals.Out<double>(2).Sum(), 9);
+        }
+
+        [Fact]
+        public void DanzerLevelZeroGivesTheTileAndLevelOneItsChildren()
+        {
+            var doc = new GH_Document();
+            var danzer = doc.Add<GH_DanzerPacking>();
+            danzer.Set(0, 0);
+            danzer.Set(1, 2.0);
+            danzer.Set(2, 0);
+            doc.NewSolution(false);
+            var tile = Assert.Single(danzer.Out<Mesh>(0));
+            Assert.Equal(4, tile.Vertices.Count);
+            Assert.Equal(4, tile.Faces.Count);
+            Assert.Contains(Enumerable.Range(0, 4), i => new Point3d(tile.Vertices[i].X, tile.Vertices[i].Y, tile.Vertices[i].Z).DistanceTo(new Point3d(2.7527638, 1.3763819, 0)) < 1e-5);
+
+            // A splits into 11 tiles, K into 2; the types are the tile types 0..3.
+            danzer.Set(2, 1);
+            doc.NewSolution(false);
+            Assert.Equal(11, danzer.Out<Mesh>(0).Count);
+            Assert.Equal(new[] { 3, 3, 3, 3, 3, 3, 1, 1, 1, 2, 2 }, danzer.Out<int>(1));
+            danzer.Set(0, 3);
+            doc.NewSolution(false);
+            Assert.Equal(2, danzer.Out<Mesh>(0).Count);
+        }
+
+        [Fact]
+        public void PointRelaxedWithSpringSurfLandsOnPlaneSurface()
+        {
+            var doc = new GH_Document();
+            var design = doc.Add<GH_TimberDesignParams>();
+            design.Set(0, true);
+            design.Set(1, 0.9);
+            var springs = doc.Add<GH_SpringSurf>();
+            springs.Set(0, NurbsSurface.CreateFromCorners(new Point3d(0, 0, 0), new Point3d(4, 0, 0), new Point3d(4, 4, 2), new Point3d(0, 4, 2)));
+            springs.Set(1, new Point3d(1, 2, 3));
+            springs.Set(2, 100.0);
+            springs.Set(3, 0.0);
+            springs.Set(4, 1); // closest point
+            springs.Set(5, 1);
+            springs.Wire(6, design);
+            var model = doc.Add<GH_Model>();
+            model.Wire(0, springs);
+            var properties = doc.Add<GH_DynamicRelaxationProperties>();
+            var solver = doc.Add<GH_DrStatSolver>();
+            solver.Wire(0, model);
+            solver.Wire(1, properties);
+            solver.Set(2, 500);
+            doc.NewSolution(false);
+            Assert.Empty(springs.Errors().Concat(model.Errors()).Concat(solver.Errors()));
+            var results = solver.First<GHT_AnalysisResults>(0);
+            var point = results.Result.DisplacedNode(0, 1.0);
+            // The plane z = y / 2; the closest point of (1, 2, 3) is (1, 2.8, 1.4), the vertical one (1, 2, 1).
+            Assert.Equal(0, point.Z - point.Y / 2, 3);
+            Assert.Equal(1.4, point.Z, 2);
+        }
+
+        [Fact]
+        public void TimberDatabaseReadsClassesWithDensitiesInKgPerCubicMetre()
+        {
+            string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "SolidTimberStrengthClasses.csv");
+            var doc = new GH_Document();
+            var reader = doc.Add<GH_ReadTimberMaterialDatabase>();
+            reader.Set(0, path);
+            doc.NewSolution(false);
+            var materials = reader.Out<GHT_TimberMaterial>(0);
+            var c24 = materials.Single(m => m.Name == "C24");
+            Assert.Equal(10, materials.Count);
+            Assert.Equal(24e6, c24.Fmk);
+            Assert.Equal(11000e6, c24.E0mean);
+            Assert.Equal(350, c24.Rho_k);
+            Assert.Equal(420, c24.Rho_mean);
+
+            reader.Set(0, Path.Combine(Path.GetTempPath(), "no-such-timber-file.csv"));
+            doc.NewSolution(false);
+            Assert.Contains(reader.Errors(), e => e.Contains("no-such-timber-file.csv"));
+            Assert.Empty(reader.Out<GHT_TimberMaterial>(0));
+
+            var database = doc.Add<GH_SelectFromDatabase>();
+            doc.NewSolution(false);
+            Assert.Single(database.RuntimeMessages(GH_RuntimeMessageLevel.Warning));
+            Assert.Empty(database.Out<object>(0));
+        }
+    }
+}
