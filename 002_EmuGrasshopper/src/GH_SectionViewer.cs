@@ -62,7 +62,7 @@ namespace Emu.Grasshopper
                 return;
             }
 
-            var builder = new ElementMeshBuilder(resultOutput.Result, model.Model, amplification);
+            var builder = new ElementMeshBuilder(resultOutput?.Result, model.Model, amplification);
 
             var resultTree = new DataTree<Mesh>();
             for (int i = 0; i < model.Model.ElementCount; i++)

@@ -58,6 +58,8 @@ namespace Emu.Structural.Data
             _resultOptions.Add(Enums.ElementResultType.MomentYY, MomentCase2);
             _resultOptions.Add(Enums.ElementResultType.Torsion, MomentCase3);
             _resultOptions.Add(Enums.ElementResultType.MomentTotal, MomentCaseAll);
+            _resultOptions.Add(Enums.ElementResultType.ShearXX, index => _results.ForceInElementNodes(index, _numEvalPoints).Select(f => f.X).ToArray());
+            _resultOptions.Add(Enums.ElementResultType.ShearYY, index => _results.ForceInElementNodes(index, _numEvalPoints).Select(f => f.Y).ToArray());
         }
 
         #region PUBLIC METHODS
@@ -193,7 +195,8 @@ namespace Emu.Structural.Data
         }
 
         /// <summary>
-        /// Total moment and shear types leave zeros here; the total is handled by MomentCaseAll.
+        /// Total moment and shear types leave zeros here; they are handled by MomentCaseAll and the
+        /// shear entries of the map.
         /// </summary>
         private double[] MomentCase(int index, Enums.ElementResultType resultType,int numStations)
         {
@@ -242,16 +245,13 @@ namespace Emu.Structural.Data
         }
 
         /// <summary>
-        /// Uses only the two end moments, so its length matches the station count only when there
-        /// are two stations.
+        /// The length of the moment vector at each station.
         /// </summary>
         private double[] MomentCaseAll(int index)
         {
-            ICartesian[] moments = _results.MomentsInElementNodes(index);
-            EmuVector start = (EmuVector)moments[0];
-            EmuVector end = (EmuVector)moments[1];
+            ICartesian[] moments = _results.MomentsInElementNodes(index, _numEvalPoints);
 
-            return new double[] { start.Length, end.Length };
+            return moments.Select(m => ((EmuVector)m).Length).ToArray();
         }
 
         /// <summary>

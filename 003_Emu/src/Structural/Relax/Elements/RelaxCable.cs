@@ -18,5 +18,10 @@ namespace Emu.Structural.Relax.Elements
             deltaLength = Math.Max(deltaLength, 0);
             AxialForce = CalInternalForceVector(deltaLength);
         }
+
+        /// <summary>
+        /// Clamped like the internal force: a slack cable carries no compression.
+        /// </summary>
+        public override double NormalForce => Math.Max(base.NormalForce, 0);
     }
 }
