@@ -46,6 +46,8 @@ namespace Emu.Grasshopper
 				this._innerSection.Index = Index;
 				this._innerSection.SetProperties(A, Ix, Iy, G);
 			}
+			// As for the other sections, the text id reaches the engine section so elements can refer to it.
+			this._innerSection.TextIndex = TextIndex;
 
 
 			return _innerSection;

@@ -16,17 +16,13 @@ namespace Emu.Grasshopper
 		public double Thickness { get; set; }
 
 		/// <summary>
-		/// Until ToEmuXSection has run, the properties are computed from Width, Height and
-		/// Thickness. After it has run, they come from the engine section.
+		/// The properties are always computed from the current Width, Height and Thickness.
 		/// </summary>
 		public double Area
 		{
 			get
 			{
-				if (_innerSection == null)
-					return HollowBox.CalculateArea(Width, Height, Thickness);
-				else
-					return _innerSection.A;
+				return HollowBox.CalculateArea(Width, Height, Thickness);
 			}
 		}
 
@@ -34,10 +30,7 @@ namespace Emu.Grasshopper
 		{
 			get
 			{
-				if (_innerSection == null)
-					return HollowBox.CalculateIx(Width, Height, Thickness);
-				else
-					return _innerSection.Ix;
+				return HollowBox.CalculateIx(Width, Height, Thickness);
 			}
 		}
 
@@ -45,10 +38,7 @@ namespace Emu.Grasshopper
 		{
 			get
 			{
-				if (_innerSection == null)
-					return HollowBox.CalculateIy(Width, Height, Thickness);
-				else
-					return _innerSection.Iy;
+				return HollowBox.CalculateIy(Width, Height, Thickness);
 			}
 		}
 
@@ -56,10 +46,7 @@ namespace Emu.Grasshopper
 		{
 			get
 			{
-				if (_innerSection == null)
-					return HollowBox.CalculateJ(Width, Height, Thickness);
-				else
-					return _innerSection.J;
+				return HollowBox.CalculateJ(Width, Height, Thickness);
 			}
 		}
 
@@ -80,9 +67,8 @@ namespace Emu.Grasshopper
 
 
 		/// <summary>
-		/// The engine section is created once and reused on later calls. On reuse only the text
-		/// index, height and width are updated, and Thickness and Index keep the values they had
-		/// when the section was created.
+		/// The engine section is created once and reused on later calls. On reuse its index, text
+		/// index, height, width and thickness are updated.
 		/// </summary>
 		public override XSection ToEmuXSection(GHT_Model model)
 		{
@@ -96,6 +82,8 @@ namespace Emu.Grasshopper
 				this._innerSection.TextIndex = TextIndex;
 				this._innerSection.H = Height;
 				this._innerSection.B = Width;
+				this._innerSection.Thickness = Thickness;
+				this._innerSection.Index = Index;
 			}
 
 			return _innerSection;

@@ -36,12 +36,8 @@ namespace Emu.Grasshopper
         {
             get
             {
-                // Once the inner section exists, its values win. They reflect the fields copied at
-                // the last ToEmuXSection call, not later property changes.
-                if (_innerSection != null)
-                    return _innerSection.A;
-                else
-                    return IShape.CalculateArea(TopWidth, TopThickness, BottomWidth, BottomThickness, WebHeight, WebThickness);
+                // Computed from the current dimensions, also once the inner section exists.
+                return IShape.CalculateArea(TopWidth, TopThickness, BottomWidth, BottomThickness, WebHeight, WebThickness);
             }
         }
 
@@ -49,10 +45,7 @@ namespace Emu.Grasshopper
         {
             get
             {
-                if (_innerSection != null)
-                    return _innerSection.Ix;
-                else
-                    return IShape.CalculateIx(TopWidth, TopThickness, BottomWidth, BottomThickness, WebHeight, WebThickness);
+                return IShape.CalculateIx(TopWidth, TopThickness, BottomWidth, BottomThickness, WebHeight, WebThickness);
             }
         }
 
@@ -60,10 +53,7 @@ namespace Emu.Grasshopper
         {
             get
             {
-                if (_innerSection != null)
-                    return _innerSection.Iy;
-                else
-                    return IShape.CalculateIy(TopWidth, TopThickness, BottomWidth, BottomThickness, WebHeight, WebThickness);
+                return IShape.CalculateIy(TopWidth, TopThickness, BottomWidth, BottomThickness, WebHeight, WebThickness);
             }
         }
 
@@ -71,10 +61,7 @@ namespace Emu.Grasshopper
         {
             get
             {
-                if (_innerSection != null)
-                    return _innerSection.J;
-                else
-                    return IShape.CalculateJ(TopWidth, TopThickness, BottomWidth, BottomThickness, WebHeight, WebThickness);
+                return IShape.CalculateJ(TopWidth, TopThickness, BottomWidth, BottomThickness, WebHeight, WebThickness);
             }
         }
 

@@ -39,8 +39,8 @@ namespace Emu.Grasshopper
             IMaterial emuMat = FindMaterialInModel(model);
             XSection emuXSection = FindXSecInModel(model);
 
-            // A count mismatch clears all laths and flags the model as updated, which forces the
-            // loop below to create every lath anew.
+            // A count mismatch clears all laths, so the loop below creates every lath anew, and
+            // flags the model as updated.
             if (_tempLines.Count != _innerLaths.Count)
             {
                 //Remove all elements in lath
@@ -54,9 +54,7 @@ namespace Emu.Grasshopper
 
             for (var index = 0; index < _tempLines.Count; index++)
             { 
-                // Reuse is skipped when the model was already marked updated, since an existing
-                // lath could refer to nodes from a model that was rebuilt.
-                if (index < _innerLaths.Count && !model.HasBeenUpdated)
+                if (index < _innerLaths.Count)
                 {
                     var innerLath = _innerLaths[index];
                     innerLath.Material = emuMat;

@@ -99,12 +99,11 @@ namespace Emu.Grasshopper
         }
 
         /// <summary>
-        /// The new Model uses its parameterless constructor, so the tolerance passed at
-        /// construction is not carried over.
+        /// The new Model keeps the tolerance passed at construction.
         /// </summary>
         public void Reset()
         {
-            Model = new Model();
+            Model = new Model(Model.Tolerance);
 
             foreach (var material in Materials)
             {

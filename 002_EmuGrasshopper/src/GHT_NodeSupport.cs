@@ -130,7 +130,7 @@ namespace Emu.Grasshopper
                 return string.Format("{0} Free Restraints", this.TempNodes.Count);
             }
             // Else
-            return string.Format("{0} Restraints: UX:{0}, UY:{1}, UZ:{2}, RX:{3}, RY:{4}, RZ:{5} #{6}",
+            return string.Format("{6} Restraints: UX:{0}, UY:{1}, UZ:{2}, RX:{3}, RY:{4}, RZ:{5} #{6}",
                     this.UX, this.UY, this.UZ, this.RX, this.RY, this.RZ, this.TempNodes.Count);
         }
 

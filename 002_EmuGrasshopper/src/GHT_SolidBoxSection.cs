@@ -14,17 +14,14 @@ namespace Emu.Grasshopper
 		public double Width { get; set; }
 
 		/// <summary>
-		/// Before conversion the property values come from Width and Height. After conversion they
-		/// come from the cached engine section.
+		/// The property values always come from the current Width and Height, also after
+		/// conversion.
 		/// </summary>
 		public double Area
 		{
 			get
 			{
-				if (_innerSection == null)
-					return SolidBox.CalculateArea(Width, Height);
-				else
-					return _innerSection.A;
+				return SolidBox.CalculateArea(Width, Height);
 			}
 		}
 
@@ -32,10 +29,7 @@ namespace Emu.Grasshopper
 		{
 			get
 			{
-				if (_innerSection == null)
-					return SolidBox.CalculateIx(Width, Height);
-				else
-					return _innerSection.Ix;
+				return SolidBox.CalculateIx(Width, Height);
 			}
 		}
 
@@ -43,10 +37,7 @@ namespace Emu.Grasshopper
 		{
 			get
 			{
-				if (_innerSection == null)
-					return SolidBox.CalculateIy(Width, Height);
-				else
-					return _innerSection.Iy;
+				return SolidBox.CalculateIy(Width, Height);
 			}
 		}
 
@@ -54,10 +45,7 @@ namespace Emu.Grasshopper
 		{
 			get
 			{
-				if (_innerSection == null)
-					return SolidBox.CalculateJ(Width, Height);
-				else
-					return _innerSection.J;
+				return SolidBox.CalculateJ(Width, Height);
 			}
 		}
 

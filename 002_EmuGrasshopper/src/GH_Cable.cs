@@ -137,10 +137,12 @@ namespace Emu.Grasshopper
             if (crossSection != null)
             {
                 _bar.CrossSection = crossSection;
+                _bar.CrossSectionId = null;
             }
             else
             {
                 _bar.CrossSectionId = objSec.ToString();
+                _bar.CrossSection = null;
             }
 
             return crossSection;
@@ -172,10 +174,12 @@ namespace Emu.Grasshopper
             if (material != null)
             {
                 bar.Material = material;
+                bar.MaterialId = null;
             }
             else
             {
                 bar.MaterialId = objMat.ToString();
+                bar.Material = null;
             }
 
             return material;

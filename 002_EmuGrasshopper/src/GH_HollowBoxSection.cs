@@ -66,9 +66,9 @@ namespace Emu.Grasshopper
             if (!DA.GetData(2, ref width)) { return; }
             if (!DA.GetData(3, ref thickness)) { return; }
 
-            // Thickness is clamped to the smaller side, for example H 0.3, W 0.1, t 0.2 gives t
-            // 0.1 and so a full section. Negative and zero values are not checked.
-            double minSide = Math.Min(height, width);
+            // Thickness is clamped to half the smaller side, for example H 0.3, W 0.1, t 0.2 gives t
+            // 0.05 and so a full section. Negative and zero values are not checked.
+            double minSide = Math.Min(height, width) / 2;
             if (thickness > minSide)
             {
                 this.AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, $"The thickness cannot be larger than the width or the height. The thickness will be set to {minSide} m, which means a solid section is created. ");

@@ -34,7 +34,7 @@ namespace Emu.Grasshopper
             List<int> indexes = new List<int>(); // Optinal indexes.
 
             // Required
-            pManager.AddLineParameter("Line", "Line", "Line to apply load on", GH_ParamAccess.item);
+            pManager.AddLineParameter("Line", "Line", "Line to apply load on", GH_ParamAccess.list);
             // Default of -1200 N/m acts downward along global Z.
             pManager.AddVectorParameter("Force", "Force", "Vector of pointload [N/m]", GH_ParamAccess.item, new Vector3d(0, 0, -1200.0));
             // Indexes
@@ -67,8 +67,6 @@ namespace Emu.Grasshopper
             int index = -1;
             bool local = false;
 
-            // Input 0 is registered with item access, so the list holds at most one line per
-            // solve.
             if (!DA.GetDataList(0, lines))
             {
                 return;

@@ -123,7 +123,7 @@ namespace Emu.Structural.CrossSection
 
         public static string Description(double maxDepth, double maxWidth, double thickness)
         {
-            return String.Format("Hollow Box:(w={0}, h={1}, t={2})", maxDepth, maxWidth, thickness);
+            return String.Format("Hollow Box:(w={1}, h={0}, t={2})", maxDepth, maxWidth, thickness);
         }
 
         public override String ToString()

@@ -18,6 +18,8 @@ namespace Emu.Structural.Factory
     {
         ElementRepository _repo;
         EmuMesh _mesh;
+        // Indices are never reused, so an element created after a removal gets a key no other element has.
+        int _nextIndex;
         NodeFactory _nodeFactory;
         internal ElementFactory(ElementRepository elementRepository, NodeFactory nodeFactory, EmuMesh mesh)
         {
@@ -42,10 +44,10 @@ namespace Emu.Structural.Factory
         /// <returns></returns>
         public Bar CreateLinearBar(INode tempNode1, INode tempNode2, IMaterial material, XSection xSection, int group)
         {
-            // The element's index is the repository count before the add, so indices follow
+            // The element's index counts the elements created so far, so indices follow
             // creation order; the edge must be added to the mesh before its vertex indices are
             // read.
-            var tempEdge = new EmuEdge(tempNode1.Location, tempNode2.Location, _repo.Count);
+            var tempEdge = new EmuEdge(tempNode1.Location, tempNode2.Location, _nextIndex++);
             _mesh.AddEdge(tempEdge);
 
             var tempVert1 = tempEdge.Start;
@@ -63,7 +65,7 @@ namespace Emu.Structural.Factory
 
         public Cable CreateCable(INode tempNode1, INode tempNode2, IMaterial material, XSection xSection)
         {
-            var tempEdge = new EmuEdge(tempNode1.Location, tempNode2.Location, _repo.Count);
+            var tempEdge = new EmuEdge(tempNode1.Location, tempNode2.Location, _nextIndex++);
             _mesh.AddEdge(tempEdge);
 
             var tempVert1 = tempEdge.Start;
@@ -80,13 +82,13 @@ namespace Emu.Structural.Factory
         {
             // Free points enter as vertices with index -1, so the mesh has to give them real
             // indices when the edge is added.
-            var tempEdge = new EmuEdge(new EmuVertex(tempNode1, -1), new EmuVertex(tempNode2, -1), _repo.Count);
+            var tempEdge = new EmuEdge(new EmuVertex(tempNode1, -1), new EmuVertex(tempNode2, -1), _nextIndex++);
             return CreateSpring(tempEdge, springConstant, targetLength);
         }
 
         public Spring CreateSpring(INode tempNode1, INode tempNode2, double springConstant, double targetLength)
         {
-            var tempEdge = new EmuEdge(tempNode1.Location, tempNode2.Location, _repo.Count);
+            var tempEdge = new EmuEdge(tempNode1.Location, tempNode2.Location, _nextIndex++);
             return CreateSpring(tempEdge, springConstant, targetLength);
         }
 
@@ -118,7 +120,7 @@ namespace Emu.Structural.Factory
         public Beam CreateBeam(INode tempNode1, INode tempNode2, IMaterial material, XSection xSection,
             int group, EmuVector yAxis)
         {
-            var tempEdge = new EmuEdge(tempNode1.Location, tempNode2.Location, _repo.Count);
+            var tempEdge = new EmuEdge(tempNode1.Location, tempNode2.Location, _nextIndex++);
             _mesh.AddEdge(tempEdge);
 
             var tempVert1 = tempEdge.Start;
@@ -145,7 +147,7 @@ namespace Emu.Structural.Factory
         public Lath CreateLath(INode tempNode1, INode tempNode2, IMaterial material, XSection xSection,
             int group)
         {
-            var tempEdge = new EmuEdge(tempNode1.Location, tempNode2.Location, _repo.Count);
+            var tempEdge = new EmuEdge(tempNode1.Location, tempNode2.Location, _nextIndex++);
             _mesh.AddEdge(tempEdge);
 
             var tempVert1 = tempEdge.Start;
@@ -219,7 +221,7 @@ namespace Emu.Structural.Factory
         {
             // The controller takes the next element index and goes into the same repository as
             // bars and beams.
-            var answer= new SpringSurfController(_repo.Count);
+            var answer= new SpringSurfController(_nextIndex++);
             _repo.Add(answer);
             return answer;
         }
