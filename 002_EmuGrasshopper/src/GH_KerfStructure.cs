@@ -30,7 +30,7 @@ namespace Emu.Grasshopper
         protected override void RegisterOutputParams(GH_OutputParamManager pManager)
         {         
             pManager.Register_MeshParam("mesh", "m", "mesh", GH_ParamAccess.list);
-            pManager.Register_GenericParam("Points", "P", "Vertices", GH_ParamAccess.list);
+            pManager.Register_GenericParam("lofts", "lofts", "lofts", GH_ParamAccess.list);
             pManager.Register_GenericParam("unrollbreps", "unrollb", "indices", GH_ParamAccess.list);
             pManager.Register_GenericParam("faceindices", "facei", "facindices", GH_ParamAccess.tree);
             pManager.Register_GenericParam("facunrollcentres", "facunrollcentres", "unrollcentres", GH_ParamAccess.tree);
@@ -191,6 +191,7 @@ namespace Emu.Grasshopper
             DA.SetDataList(6, unitI);
             DA.SetDataList(7, unitUnrollcent);
             DA.SetDataList(8, unitCent);
+            DA.SetDataList(9, app.VertexIndexInLoop);
             DA.SetData(10, app.EmuMiddleMesh);
             DA.SetDataList(11, points);
             DA.SetDataTree(12, zipHoles);

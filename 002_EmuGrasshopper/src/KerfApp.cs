@@ -377,6 +377,7 @@ namespace Emu.Grasshopper
             for (int i = 0; i < _inputMesh.Faces.Count; i++)
             {
                 KerfUnit unit = new KerfUnit();
+                unit.Index = i;
                 unit.NegativeFace = emuNegMesh.GetFaces()[i];
                 unit.PositiveFace = emuPosMesh.GetFaces()[i];
                 unit.CentreFace = this._emuMiddleMesh.GetFaces()[i];
@@ -637,6 +638,7 @@ namespace Emu.Grasshopper
         public Mesh OffsetNegMesh { get; set; }
         public List<KerfUnit> KerfUnits { get => _kerfUnits; set => _kerfUnits = value; }
         public Geometry.Base.EmuMesh EmuMiddleMesh { get => _emuMiddleMesh; set => _emuMiddleMesh = value; }
+        public List<int> VertexIndexInLoop => _meshLooper.VertexIndexInLoop;
         #endregion
     }
 }

@@ -348,7 +348,7 @@ namespace Emu.Grasshopper
             var unroller = new Unroller(brep);
             unroller.AbsoluteTolerance = 0.001;
             unroller.RelativeTolerance = 0.001;
-            unroller.ExplodeOutput = false;
+            unroller.ExplodeOutput = true;
             // Points are added one at a time, and curves are added as a single list.
             foreach (var pt in ptsToUnroll)
             {

@@ -267,8 +267,9 @@ namespace Rhino.Geometry
 
     /// <summary>
     /// Unrolls a brep of planar faces into the XY plane. The first face of each connected piece is
-    /// laid by its own frame; every other face is hinged about the side it shares with a face
-    /// already laid, onto the far side of it. Points and curves follow the face they lie on
+    /// laid by its own frame; the other faces, in their order, are each hinged about the side they
+    /// share with the latest face laid, onto the far side of it, so a loft, whose faces run in order,
+    /// opens where its sections start and end. Points and curves follow the face they lie on
     /// (a curve by its midpoint); those on no face, within AbsoluteTolerance, are dropped.
     /// </summary>
     public class Unroller
@@ -298,15 +299,21 @@ namespace Rhino.Geometry
                 var loop = faces[first].Loop;
                 laid[first] = Transform.PlaneToPlane(new Plane(loop[0], loop[1] - loop[0], faces[first].Centre - loop[0]), Plane.WorldXY);
                 var piece = new List<int> { first };
-                for (int k = 0; k < piece.Count; k++)
+                for (bool added = true; added;)
+                {
+                    added = false;
                     for (int j = 0; j < faces.Count; j++)
-                        if (laid[j] == null && faces[piece[k]].SharesSide(faces[j], AbsoluteTolerance, out Point3d a, out Point3d b))
-                        {
-                            var parent = laid[piece[k]].Value;
-                            Point3d flatA = parent.Apply(a), flatB = parent.Apply(b);
-                            laid[j] = Transform.PlaneToPlane(new Plane(a, b - a, faces[j].Centre - a), new Plane(flatA, flatB - flatA, flatA - parent.Apply(faces[piece[k]].Centre)));
-                            piece.Add(j);
-                        }
+                    {
+                        int k = laid[j] == null ? piece.FindLastIndex(p => faces[p].SharesSide(faces[j], AbsoluteTolerance, out _, out _)) : -1;
+                        if (k < 0) continue;
+                        faces[piece[k]].SharesSide(faces[j], AbsoluteTolerance, out Point3d a, out Point3d b);
+                        var parent = laid[piece[k]].Value;
+                        Point3d flatA = parent.Apply(a), flatB = parent.Apply(b);
+                        laid[j] = Transform.PlaneToPlane(new Plane(a, b - a, faces[j].Centre - a), new Plane(flatA, flatB - flatA, flatA - parent.Apply(faces[piece[k]].Centre)));
+                        piece.Add(j);
+                        added = true;
+                    }
+                }
                 pieces.Add(piece);
             }
 
