@@ -68,7 +68,11 @@ namespace Emu.Grasshopper
         public override void ToEmuElement(GHT_Model model)
         {
             // Springs beyond the current line count are removed from the model.
-            for (int i = this._innerSprings.Count - 1; i >= this._tempLines.Count; i--) { model.Model.Elements.Remove(this._innerSprings[i]); this._innerSprings.RemoveAt(i); }
+            for (int i = this._innerSprings.Count - 1; i >= this._tempLines.Count; i--)
+            {
+                model.Model.Elements.Remove(this._innerSprings[i]);
+                this._innerSprings.RemoveAt(i);
+            }
 
             for (int i = 0; i < this._tempLines.Count; i++)
             {
