@@ -9,12 +9,7 @@ namespace Emu.Geometry.Structs {
    /// <param name="centerOfRotation">Center of rotation.</param>
    /// <returns>True if the rotated plane is valid, false otherwise.</returns>
    public bool Rotate(double sinAngle, double cosAngle, EmuVector axis, EmuPoint centerOfRotation) {
-      // EmuVector.Transform also applies the translation part, so the axes are turned about the
-      // world origin (no translation) and only the origin about the given center.
-      var origin = m_origin;
-      origin.Transform(Emu.Geometry.Transform.Rotation(sinAngle, cosAngle, axis, centerOfRotation));
-      Transform(Emu.Geometry.Transform.Rotation(sinAngle, cosAngle, axis, EmuPoint.Origin));
-      m_origin = origin;
+      Transform(Emu.Geometry.Transform.Rotation(sinAngle, cosAngle, axis, centerOfRotation));
       return IsValid;
    }
    }

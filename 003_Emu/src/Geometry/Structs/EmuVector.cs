@@ -817,9 +817,10 @@ namespace Emu.Geometry.Structs
             den = xform.qq * rz + xform.qr * sa + xform.qs * sb + xform.qt;
             if (den != 0.0) den = 1.0 / den;
 
-            double xx = den * (xform.qe * rz + xform.qf * sa + xform.qg * sb + xform.qh);
-            double yy = den * (xform.qi * rz + xform.qj * sa + xform.qk * sb + xform.ql);
-            double zz = den * (xform.qm * rz + xform.qn * sa + xform.qo * sb + xform.qp);
+            // A vector is a direction, so the translation column is not applied.
+            double xx = den * (xform.qe * rz + xform.qf * sa + xform.qg * sb);
+            double yy = den * (xform.qi * rz + xform.qj * sa + xform.qk * sb);
+            double zz = den * (xform.qm * rz + xform.qn * sa + xform.qo * sb);
             rz = xx;
             sa = yy;
             sb = zz;
