@@ -64,6 +64,8 @@ namespace Emu.Grasshopper
         /// <inheritdoc />
         public override void AddedToDocument(GH_Document document)
         {
+            base.AddedToDocument(document);
+            startTime = DateTime.Now;
         }
 
         #region Emu Management
@@ -94,8 +96,6 @@ namespace Emu.Grasshopper
 
         private void LogData()
         {
-            // If the component never saw a Loaded context, startTime is still default(DateTime),
-            // so the measured runtime is very large.
             long runTime = (long)(DateTime.Now - startTime).TotalMilliseconds;
             int errors = this.RuntimeMessages(GH_RuntimeMessageLevel.Error).Count;
 

@@ -45,7 +45,10 @@ namespace Emu.Tests
         {
             var doc = new GH_Document();
             var info = doc.Add<GH_PluginInfo>();
+            var inDocument = Stopwatch.StartNew();
             for (int i = 0; i < 3; i++) doc.NewSolution(true);
+            Thread.Sleep(50);
+            inDocument.Stop();
             doc.RemoveObject(info, false);
 
             // The record is sent fire-and-forget: wait for the server to keep it.
@@ -56,6 +59,8 @@ namespace Emu.Tests
             Assert.Equal(3, record["numberOfHits"]);
             Assert.Equal((int)ReturnStatus.Success, record["returnStatus"]);
             Assert.Equal(EmuPlugin.Version.ToString(), record["version"]);
+            // The run time counts from when the component was added.
+            Assert.InRange(Convert.ToInt64(record["timeElapsed"]), inDocument.ElapsedMilliseconds, 86400000L);
         }
 
         [Fact]
