@@ -78,6 +78,7 @@ namespace Emu.Tests
             var meta = new EmuMetadata { Guid = Guid.NewGuid().ToString(), Version = EmuPlugin.Version.ToString() };
             Assert.Equal(new Version(UsageServerFixture.Latest), ApiGate.GetGrasshopper5Version(meta));
             Assert.True(ApiGate.GetVersionValid(ApiGate.GetVersionJson(meta)));
+            Assert.False(ApiGate.GetVersionValid(HTTP.HTTP.DynamicDeserialize("{\"versions\":{\"gh5\":\"1.0\"}}")));
         }
     }
 }

@@ -1,5 +1,6 @@
 using Microsoft.CSharp.RuntimeBinder;
 using System;
+using System.Collections.Generic;
 
 
 
@@ -19,8 +20,8 @@ namespace Emu.HTTP {
       return new Version((string)resposnse["gh5"]);
     }
     public static bool GetVersionValid(object response) {
-      dynamic validResponse = ((dynamic)response)["is_valid"];
-      // A missing "is_valid" key yields false instead of failing the bool conversion.
+      dynamic validResponse = ((IDictionary<string, object>)response).TryGetValue("is_valid", out object valid) ? valid : null;
+      // A missing "is_valid" key yields false.
       return validResponse == null ? false : validResponse;
     }
 
