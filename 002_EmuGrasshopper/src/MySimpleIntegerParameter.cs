@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Drawing;
 using Grasshopper;
 using Grasshopper.Kernel;
@@ -37,11 +39,24 @@ namespace Emu.Grasshopper
             m_attributes = new MySimpleIntegerParameterAttributes(this);
         }
 
+        /// <summary>
+        /// The integers the parameter holds, in ascending order.
+        /// </summary>
+        private List<int> SortedValues
+        {
+            get
+            {
+                return VolatileData.AllData(true).Cast<GH_Integer>().Select(i => i.Value).OrderBy(i => i).ToList();
+            }
+        }
+
         public string MedianValue
         {
             get
             {
-                return "nope";
+                var values = SortedValues;
+                if (values.Count == 0) return "no data";
+                return ((values[(values.Count - 1) / 2] + values[values.Count / 2]) / 2.0).ToString();
             }
         }
 
@@ -49,7 +64,9 @@ namespace Emu.Grasshopper
         {
             get
             {
-                return "nope";
+                var values = SortedValues;
+                if (values.Count == 0) return "no data";
+                return values.Average().ToString("0.00");
             }
         }
 

@@ -4,6 +4,7 @@ using Emu.Grasshopper;
 using Emu.HTTP;
 using Grasshopper;
 using Grasshopper.Kernel;
+using Grasshopper.Kernel.Data;
 using Xunit;
 
 namespace Emu.Tests
@@ -40,6 +41,15 @@ namespace Emu.Tests
             string text = info.First<string>(0);
             Assert.Contains("Version: " + EmuPlugin.Version, text);
             Assert.Contains("Id: " + EmuPlugin.CurrentMetadataFile.Guid, text);
+        }
+
+        [Fact]
+        public void IntegerParameterShowsMedianAndMeanOfItsIntegers()
+        {
+            var integers = new MySimpleIntegerParameter();
+            integers.AddVolatileDataList(new GH_Path(0), new[] { 10, 3, 5 });
+            Assert.Equal("5", integers.MedianValue);
+            Assert.Equal("6.00", integers.MeanValue);
         }
     }
 }
