@@ -12,6 +12,8 @@ using Emu.Structural.Material;
 using Emu.Structural.CrossSection;
 using Emu.Structural.Repositories;
 using System.Windows.Forms;
+using System.Runtime.CompilerServices;
+using Emu.UI;
 
 namespace Emu.Grasshopper
 {
@@ -66,6 +68,11 @@ namespace Emu.Grasshopper
         {
             base.AddedToDocument(document);
             startTime = DateTime.Now;
+            if (_firstToBeAdded)
+            {
+                _firstToBeAdded = false;
+                CheckForUpdates();
+            }
         }
 
         #region Emu Management
@@ -73,6 +80,23 @@ namespace Emu.Grasshopper
         
         private void CheckForUpdates()
         {
+            try
+            {
+                Version latest = ApiGate.GetGrasshopper5Version(EmuPlugin.CurrentMetadataFile);
+                if (latest > EmuPlugin.Version) ShowUpdateWindow(latest);
+            }
+            catch (Exception e)
+            {
+                // A failed check is only logged, so adding a component never fails because of it.
+                Debug.WriteLine($"Could not check for updates\n" + e.Message);
+            }
+        }
+
+        // Kept apart so that the WPF window's assemblies are only needed when this method is compiled.
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void ShowUpdateWindow(Version latest)
+        {
+            UpdateEmu.ShowUpdateWindow(EmuPlugin.Version.ToString(), latest.ToString(), SnoozeUpdateVersion, DownloadClicked);
         }
 
 

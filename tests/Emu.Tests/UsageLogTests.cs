@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using Emu.Data;
@@ -32,6 +33,7 @@ namespace Emu.Tests
         public void Dispose() { server.Kill(); server.WaitForExit(5000); File.Delete(Records); }
     }
 
+    [Collection("UsageServer")]
     public class UsageLogTests : IClassFixture<UsageServerFixture>
     {
         readonly UsageServerFixture server;
@@ -80,5 +82,24 @@ namespace Emu.Tests
             Assert.True(ApiGate.GetVersionValid(ApiGate.GetVersionJson(meta)));
             Assert.False(ApiGate.GetVersionValid(HTTP.HTTP.DynamicDeserialize("{\"versions\":{\"gh5\":\"1.0\"}}")));
         }
+
+        /// <summary>Adds a component as the first of the session, so that it checks for updates.</summary>
+        internal static void AddFirstComponent()
+        {
+            typeof(GH_EmuComponent).GetField("_firstToBeAdded", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
+            new GH_Document().Add<CircularSection>();
+        }
+
+        // The server reports a newer version; under Mono the update window can't be shown.
+        [Fact]
+        public void AddingFirstComponentWhenNewerVersionIsOutThrowsNothing() => AddFirstComponent();
+    }
+
+    /// <summary>Shares the server's collection, so it runs while no server is up.</summary>
+    [Collection("UsageServer")]
+    public class NoUsageServerTests
+    {
+        [Fact]
+        public void AddingFirstComponentWithoutServerThrowsNothing() => UsageLogTests.AddFirstComponent();
     }
 }
