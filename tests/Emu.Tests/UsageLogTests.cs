@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using Emu.Data;
@@ -32,6 +33,7 @@ namespace Emu.Tests
         public void Dispose() { server.Kill(); server.WaitForExit(5000); File.Delete(Records); }
     }
 
+    [Collection("UsageServer")]
     public class UsageLogTests : IClassFixture<UsageServerFixture>
     {
         readonly UsageServerFixture server;
@@ -45,7 +47,10 @@ namespace Emu.Tests
         {
             var doc = new GH_Document();
             var info = doc.Add<GH_PluginInfo>();
+            var inDocument = Stopwatch.StartNew();
             for (int i = 0; i < 3; i++) doc.NewSolution(true);
+            Thread.Sleep(50);
+            inDocument.Stop();
             doc.RemoveObject(info, false);
 
             // The record is sent fire-and-forget: wait for the server to keep it.
@@ -56,6 +61,8 @@ namespace Emu.Tests
             Assert.Equal(3, record["numberOfHits"]);
             Assert.Equal((int)ReturnStatus.Success, record["returnStatus"]);
             Assert.Equal(EmuPlugin.Version.ToString(), record["version"]);
+            // The run time counts from when the component was added.
+            Assert.InRange(Convert.ToInt64(record["timeElapsed"]), inDocument.ElapsedMilliseconds, 86400000L);
         }
 
         [Fact]
@@ -73,6 +80,26 @@ namespace Emu.Tests
             var meta = new EmuMetadata { Guid = Guid.NewGuid().ToString(), Version = EmuPlugin.Version.ToString() };
             Assert.Equal(new Version(UsageServerFixture.Latest), ApiGate.GetGrasshopper5Version(meta));
             Assert.True(ApiGate.GetVersionValid(ApiGate.GetVersionJson(meta)));
+            Assert.False(ApiGate.GetVersionValid(HTTP.HTTP.DynamicDeserialize("{\"versions\":{\"gh5\":\"1.0\"}}")));
         }
+
+        /// <summary>Adds a component as the first of the session, so that it checks for updates.</summary>
+        internal static void AddFirstComponent()
+        {
+            typeof(GH_EmuComponent).GetField("_firstToBeAdded", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
+            new GH_Document().Add<CircularSection>();
+        }
+
+        // The server reports a newer version; under Mono the update window can't be shown.
+        [Fact]
+        public void AddingFirstComponentWhenNewerVersionIsOutThrowsNothing() => AddFirstComponent();
+    }
+
+    /// <summary>Shares the server's collection, so it runs while no server is up.</summary>
+    [Collection("UsageServer")]
+    public class NoUsageServerTests
+    {
+        [Fact]
+        public void AddingFirstComponentWithoutServerThrowsNothing() => UsageLogTests.AddFirstComponent();
     }
 }
