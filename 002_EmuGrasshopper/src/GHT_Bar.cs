@@ -61,14 +61,14 @@ namespace Emu.Grasshopper
 
             for (int j = 0; j < _tempLines.Count; j++)
             {
-                // Reused bars get new material, section and group, but their end points stay as
-                // first created.
                 if (j < _innerBars.Count)
                 {
                     var bar = _innerBars[j];
                     bar.Material = emuMat;
                     bar.CrossSection = emuSec;
                     bar.Group = Group;
+                    bar.StartPoint = _tempLines[j].From.ToEmuPoint();
+                    bar.EndPoint = _tempLines[j].To.ToEmuPoint();
                 }
                 else
                 {

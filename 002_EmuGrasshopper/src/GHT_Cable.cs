@@ -70,13 +70,13 @@ namespace Emu.Grasshopper
 
             for (var index = 0; index < _tempLines.Count; index++)
             { 
-                // Reused cables only get the new material and section; their end points are not
-                // updated, so moved lines with the same count keep their old geometry.
                 if (index < _innerCables.Count)
                 {
                     var innerLath = _innerCables[index];
                     innerLath.Material = emuMat;
                     innerLath.CrossSection = emuXSection;
+                    innerLath.StartPoint = _tempLines[index].From.ToEmuPoint();
+                    innerLath.EndPoint = _tempLines[index].To.ToEmuPoint();
                 }
                 else
                 {

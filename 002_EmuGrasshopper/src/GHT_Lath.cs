@@ -62,8 +62,6 @@ namespace Emu.Grasshopper
                     innerLath.Group = Group;
                     //Update node position
                     innerLath.StartPoint = _tempLines[index].From.ToEmuPoint();
-                    // Unlike cables, reused laths get their end points moved to the current lines,
-                    // so geometry edits need no rebuild.
                     innerLath.EndPoint = _tempLines[index].To.ToEmuPoint();
                 }
                 else

@@ -76,13 +76,13 @@ namespace Emu.Grasshopper
 
             for (int i = 0; i < this._tempLines.Count; i++)
             {
-                // An existing spring keeps its nodes; moved lines change only its stiffness and
-                // target length.
                 if (i < this._innerSprings.Count) // Override
                 {
                     Spring spring = this._innerSprings[i];
                     spring.SpringConstant = this.SpringConstant;
                     spring.TargetLength = GetSpringLength(i);
+                    spring.StartPoint = this._tempLines[i].From.ToEmuPoint();
+                    spring.EndPoint = this._tempLines[i].To.ToEmuPoint();
                 }
                 else // New
                 {

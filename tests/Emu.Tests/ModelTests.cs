@@ -218,5 +218,42 @@ namespace Emu.Tests
             goo.Reset();
             Assert.Equal(0.01, Model.Tolerance);
         }
+
+        [Fact]
+        public void LinesMovedInPlaceGiveWhatARebuildGives()
+        {
+            // A bar, cable, beam, lath and spring, unloaded, clamped at the start (the beam at both ends), lengthened from 1 m to 2 m.
+            var doc = new GH_Document();
+            var elements = new GH_Component[] { doc.Add<GH_Bar>(), doc.Add<GH_Cable>(), doc.Add<GH_Beam>(), doc.Add<GH_Lath>(), doc.Add<GH_Spring>() };
+            elements[4].Set(1, 100.0);
+            var restraint = doc.Add<GH_Restraint>();
+            for (int i = 4; i <= 6; i++) restraint.Set(i, true);
+            var model = ModelOf(doc, elements);
+            model.Wire(4, restraint);
+            var solver = doc.Add<GH_DrStatSolver>();
+            solver.Wire(0, model);
+            solver.Wire(1, doc.Add<GH_DynamicRelaxationProperties>());
+            solver.Set(2, 100);
+            var reactions = doc.Add<GH_ReactionForces>();
+            reactions.Wire(0, solver);
+            void Lines(double x)
+            {
+                for (int y = 0; y < 5; y++) elements[y].Set(0, L(0, y, 0, x, y, 0));
+                restraint.Set(0, Enumerable.Range(0, 5).Select(y => (object)new Point3d(0, y, 0)).Append(new Point3d(x, 2, 0)).ToArray());
+                doc.NewSolution(false);
+            }
+            string State() => string.Join(" | ", Inner(model).Elements.InternalList.Cast<Element1D>().Select(e => $"{e.StartPoint} - {e.EndPoint}"))
+                + $" | {model.First<double>(1):F3} kg | " + string.Join(" ", reactions.Out<Vector3d>(1).Concat(reactions.Out<Vector3d>(2)));
+            Lines(1);
+            var inner = Inner(model);
+            Lines(2);
+            Assert.Same(inner, Inner(model));
+            var inPlace = State();
+
+            model.Set(5, true);
+            doc.NewSolution(false);
+            Assert.NotSame(inner, Inner(model));
+            Assert.Equal(State(), inPlace);
+        }
     }
 }

@@ -27,8 +27,7 @@ namespace Emu.Structural.Elements
     {
       AddNode(node1);
       AddNode(node2);
-      // The length is fixed at construction; Length and InitialLength both return it, even after
-      // the end points move.
+      // Length and InitialLength both return this length; moving an end point measures it anew.
       _initialLength = Nodes[0].Location.DistanceTo(Nodes[1].Location);
       _cs1 = CreateDefualtCoords(Nodes[0].Location.Point, LineVector);
       _cs2 = CreateDefualtCoords(Nodes[1].Location.Point, LineVector);
@@ -88,6 +87,7 @@ namespace Emu.Structural.Elements
       set
       {
         this.Start.Location.Point = new Emu.Geometry.Structs.EmuPoint(value);
+        this._initialLength = Nodes[0].Location.DistanceTo(Nodes[1].Location);
 
         this._cs1 = CreateDefualtCoords(Nodes[0].Location.Point, LineVector);
       }
@@ -98,6 +98,7 @@ namespace Emu.Structural.Elements
       set
       {
         this.End.Location.Point = new Emu.Geometry.Structs.EmuPoint(value);
+        this._initialLength = Nodes[0].Location.DistanceTo(Nodes[1].Location);
 
         this._cs2 = CreateDefualtCoords(Nodes[1].Location.Point, LineVector);
       }
