@@ -112,6 +112,8 @@ namespace Emu.Grasshopper
             foreach (var elem in Elements)
             {
                 elem.Clear();
+                elem.CrossSection?.Clear();
+                elem.Material?.Clear();
             }
             foreach (var load in Loads)
             {

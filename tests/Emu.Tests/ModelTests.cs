@@ -255,5 +255,36 @@ namespace Emu.Tests
             Assert.NotSame(inner, Inner(model));
             Assert.Equal(State(), inPlace);
         }
+
+        [Fact]
+        public void RebuildKeepsTheSectionAndMaterialWiredIntoAnElement()
+        {
+            var doc = new GH_Document();
+            var section = doc.Add<GH_SolidBoxSection>();
+            section.Set(0, "box");
+            section.Set(1, 0.2);
+            section.Set(2, 0.1);
+            var material = doc.Add<GH_CustomMaterial>();
+            material.Set(0, "wood");
+            var bar = doc.Add<GH_Bar>();
+            bar.Set(0, L(0, 0, 0, 1, 0, 0), L(1, 0, 0, 2, 0, 0));
+            bar.Wire(1, material);
+            bar.Wire(2, section);
+            var other = doc.Add<GH_Bar>();
+            other.Set(0, L(2, 0, 0, 3, 0, 0));
+            other.Set(1, "wood");
+            other.Set(2, "box");
+            var model = ModelOf(doc, bar, other);
+            doc.NewSolution(false);
+            Assert.Contains("materials=1, sections=1", model.First<GHT_Model>(0).ToString());
+
+            model.Set(5, true);
+            doc.NewSolution(false);
+            Assert.Empty(model.Errors());
+            Assert.Contains("materials=1, sections=1", model.First<GHT_Model>(0).ToString());
+            var bars = Inner(model).Elements.InternalList.Cast<Bar>().ToList();
+            Assert.Same(bars[0].CrossSection, bars[2].CrossSection);
+            Assert.Same(bars[0].Material, bars[2].Material);
+        }
     }
 }
