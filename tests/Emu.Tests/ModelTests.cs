@@ -218,5 +218,73 @@ namespace Emu.Tests
             goo.Reset();
             Assert.Equal(0.01, Model.Tolerance);
         }
+
+        [Fact]
+        public void LinesMovedInPlaceGiveWhatARebuildGives()
+        {
+            // A bar, cable, beam, lath and spring, unloaded, clamped at the start (the beam at both ends), lengthened from 1 m to 2 m.
+            var doc = new GH_Document();
+            var elements = new GH_Component[] { doc.Add<GH_Bar>(), doc.Add<GH_Cable>(), doc.Add<GH_Beam>(), doc.Add<GH_Lath>(), doc.Add<GH_Spring>() };
+            elements[4].Set(1, 100.0);
+            var restraint = doc.Add<GH_Restraint>();
+            for (int i = 4; i <= 6; i++) restraint.Set(i, true);
+            var model = ModelOf(doc, elements);
+            model.Wire(4, restraint);
+            var solver = doc.Add<GH_DrStatSolver>();
+            solver.Wire(0, model);
+            solver.Wire(1, doc.Add<GH_DynamicRelaxationProperties>());
+            solver.Set(2, 100);
+            var reactions = doc.Add<GH_ReactionForces>();
+            reactions.Wire(0, solver);
+            void Lines(double x)
+            {
+                for (int y = 0; y < 5; y++) elements[y].Set(0, L(0, y, 0, x, y, 0));
+                restraint.Set(0, Enumerable.Range(0, 5).Select(y => (object)new Point3d(0, y, 0)).Append(new Point3d(x, 2, 0)).ToArray());
+                doc.NewSolution(false);
+            }
+            string State() => string.Join(" | ", Inner(model).Elements.InternalList.Cast<Element1D>().Select(e => $"{e.StartPoint} - {e.EndPoint}"))
+                + $" | {model.First<double>(1):F3} kg | " + string.Join(" ", reactions.Out<Vector3d>(1).Concat(reactions.Out<Vector3d>(2)));
+            Lines(1);
+            var inner = Inner(model);
+            Lines(2);
+            Assert.Same(inner, Inner(model));
+            var inPlace = State();
+
+            model.Set(5, true);
+            doc.NewSolution(false);
+            Assert.NotSame(inner, Inner(model));
+            Assert.Equal(State(), inPlace);
+        }
+
+        [Fact]
+        public void RebuildKeepsTheSectionAndMaterialWiredIntoAnElement()
+        {
+            var doc = new GH_Document();
+            var section = doc.Add<GH_SolidBoxSection>();
+            section.Set(0, "box");
+            section.Set(1, 0.2);
+            section.Set(2, 0.1);
+            var material = doc.Add<GH_CustomMaterial>();
+            material.Set(0, "wood");
+            var bar = doc.Add<GH_Bar>();
+            bar.Set(0, L(0, 0, 0, 1, 0, 0), L(1, 0, 0, 2, 0, 0));
+            bar.Wire(1, material);
+            bar.Wire(2, section);
+            var other = doc.Add<GH_Bar>();
+            other.Set(0, L(2, 0, 0, 3, 0, 0));
+            other.Set(1, "wood");
+            other.Set(2, "box");
+            var model = ModelOf(doc, bar, other);
+            doc.NewSolution(false);
+            Assert.Contains("materials=1, sections=1", model.First<GHT_Model>(0).ToString());
+
+            model.Set(5, true);
+            doc.NewSolution(false);
+            Assert.Empty(model.Errors());
+            Assert.Contains("materials=1, sections=1", model.First<GHT_Model>(0).ToString());
+            var bars = Inner(model).Elements.InternalList.Cast<Bar>().ToList();
+            Assert.Same(bars[0].CrossSection, bars[2].CrossSection);
+            Assert.Same(bars[0].Material, bars[2].Material);
+        }
     }
 }
