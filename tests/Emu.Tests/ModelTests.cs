@@ -222,7 +222,7 @@ namespace Emu.Tests
         [Fact]
         public void LinesMovedInPlaceGiveWhatARebuildGives()
         {
-            // A bar, cable, beam, lath and spring, unloaded, clamped at the start (the beam at both ends), lengthened from 1 m to 2 m.
+            // A bar, cable, beam, lath and spring, unloaded, clamped at the start (the beam at both ends), lengthened from 1 m and turned.
             var doc = new GH_Document();
             var elements = new GH_Component[] { doc.Add<GH_Bar>(), doc.Add<GH_Cable>(), doc.Add<GH_Beam>(), doc.Add<GH_Lath>(), doc.Add<GH_Spring>() };
             elements[4].Set(1, 100.0);
@@ -236,17 +236,17 @@ namespace Emu.Tests
             solver.Set(2, 100);
             var reactions = doc.Add<GH_ReactionForces>();
             reactions.Wire(0, solver);
-            void Lines(double x)
+            void Lines(double x, double z)
             {
-                for (int y = 0; y < 5; y++) elements[y].Set(0, L(0, y, 0, x, y, 0));
-                restraint.Set(0, Enumerable.Range(0, 5).Select(y => (object)new Point3d(0, y, 0)).Append(new Point3d(x, 2, 0)).ToArray());
+                for (int y = 0; y < 5; y++) elements[y].Set(0, L(0, y, 0, x, y, z));
+                restraint.Set(0, Enumerable.Range(0, 5).Select(y => (object)new Point3d(0, y, 0)).Append(new Point3d(x, 2, z)).ToArray());
                 doc.NewSolution(false);
             }
             string State() => string.Join(" | ", Inner(model).Elements.InternalList.Cast<Element1D>().Select(e => $"{e.StartPoint} - {e.EndPoint}"))
                 + $" | {model.First<double>(1):F3} kg | " + string.Join(" ", reactions.Out<Vector3d>(1).Concat(reactions.Out<Vector3d>(2)));
-            Lines(1);
+            Lines(1, 0);
             var inner = Inner(model);
-            Lines(2);
+            Lines(2, 1);
             Assert.Same(inner, Inner(model));
             var inPlace = State();
 

@@ -100,6 +100,8 @@ namespace Emu.Structural.Elements
         this.End.Location.Point = new Emu.Geometry.Structs.EmuPoint(value);
         this._initialLength = Nodes[0].Location.DistanceTo(Nodes[1].Location);
 
+        // The start frame follows the line too, as when the element is built anew.
+        this._cs1 = CreateDefualtCoords(Nodes[0].Location.Point, LineVector);
         this._cs2 = CreateDefualtCoords(Nodes[1].Location.Point, LineVector);
       }
     }
