@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Emu.Grasshopper;
 using Emu.Structural.Relax.Integration;
@@ -99,6 +100,32 @@ namespace Emu.Tests
             var nodes = centerline.Out<Point3d>(0);
             Assert.Equal(new[] { A, C }, new[] { nodes[0], nodes[2] });
             Assert.True(nodes[1].X > B.X);
+        }
+
+        [Fact]
+        public void ReactionsBalanceAGravityLoadOnTheTripod()
+        {
+            // Three pinned feet around a free apex; each bar's weight sits half on its foot.
+            var doc = new GH_Document();
+            var apex = new Point3d(0, 0, 3);
+            var feet = new[] { new Point3d(2, 0, 0), new Point3d(-1, Math.Sqrt(3), 0), new Point3d(-1, -Math.Sqrt(3), 0) };
+            var bars = doc.Add<GH_Bar>();
+            bars.Set(0, feet.Select(f => (object)new Line(f, apex)).ToArray());
+            var restraint = doc.Add<GH_Restraint>();
+            restraint.Set(0, feet.Cast<object>().ToArray());
+            var gravity = doc.Add<GH_GravityLoad>();
+            gravity.Set(0, new Vector3d(0, 0, -9.81));
+            var model = doc.Add<GH_Model>();
+            model.Wire(0, bars);
+            model.Wire(3, gravity);
+            model.Wire(4, restraint);
+            var solver = doc.Add<GH_DrStatSolver>();
+            solver.Wire(0, model);
+            solver.Wire(1, doc.Add<GH_DynamicRelaxationProperties>());
+            solver.Set(2, 2000);
+            var reactions = View<GH_ReactionForces>(doc, solver);
+            doc.NewSolution(false);
+            Assert.Equal(9.81 * model.First<double>(1), reactions.First<double>(3), 3);
         }
 
         [Fact]

@@ -313,13 +313,13 @@ namespace Emu.Structural.Data
 
     public override ICartesian NodeReactionForce(int index)
     {
-      // The reaction is the internal force with its sign flipped.
-      return -1.0 * m_model.NodeDict[index].InternalForce;
+      // The reaction is what the support adds: the internal and external force with its sign flipped.
+      return -1.0 * (m_model.NodeDict[index].InternalForce + m_model.NodeDict[index].ExternalForce);
     }
 
     /// <summary>
     /// X, Y and Z give the components of the reaction force; XX, YY and ZZ the flipped internal
-    /// moment of a node with rotational freedom, else 0.
+    /// and external moment of a node with rotational freedom, else 0.
     /// </summary>
     public override double NodeReactionForce(int index, DofType dof)
     {
@@ -329,7 +329,7 @@ namespace Emu.Structural.Data
       }
 
       var node6Dof = m_model.NodeDict[index] as RelaxNode6Dof;
-      return node6Dof == null ? 0.0 : -node6Dof.RotDof.InternalMoment.GetCoordinate((int)dof - (int)DofType.XX);
+      return node6Dof == null ? 0.0 : -(node6Dof.RotDof.InternalMoment + node6Dof.RotDof.ExternalMoment).GetCoordinate((int)dof - (int)DofType.XX);
     }
 
     /// <summary>
