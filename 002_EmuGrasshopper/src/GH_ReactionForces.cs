@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using Emu.Grasshopper.Properties;
+using Emu.Structural.MatrixStiffness;
 using Emu.Structural.Support;
 using Grasshopper.Kernel;
 using Rhino.Geometry;
@@ -67,10 +68,7 @@ namespace Emu.Grasshopper
                 // support list gives 0.
                 normalForce += forc.Z;
                 forListTransp.Add(new Vector3d(forc.X, forc.Y, forc.Z));
-                var mom = result.MomentInNode(index);
-                // Moments are negated before output while forces are passed through unchanged, so
-                // the two lists use opposite sign conventions.
-                listTransp.Add(new Vector3d(-mom.X, -mom.Y, -mom.Z));
+                listTransp.Add(new Vector3d(result.NodeReactionForce(index, DofType.XX), result.NodeReactionForce(index, DofType.YY), result.NodeReactionForce(index, DofType.ZZ)));
             }
             DA.SetDataList(0, lst);
             DA.SetDataList(1, forListTransp);

@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
 using Emu.Grasshopper;
-using Emu.Structural.MatrixStiffness;
-using Emu.Structural.Support;
 using Grasshopper.Kernel;
 using Rhino.Geometry;
 using Xunit;
@@ -83,9 +81,7 @@ namespace Emu.Tests
             Assert.Equal(P, viewers[0].First<double>(3), 6);
 
             // The root also takes the moment of the tip load about it.
-            var results = solver.First<GHT_AnalysisResults>(0);
-            int root = ((NodalSupport)results.Model.Model.Supports.Single()).IndexInModel;
-            Assert.Equal(-P * 2, results.Result.NodeReactionForce(root, DofType.YY), 6);
+            Assert.Equal(-P * 2, viewers[0].First<Vector3d>(2).Y, 6);
         }
     }
 }
