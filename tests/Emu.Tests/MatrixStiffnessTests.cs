@@ -83,5 +83,54 @@ namespace Emu.Tests
             // The root also takes the moment of the tip load about it.
             Assert.Equal(-P * 2, viewers[0].First<Vector3d>(2).Y, 6);
         }
+
+        /// <summary>Beams clamped at the origin under one Linear Load q on all of them: the move of the last beam's end and the root reaction.</summary>
+        static (Vector3d tip, Vector3d reaction) LineLoaded(Line[] lines, Vector3d q, bool local)
+        {
+            var doc = new GH_Document();
+            var beams = doc.Add<GH_Beam>();
+            beams.Set(0, lines.Cast<object>().ToArray());
+            var supports = doc.Add<GH_Restraint>();
+            supports.Set(0, new Point3d(0, 0, 0));
+            for (int i = 4; i <= 6; i++) supports.Set(i, true);
+            var load = doc.Add<GH_LinearLoad>();
+            load.Set(0, lines.Cast<object>().ToArray());
+            load.Set(1, q);
+            load.Set(3, local);
+            var model = doc.Add<GH_Model>();
+            model.Wire(0, beams);
+            model.Wire(3, load);
+            model.Wire(4, supports);
+            var solver = doc.Add<GH_LinearStaticSolver>();
+            solver.Wire(0, model);
+            var reactions = doc.Add<GH_ReactionForces>();
+            reactions.Wire(0, solver);
+            var nodes = doc.Add<GH_CenterlineViewer>();
+            nodes.Wire(0, solver);
+            doc.NewSolution(false);
+            Point3d end = lines.Last().To;
+            return (nodes.Out<Point3d>(0).OrderBy(p => p.DistanceTo(end)).First() - end, reactions.First<Vector3d>(1));
+        }
+
+        [Fact]
+        public void GlobalLineLoadActsInGlobalAxesOnABeamAlongY()
+        {
+            double q = 2000, L = 3, I = Math.PI * Math.Pow(Radius, 4) / 4;
+            var (tip, reaction) = LineLoaded(new[] { new Line(0, 0, 0, 0, L, 0) }, new Vector3d(-q, 0, 0), false);
+            Assert.Equal(-q * Math.Pow(L, 4) / (8 * E * I), tip.X, 9);
+            Assert.Equal(0, tip.Y, 12);
+            Assert.Equal(q * L, reaction.X, 6);
+            Assert.Equal(0, reaction.Y, 6);
+        }
+
+        [Fact]
+        public void LocalLineLoadTurnsWithEachBeamOfAnLFrame()
+        {
+            // Local z is up on both legs of (0,0,0)-(3,0,0)-(3,3,0). Tip: each leg as a cantilever qa⁴/8EI, the corner
+            // under the second leg's qa as a³/3EI and the first leg's twist under qa·a/2 (G = 7.8E10, J = 2I) times a.
+            double q = 2000, a = 3, EI = E * Math.PI * Math.Pow(Radius, 4) / 4, GJ = 7.8E10 * Math.PI * Math.Pow(Radius, 4) / 2;
+            var (tip, _) = LineLoaded(new[] { new Line(0, 0, 0, a, 0, 0), new Line(a, 0, 0, a, a, 0) }, new Vector3d(0, 0, -q), true);
+            Assert.Equal(-(2 * q * Math.Pow(a, 4) / (8 * EI) + q * Math.Pow(a, 4) / (3 * EI) + q * Math.Pow(a, 4) / (2 * GJ)), tip.Z, 9);
+        }
     }
 }

@@ -189,7 +189,7 @@ namespace Emu.Structural.Factory
         /// <param name="index"></param>
         /// <param name="line"></param>
         /// <param name="distForceInGlobal">The load per length</param>
-        /// <param name="local">If true the nodal loads are applied in local coordinates</param>
+        /// <param name="local">If true the load per length is given in the beam's local axes, else in global axes; the nodal loads are global</param>
         /// <returns></returns>
         public ForceVector[] ComputeLineLoadInducedMoments(int index, EmuLine line, EmuVector distForceInGlobal, bool local)
         {
@@ -201,7 +201,10 @@ namespace Emu.Structural.Factory
             // the method returns null without adding any load.
             if (beam != null)
             {
-                EmuVector newForcePerLength = distForceInGlobal;
+                // A load in global axes is first turned to the beam's axes, the rows of its transformation.
+                IFeMatrix G = BernoulliBeamStiffnessMatrixBuilder.CalculateTransformationMatrixG(beam);
+                IFeMatrix q = G.SubMatrix(0, 3, 0, 3).Multiply(MatrixFactory.CreateDefaultMatrix(new double[,] { { distForceInGlobal.X }, { distForceInGlobal.Y }, { distForceInGlobal.Z } }));
+                EmuVector newForcePerLength = local ? distForceInGlobal : new EmuVector(q[0, 0], q[1, 0], q[2, 0]);
                 double L = line.Length;
 
                 double qx = newForcePerLength.X;
@@ -213,46 +216,7 @@ namespace Emu.Structural.Factory
                 IFeMatrix innerLocalNodalResForces = this.ComputeDofLoadsFromDistributedLoadInLocalCoord(L, qx, qy, qz, qw);
                 // The local nodal vector is brought to global axes by multiplying it with the
                 // transpose of the beam's transformation matrix.
-                IFeMatrix innerGlobalNodalResForces = BernoulliBeamStiffnessMatrixBuilder.
-                                                        CalculateTransformationMatrixG(beam).
-                                                        Transpose().
-                                                        Multiply(innerLocalNodalResForces);
-
-
-                IFeMatrix transposedMatrix = null;
-
-                //Apply nodalVector in local coordinates. Transpose first to take the values correctly
-                if (local)
-                {
-                    transposedMatrix = innerLocalNodalResForces;
-                    // In local mode, each moment is negated and the first two moment entries of
-                    // each node change places before the vector is used.
-                    var newMatrix12x1 = Emu.Mathematics.MatrixFactory.CreateDefaultMatrix(new double[,]
-                    {
-                             {
-                                    transposedMatrix[0, 0],   //Fx1
-                                    transposedMatrix[1, 0],   //Fy1
-                                    transposedMatrix[2, 0],   //Fz1
-                                    -transposedMatrix[4, 0],  //Mx1
-                                    -transposedMatrix[3, 0],  //My1
-                                    -transposedMatrix[5, 0],  //Mz1
-                                    transposedMatrix[6, 0],   //Fx2
-                                    transposedMatrix[7, 0],   //Fy2
-                                    transposedMatrix[8, 0],   //Fz2
-                                    -transposedMatrix[10, 0],  //Mx2
-                                    -transposedMatrix[9, 0],  //My2
-                                    -transposedMatrix[11, 0]   //Mz2
-                             }
-                    });
-
-                    // The row matrix built above is transposed back into a 12 x 1 column so the
-                    // indexing below reads [i, 0].
-                    transposedMatrix = newMatrix12x1.Transpose();
-                }
-                else
-                {
-                    transposedMatrix = innerGlobalNodalResForces;
-                }
+                IFeMatrix transposedMatrix = G.Transpose().Multiply(innerLocalNodalResForces);
 
                 EmuVector resForceFrom = new EmuVector(transposedMatrix[0, 0], transposedMatrix[1, 0], transposedMatrix[2, 0]);
                 EmuVector resMomFrom = new EmuVector(transposedMatrix[3, 0], transposedMatrix[4, 0], transposedMatrix[5, 0]);
@@ -272,8 +236,6 @@ namespace Emu.Structural.Factory
                 // Both end loads are created with index 0, whatever index was passed in.
                 ForceVector from = new ForceVector(0, line.From, resMomFromGlobal, resForceFromGlobal);
                 ForceVector to = new ForceVector(0, line.To, resMomToGlobal, resForceToGlobal);
-                from.Local = local;
-                to.Local = local;
 
 
 

@@ -1,4 +1,3 @@
-using Emu.Geometry.Structs;
 using Emu.Mathematics;
 using Emu.Structural.Data;
 using Emu.Structural.Elements;
@@ -40,9 +39,8 @@ namespace Emu.Structural.MatrixStiffness
             IFeMatrix f = MatrixFactory.CreateDefaultMatrix(count, 1);
             foreach (ForceVector force in _model.Forces)
             {
-                ForceVector load = force.Local ? ToGlobal(force) : force;
                 foreach (FeDof dof in matrixModel.GetNode(force.IndexInModel).DegreesOfFreedom)
-                    f[dof.Index, 0] += load.GetVectorComponent(dof.DofType);
+                    f[dof.Index, 0] += force.GetVectorComponent(dof.DofType);
             }
 
             HashSet<int> fixedDofs = new HashSet<int>();
@@ -71,23 +69,6 @@ namespace Emu.Structural.MatrixStiffness
                 Q[free[i], 0] = 0;
 
             return new MatrixStiffnessResults(matrixModel, a, Q);
-        }
-
-        /// <summary>
-        /// A local force is an end load of a line load in the axes of its beam, which ForceFactory
-        /// stores with the moment (-m[1], -m[0], -m[2]) of the local end moment m. This undoes that
-        /// order and turns force and moment to global axes with the transposed rotation of the first
-        /// beam at the force's node that carries a line load.
-        /// </summary>
-        private ForceVector ToGlobal(ForceVector force)
-        {
-            Beam beam = _model.Elements.OfType<Beam>().First(b => (b.Start.Index == force.IndexInModel || b.End.Index == force.IndexInModel)
-                && _model.Forces.GetElementLineLoad(b.Index).Any(q => q != 0));
-            IFeMatrix local = MatrixFactory.CreateDefaultMatrix(new double[,] {
-                { force.Force.X, force.Force.Y, force.Force.Z, -force.Moment.Y, -force.Moment.X, -force.Moment.Z } }).Transpose();
-            IFeMatrix global = BernoulliBeamStiffnessMatrixBuilder.CalculateTransformationMatrixG(beam).SubMatrix(0, 6, 0, 6).Transpose().Multiply(local);
-            return new ForceVector(force.Index, force.Location, new EmuVector(global[0, 0], global[1, 0], global[2, 0]),
-                new EmuVector(global[3, 0], global[4, 0], global[5, 0]));
         }
     }
 }
