@@ -70,7 +70,7 @@ namespace Emu.Grasshopper
 
             for (var index = 0; index < _tempLines.Count; index++)
             { 
-                // Reused cables only get the new material and section; their end points are not
+                // Reused cables only get the new material, section and group; their end points are not
                 // updated, so moved lines with the same count keep their old geometry.
                 if (index < _innerCables.Count)
                 {
@@ -86,6 +86,7 @@ namespace Emu.Grasshopper
                     // instances are kept so they can be removed on the next rebuild.
                     _innerCables.Add(model.Model.ElementFactory.CreateCable(start.ToEmuNode(), end.ToEmuNode(), emuMat, emuXSection));
                 }
+                _innerCables[index].Group = Group;
             }
         }
 

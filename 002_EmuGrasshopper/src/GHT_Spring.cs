@@ -94,6 +94,7 @@ namespace Emu.Grasshopper
 
                     this._innerSprings.Add(innerSpring);
                 }
+                this._innerSprings[i].Group = this.Group;
             }
         }
 

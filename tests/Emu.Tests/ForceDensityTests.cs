@@ -10,14 +10,14 @@ namespace Emu.Tests
     {
         static readonly Point3d[] Corners = { new Point3d(-1, -1, 0), new Point3d(1, -1, 0), new Point3d(1, 1, 0), new Point3d(-1, 1, 0) };
 
-        /// <summary>Bars from each corner to one free node at (0.3, -0.2, 0.5); the corners are restrained. Returns the model component.</summary>
-        static GH_Model Net(GH_Document doc, int[] groups, Vector3d? load)
+        /// <summary>Bars (or other elements) from each corner to one free node at (0.3, -0.2, 0.5); the corners are restrained. Returns the model component.</summary>
+        static GH_Model Net<TElement>(GH_Document doc, int[] groups, params Vector3d[] loads) where TElement : GH_Component, new()
         {
             var centre = new Point3d(0.3, -0.2, 0.5);
             var model = doc.Add<GH_Model>();
             foreach (int group in groups.Distinct())
             {
-                var bar = doc.Add<GH_Bar>();
+                var bar = doc.Add<TElement>();
                 bar.Set(0, Enumerable.Range(0, 4).Where(i => groups[i] == group).Select(i => (object)new Line(Corners[i], centre)).ToArray());
                 bar.Set(3, group);
                 model.Wire(0, bar);
@@ -25,11 +25,11 @@ namespace Emu.Tests
             var restraint = doc.Add<GH_Restraint>();
             restraint.Set(0, Corners.Cast<object>().ToArray());
             model.Wire(4, restraint);
-            if (load != null)
+            foreach (var load in loads)
             {
                 var pointLoad = doc.Add<GH_PointLoad>();
                 pointLoad.Set(0, centre);
-                pointLoad.Set(1, load.Value);
+                pointLoad.Set(1, load);
                 model.Wire(3, pointLoad);
             }
             return model;
@@ -50,7 +50,7 @@ namespace Emu.Tests
         public void FreeNodeLandsOnCentroidAndLoadMovesItByForceOverDensitySum()
         {
             var doc = new GH_Document();
-            var model = Net(doc, new[] { 0, 0, 0, 0 }, new Vector3d(0, 0, -4));
+            var model = Net<GH_Bar>(doc, new[] { 0, 0, 0, 0 }, new Vector3d(0, 0, -4));
             var solver = Solver(doc, model, new[] { 0 }, new[] { 2.0 });
             var lines = doc.Add<GH_CenterlineViewer>();
             lines.Wire(0, solver);
@@ -73,10 +73,29 @@ namespace Emu.Tests
         }
 
         [Fact]
-        public void GroupDensitiesReachTheirBars()
+        public void LoadsOnOneNodeAddUp()
         {
             var doc = new GH_Document();
-            var model = Net(doc, new[] { 1, 1, 2, 2 }, null);
+            var model = Net<GH_Bar>(doc, new[] { 0, 0, 0, 0 }, new Vector3d(0, 0, -4), new Vector3d(8, 0, 0));
+            var solver = Solver(doc, model, new[] { 0 }, new[] { 2.0 });
+            var lines = doc.Add<GH_CenterlineViewer>();
+            lines.Wire(0, solver);
+            doc.NewSolution(false);
+
+            // Centroid (0, 0, 0), moved by (8, 0, -4) / 8.
+            Assert.Single(lines.Out<Point3d>(0), p => p.DistanceTo(new Point3d(1, 0, -0.5)) < 1e-9);
+        }
+
+        [Fact]
+        public void GroupDensitiesReachTheirBars() => GroupDensitiesReach<GH_Bar>();
+
+        [Fact]
+        public void GroupDensitiesReachTheirCables() => GroupDensitiesReach<GH_Cable>();
+
+        static void GroupDensitiesReach<TElement>() where TElement : GH_Component, new()
+        {
+            var doc = new GH_Document();
+            var model = Net<TElement>(doc, new[] { 1, 1, 2, 2 });
             var solver = Solver(doc, model, new[] { 1, 2 }, new[] { 1.0, 3.0 });
             var lines = doc.Add<GH_CenterlineViewer>();
             lines.Wire(0, solver);
@@ -90,7 +109,7 @@ namespace Emu.Tests
         public void SolverRejectsPropertiesOfAnotherKind()
         {
             var doc = new GH_Document();
-            var model = Net(doc, new[] { 0, 0, 0, 0 }, null);
+            var model = Net<GH_Bar>(doc, new[] { 0, 0, 0, 0 });
             var solver = doc.Add<GH_ForceDensitySolver>();
             solver.Wire(0, model);
             solver.Set(1, "not properties");

@@ -106,14 +106,13 @@ namespace Emu.Structural.ForceDensity
 
     EmuVector GetNodeForce(ForceDensityModel _model, IFdNode a)
     {
-      int index = a.Index;
-      ForceVector fv = (_model.Forces as ForceRepository).GetForce(index);
-      if (fv != null)
+      EmuVector force = new EmuVector(0.0, 0.0, 0.0);
+      foreach (ForceVector fv in _model.Forces.Where(f => f.IndexInModel == a.Index))
       {
-        return fv.Force;
+        force += fv.Force;
       }
 
-      return new EmuVector(0.0, 0.0, 0.0);
+      return force;
     }
 
     /// <summary>
