@@ -86,6 +86,7 @@ namespace Emu.Grasshopper
                     // instances are kept so they can be removed on the next rebuild.
                     _innerCables.Add(model.Model.ElementFactory.CreateCable(start.ToEmuNode(), end.ToEmuNode(), emuMat, emuXSection));
                 }
+                _innerCables[index].Group = Group;
             }
         }
 
