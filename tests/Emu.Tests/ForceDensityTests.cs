@@ -87,6 +87,22 @@ namespace Emu.Tests
         }
 
         [Fact]
+        public void ReactionsBalanceALoadOnASupport()
+        {
+            var doc = new GH_Document();
+            var model = Net<GH_Bar>(doc, new[] { 0, 0, 0, 0 }, new Vector3d(0, 0, -4));
+            var load = doc.Add<GH_PointLoad>();
+            load.Set(0, Corners[0]);
+            load.Set(1, new Vector3d(0, 0, -6));
+            model.Wire(3, load);
+            var reactions = doc.Add<GH_ReactionForces>();
+            reactions.Wire(0, Solver(doc, model, new[] { 0 }, new[] { 2.0 }));
+            doc.NewSolution(false);
+
+            Assert.Equal(10, reactions.First<double>(3), 9);
+        }
+
+        [Fact]
         public void GroupDensitiesReachTheirBars() => GroupDensitiesReach<GH_Bar>();
 
         [Fact]

@@ -162,8 +162,9 @@ namespace Emu.Structural.Data
         }
 
         /// <summary>
-        /// At a supported node the reaction balances the forces of the bars meeting there,
-        /// -sum q (x_other - x_node) at the solved positions; free nodes get a zero vector.
+        /// At a supported node the reaction balances the forces of the bars meeting there and the
+        /// loads on it, -sum q (x_other - x_node) - sum f at the solved positions; free nodes get a
+        /// zero vector.
         /// </summary>
         public override ICartesian NodeReactionForce(int index)
         {
@@ -184,6 +185,10 @@ namespace Emu.Structural.Data
                 {
                     reaction -= bar.ForceDensity * ((EmuPoint)DisplacedNode(bar.Start.Index) - node);
                 }
+            }
+            foreach (ForceVector load in _model.Forces.Where(f => f.IndexInModel == index))
+            {
+                reaction -= load.Force;
             }
 
             return reaction;
