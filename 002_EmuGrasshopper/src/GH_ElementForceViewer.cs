@@ -30,7 +30,7 @@ namespace Emu.Grasshopper
         protected override void RegisterInputParams(GH_InputParamManager pManager)
         {
             pManager.AddGenericParameter("Finite element Model", "Model", "The finite element model to operate on", GH_ParamAccess.item);
-            // The element index input is never read; every element in the model is processed.
+            // With no element index given, every element in the model is processed.
             pManager.AddIntegerParameter("Element index","Elem", "Element index", GH_ParamAccess.item);
             pManager.AddIntegerParameter("Stations","Stat", "Number of stations per element.",GH_ParamAccess.item, 2);
             pManager[1].Optional = true;
@@ -64,12 +64,15 @@ namespace Emu.Grasshopper
             // Fewer than two stations cannot describe an element from end to end, so the value is
             // clamped: 0 or 1 becomes 2.
             stations = Math.Max(2, stations);
+            var index = -1;
+            var oneElement = DA.GetData(1, ref index);
             var forceTree = new DataTree<Vector3d>();
             var momTree = new DataTree<Vector3d>();
             var normalForceTree = new DataTree<double>();
             var csTree = new DataTree<Plane>();
             for (int i = 0; i < model.Model.ElementCount; i++)
             {
+                if (oneElement && i != index) continue;
                 var path = new GH_Path(i);
                 // Forces are recomputed for the requested station count before reading them, so
                 // the arrays below match that count.

@@ -2,6 +2,7 @@ using System.Linq;
 using Emu.Grasshopper;
 using Emu.Structural.Relax.Integration;
 using Grasshopper.Kernel;
+using Grasshopper.Kernel.Data;
 using Rhino.Geometry;
 using Xunit;
 
@@ -37,10 +38,10 @@ namespace Emu.Tests
         }
 
         /// <summary>Cantilever beam of 2 m, clamped at the origin, 1000 N down at its tip, and a spring hanging on the tip.</summary>
-        static GH_DrStatSolver Cantilever(GH_Document doc)
+        static GH_DrStatSolver Cantilever(GH_Document doc, bool tipToRoot = false)
         {
             var beam = doc.Add<GH_Beam>();
-            beam.Set(0, new Line(A, C));
+            beam.Set(0, tipToRoot ? new Line(C, A) : new Line(A, C));
             beam.Set(3, 5);
             var spring = doc.Add<GH_Spring>();
             spring.Set(0, new Line(C, new Point3d(3, 0, 0)));
@@ -160,6 +161,12 @@ namespace Emu.Tests
             Assert.Equal(2000, moments[0].X, 20.0);
             Assert.Equal(1000, moments[1].X, 20.0);
             Assert.Equal(4, viewer.Out<Plane>(3).Count);
+
+            // an element index keeps that element only, in its own branch
+            viewer.Set(1, 1);
+            doc.NewSolution(false);
+            Assert.Equal(3, viewer.Out<Vector3d>(1).Count);
+            Assert.Equal(new[] { new GH_Path(1) }, viewer.Params.Output[1].VolatileData.Paths);
         }
 
         [Fact]
@@ -185,6 +192,19 @@ namespace Emu.Tests
             viewer.Set(2, 4);
             doc.NewSolution(false);
             Assert.All(viewer.Out<double>(1), v => Assert.Equal(-1000, v, 20.0));
+        }
+
+        [Fact]
+        public void DiagramScalesToTheLargestValueOfAllStations()
+        {
+            var doc = new GH_Document();
+            var viewer = View<GH_DiagramViewer>(doc, Cantilever(doc, tipToRoot: true));
+            viewer.Set(2, 3);
+            viewer.Set(4, 3);
+            doc.NewSolution(false);
+            var curves = viewer.Out<Curve>(0);
+            Assert.Equal(2000, viewer.Out<double>(1)[2], 20.0);
+            Assert.Equal(1.0, curves[1].PointAtEnd.DistanceTo(curves[0].PointAtEnd), 3);
         }
 
         [Fact]

@@ -66,8 +66,7 @@ namespace Emu.Structural.Data
 
         /// <summary>
         /// A valid user domain overrides the computed maximum. Otherwise _max is never reset, so
-        /// repeated calls keep the largest value seen so far, and only the first two values of each
-        /// element are considered.
+        /// repeated calls keep the largest value seen so far, over all values of each element.
         /// </summary>
         public void ComputeExtremes(Enums.ElementResultType type, List<int> indices)
         {
@@ -80,7 +79,7 @@ namespace Emu.Structural.Data
             foreach (int element in indices)
             {
                 double[] values = _resultOptions[type](element);
-                double max = Math.Max(Math.Abs(values[0]), Math.Abs(values[1]));
+                double max = values.Max(v => Math.Abs(v));
                 if (max > _max)
                     _max = max;
             }
