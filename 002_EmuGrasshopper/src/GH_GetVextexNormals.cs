@@ -55,7 +55,8 @@ namespace Emu.Grasshopper
             
             var mesh = RhinoUtils.CreateEmuMeshFromRhinoMesh(iRhinoMesh);
 
-            // update mesh normals
+            // update mesh normals; UnifyNormals walks the face neighbours found here
+            mesh.FindAdjacentEmuFaces();
             mesh.UnifyNormals();
             // Normals are unified first so that face orientations agree before vertex normals are
             // derived from them.

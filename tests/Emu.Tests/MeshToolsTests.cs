@@ -32,6 +32,42 @@ namespace Emu.Tests
         }
 
         [Fact]
+        public void VertexAreasOfTriangleMeshSumToMeshArea()
+        {
+            // A pyramid over the square (±1, ±1, 0) with its apex at (0, 0, 1): four triangles of area √2.
+            var mesh = new Mesh();
+            foreach (var p in new[] { new Point3d(1, 1, 0), new Point3d(-1, 1, 0), new Point3d(-1, -1, 0), new Point3d(1, -1, 0), new Point3d(0, 0, 1) })
+                mesh.Vertices.Add(p);
+            for (int i = 0; i < 4; i++) mesh.Faces.AddFace(i, (i + 1) % 4, 4);
+            var doc = new GH_Document();
+            var normals = doc.Add<GH_GetVextexNormals>();
+            normals.Set(0, mesh);
+            doc.NewSolution(false);
+            Assert.Equal(4 * Math.Sqrt(2), normals.Out<double>(2).Sum(), 9);
+        }
+
+        [Fact]
+        public void ReversedFaceIsUnifiedAndTrapezoidAreasComeFromTheDiagonals()
+        {
+            // A roof of two trapezoids: eaves 4 long at y = ±1, ridge 2 long at z = 0.5; each 3 √5 / 2 in area.
+            var points = new[] { new Point3d(-2, -1, 0), new Point3d(2, -1, 0), new Point3d(1, 0, 0.5), new Point3d(-1, 0, 0.5), new Point3d(2, 1, 0), new Point3d(-2, 1, 0) };
+            var doc = new GH_Document();
+            var roofs = new[] { new[] { 3, 2, 4, 5 }, new[] { 5, 4, 2, 3 } }.Select(second =>
+            {
+                var mesh = new Mesh();
+                foreach (var p in points) mesh.Vertices.Add(p);
+                mesh.Faces.AddFace(0, 1, 2, 3);
+                mesh.Faces.AddFace(second[0], second[1], second[2], second[3]);
+                var normals = doc.Add<GH_GetVextexNormals>();
+                normals.Set(0, mesh);
+                return normals;
+            }).ToList();
+            doc.NewSolution(false);
+            Assert.Equal(roofs[0].Out<Vector3d>(0), roofs[1].Out<Vector3d>(0));
+            Assert.Equal(3 * Math.Sqrt(5), roofs[1].Out<double>(2).Sum(), 9);
+        }
+
+        [Fact]
         public void DanzerLevelZeroGivesTheTileAndLevelOneItsChildren()
         {
             var doc = new GH_Document();
@@ -41,6 +77,7 @@ namespace Emu.Tests
             danzer.Set(2, 0);
             doc.NewSolution(false);
             var tile = Assert.Single(danzer.Out<Mesh>(0));
+            Assert.Equal(new[] { 0 }, danzer.Out<int>(1));
             Assert.Equal(4, tile.Vertices.Count);
             Assert.Equal(4, tile.Faces.Count);
             Assert.Contains(Enumerable.Range(0, 4), i => new Point3d(tile.Vertices[i].X, tile.Vertices[i].Y, tile.Vertices[i].Z).DistanceTo(new Point3d(2.7527638, 1.3763819, 0)) < 1e-5);

@@ -135,7 +135,8 @@ namespace Emu.Tests
             mesh.Vertices.Add(new Point3d(1, 0, 0));
             mesh.Vertices.Add(new Point3d(1, 1, 0));
             mesh.Vertices.Add(new Point3d(0, 1, 0));
-            mesh.Faces.AddFace(0, 1, 2, 3);
+            mesh.Faces.AddFace(0, 1, 2);
+            mesh.Faces.AddFace(0, 2, 3);
             var area = doc.Add<GH_AreaLoad>();
             area.Set(0, mesh);
             var gravity = doc.Add<GH_GravityLoad>();

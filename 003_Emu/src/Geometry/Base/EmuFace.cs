@@ -136,9 +136,11 @@ namespace Emu.Geometry.Base
     public void CalcCentriodAndArea()
     {
       _area = 0;
-      // Only the first three corners are used, and the vertex areas are added to, not reset, so
-      // repeated calls accumulate.
-      _area = GeometryUtilities.MyCrossProductAbs(_corners[1].Point, _corners[0].Point, _corners[2].Point);
+      // A triangle's area is half the cross product of two sides, a quad's half that of its
+      // diagonals. The vertex areas are added to, not reset, so repeated calls accumulate.
+      _area = _type == 3
+        ? GeometryUtilities.MyCrossProductAbs(_corners[1].Point, _corners[0].Point, _corners[2].Point) / 2
+        : Structs.EmuVector.CrossProduct(_corners[2].Point - _corners[0].Point, _corners[3].Point - _corners[1].Point).Length / 2;
 
       for (int k = 0; k < _corners.Count; k++)
       {

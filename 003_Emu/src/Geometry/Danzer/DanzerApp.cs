@@ -64,9 +64,7 @@ namespace Emu.Geometry.Danzer
                 tetraMesh = new List<EmuMesh>();
                 tetraType = new List<double>();
                 tetraMesh.Add(tetra.TetraMesh);
-                // Root types are shifted down by one from the tile index, so an input of 0 records
-                // -1.
-                tetraType.Add(initialTile - 1);
+                tetraType.Add(tetra.Type);
             }
             tiles = tetraMesh;
             types = tetraType;
