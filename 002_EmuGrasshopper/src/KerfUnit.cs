@@ -51,15 +51,17 @@ namespace Emu.Grasshopper
         /// <summary>
         /// One kerf face per edge of the centre face, paired with the edges at the same place in the
         /// positive and negative faces (the three meshes share their topology). A kerf face takes the
-        /// index of its centre edge, which the kerf face of the neighbouring unit shares.
+        /// index of its centre edge, which the kerf face of the neighbouring unit shares. Its mid line
+        /// runs across it from the middle of its positive edge to the middle of its negative edge.
         /// </summary>
         public void AssociateFaceEdges()
         {
             KerfFaces = new List<KerfFace>();
             for (int i = 0; i < CentreFace.GetEdges().Count; i++)
             {
-                var centreEdge = CentreFace.GetEdges()[i];
-                KerfFaces.Add(new KerfFace { CenterEdge = centreEdge, PositiveEdge = PositiveFace.GetEdges()[i], NegativeEdge = NegativeFace.GetEdges()[i], Index = centreEdge.Index });
+                EmuEdge centreEdge = CentreFace.GetEdges()[i], positive = PositiveFace.GetEdges()[i], negative = NegativeFace.GetEdges()[i];
+                var midLine = new Line(RhinoUtils.CreateRhinoPointFromEmuPoint(positive.MidPoint), RhinoUtils.CreateRhinoPointFromEmuPoint(negative.MidPoint)).ToNurbsCurve();
+                KerfFaces.Add(new KerfFace { CenterEdge = centreEdge, PositiveEdge = positive, NegativeEdge = negative, Index = centreEdge.Index, PerpendicularMidLine = midLine });
             }
         }
 

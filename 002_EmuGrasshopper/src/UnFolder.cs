@@ -207,6 +207,8 @@ namespace Emu.Grasshopper
             MapUnrolledSurfacesWithKerfFaces(kerfUnit);
 
             UnfoldPointWithSurface(kerfUnit);
+
+            UnfoldCrvsWithSurface(kerfUnit);
         }
 
         /// <summary>

@@ -15,6 +15,8 @@ namespace Emu.Tests
         private static IEnumerable<Point3d> Points(IGH_Structure tree, GH_Path path) =>
             tree.get_Branch(path).Cast<IGH_Goo>().Select(goo => (Point3d)goo.ScriptVariable());
 
+        private static Curve CurveIn(IGH_Structure tree, GH_Path path) => (Curve)tree.get_Branch(path).Cast<IGH_Goo>().Single()?.ScriptVariable();
+
         private static double Distance(Brep brep, Point3d point) => Enumerable.Range(0, brep.Faces.Count).Min(i =>
         {
             brep.Faces[i].ClosestPoint(point, out double u, out double v);
@@ -64,6 +66,18 @@ namespace Emu.Tests
                 var face = NurbsSurface.CreateFromCorners(lines[0].PointAtStart, lines[1].PointAtStart, lines[1].PointAtEnd, lines[0].PointAtEnd).ToBrep();
                 Assert.All(Points(holes, path), p => Assert.True(Distance(face, p) < 1e-9));
                 Assert.All(Points(unrolledHoles, path), p => Assert.True(Math.Abs(p.Z) < 1e-9 && Distance(unrolled[path[0]], p) < 1e-9));
+            }
+
+            // the mid line of each inner, seamless face lies on its loft; unrolled, it lies flat on the unrolled strip
+            var midLines = component.Params.Output[19].VolatileData;
+            var unrolledMidLines = component.Params.Output[20].VolatileData;
+            Assert.Equal(8 * 2, midLines.PathCount);
+            foreach (var path in midLines.Paths)
+            {
+                Curve line = CurveIn(midLines, path), flat = CurveIn(unrolledMidLines, path);
+                Assert.All(new[] { 0, 0.5, 1 }.Select(line.PointAtNormalizedLength), p => Assert.True(Distance(lofts[path[0]], p) < 1e-9));
+                Assert.All(new[] { 0, 0.5, 1 }.Select(flat.PointAtNormalizedLength), p => Assert.True(Math.Abs(p.Z) < 1e-9 && Distance(unrolled[path[0]], p) < 1e-9));
+                Assert.Equal(line.GetLength(), flat.GetLength(), 9);
             }
         }
     }
