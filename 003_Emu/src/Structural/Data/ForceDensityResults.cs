@@ -186,12 +186,8 @@ namespace Emu.Structural.Data
                     reaction -= bar.ForceDensity * ((EmuPoint)DisplacedNode(bar.Start.Index) - node);
                 }
             }
-            foreach (ForceVector load in _model.Forces.Where(f => f.IndexInModel == index))
-            {
-                reaction -= load.Force;
-            }
 
-            return reaction;
+            return reaction - ForceDensitySolver.GetNodeForce(_model, index);
         }
 
         /// <summary>

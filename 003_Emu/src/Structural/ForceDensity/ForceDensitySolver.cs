@@ -104,10 +104,13 @@ namespace Emu.Structural.ForceDensity
       return iFeMatrix;
     }
 
-    EmuVector GetNodeForce(ForceDensityModel _model, IFdNode a)
+    /// <summary>
+    /// The sum of the loads at the node with this index; the results take it into the reactions.
+    /// </summary>
+    internal static EmuVector GetNodeForce(ForceDensityModel _model, int index)
     {
       EmuVector force = new EmuVector(0.0, 0.0, 0.0);
-      foreach (ForceVector fv in _model.Forces.Where(f => f.IndexInModel == a.Index))
+      foreach (ForceVector fv in _model.Forces.Where(f => f.IndexInModel == index))
       {
         force += fv.Force;
       }
@@ -128,7 +131,7 @@ namespace Emu.Structural.ForceDensity
         int columnInCMatrix = node.ColumnInCMatrix;
         if (!b.Contains(columnInCMatrix))
         {
-          EmuVector emuVector = GetNodeForce(a, node);
+          EmuVector emuVector = GetNodeForce(a, node.Index);
           iFeMatrix[0, num] = emuVector.X;
           iFeMatrix[1, num] = emuVector.Y;
           iFeMatrix[2, num] = emuVector.Z;
