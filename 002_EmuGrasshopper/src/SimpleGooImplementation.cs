@@ -5,8 +5,8 @@ using GH_IO.Serialization;
 namespace Emu.Grasshopper
 {
 	/// <summary>
-	/// Minimal goo implementation. It always reports itself as valid, refuses every cast to another
-	/// type, and reads and writes nothing when serialized.
+	/// Minimal goo implementation. It always reports itself as valid, refuses every cast from or to
+	/// another type, and reads and writes nothing when serialized.
 	/// </summary>
 	public class SimpleGooImplementation : IGH_Goo, GH_ISerializable
 	{
@@ -21,7 +21,8 @@ namespace Emu.Grasshopper
 
 		bool IGH_Goo.CastFrom(object source)
 		{
-			return source.GetType().Equals(source.GetType());
+			// Nothing is copied from the source, so no cast can succeed.
+			return false;
 		}
 
 		bool IGH_Goo.CastTo<T>(out T target)
