@@ -16,8 +16,8 @@ namespace Emu.Grasshopper
           : base("Bar", "Bar", "Create a 6 DOF bar/truss element. No bending will occur in the elment, only axial force. In other words, the end nodes are only capable of transferring force, no moments.",
                 Properties.Resources.PluginName, Properties.Resources.CategoryElement)
         {
-            // One GHT_Bar is reused across solves so the bars it created earlier in the model can
-            // be updated in place rather than recreated.
+            // One GHT_Bar per iteration is reused across solves so the bars it created earlier in
+            // the model can be updated in place rather than recreated.
             _bar = new GHT_Bar();
         }
 
@@ -47,7 +47,7 @@ namespace Emu.Grasshopper
         protected override void SolveInstance(IGH_DataAccess DA)
         {
             if (!EmuAssemblyInfo.LicenseOk) { EmuAssemblyInfo.LeaveComponent(this); return; }
-
+            _bar = IterationGoo(DA, _bar);
 
             var lines = new List<Line>();
             object objMat = null;

@@ -63,6 +63,7 @@ namespace Emu.Grasshopper
         protected override void SolveInstance(IGH_DataAccess DA)
         {
             if (!EmuAssemblyInfo.LicenseOk) { EmuAssemblyInfo.LeaveComponent(this); return; }
+            _beam = IterationGoo(DA, _beam);
 
             var lines = new List<Rhino.Geometry.Line>();
             // When Group is unwired, its registered default of 0 overwrites this -1.

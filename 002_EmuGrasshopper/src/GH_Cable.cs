@@ -15,7 +15,7 @@ namespace Emu.Grasshopper
     public class GH_Cable : GH_EmuComponent
     {
         /// <summary>
-        /// One GHT_Cable instance is created per component and reused across solutions, so each
+        /// One GHT_Cable instance per iteration is kept and reused across solutions, so each
         /// solve overwrites its material, section, group and lines rather than building a new
         /// wrapper.
         /// </summary>
@@ -76,6 +76,7 @@ namespace Emu.Grasshopper
                 EmuAssemblyInfo.LeaveComponent(this);
                 return;
             }
+            _cable = IterationGoo(DA, _cable);
 
             List<Line> lines = new List<Line>();
             object objMat = null;

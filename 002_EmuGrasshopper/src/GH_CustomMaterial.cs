@@ -13,8 +13,8 @@ namespace Emu.Grasshopper
     public class GH_CustomMaterial : GH_EmuComponent
     {
         /// <summary>
-        /// One instance for the component's lifetime, so every solve changes and outputs the same
-        /// object.
+        /// One instance per iteration for the component's lifetime, so every solve changes and
+        /// outputs the same objects.
         /// </summary>
         private GHT_IsotropicMaterial _material = new GHT_IsotropicMaterial();
 
@@ -61,6 +61,7 @@ namespace Emu.Grasshopper
                 EmuAssemblyInfo.LeaveComponent(this);
                 return;
             }
+            this._material = IterationGoo(DA, this._material);
             // Input parameters.
             string index = string.Empty;
             double density = -1;

@@ -11,7 +11,7 @@ namespace Emu.Grasshopper
 	public class GH_DynamicRelaxationProperties : GH_EmuComponent
 	{
 		/// <summary>
-		/// A single properties instance is reused on every solve and output again each time.
+		/// A single properties instance per iteration is reused on every solve and output again each time.
 		/// </summary>
 		GHT_IntegrationProperties _prop;
 
@@ -56,6 +56,7 @@ namespace Emu.Grasshopper
 				EmuAssemblyInfo.LeaveComponent(this);
 				return;
 			}
+			_prop = IterationGoo(DA, _prop);
 				
 			double mass = -1;
 			double dt = -1;

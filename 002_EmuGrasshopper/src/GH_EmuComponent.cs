@@ -1,5 +1,6 @@
 using Grasshopper.Kernel;
 using System;
+using System.Collections.Generic;
 using System.IO;
 using Emu.Structural.Elements;
 using Emu.Structural;
@@ -29,6 +30,7 @@ namespace Emu.Grasshopper
         protected static bool _isInvalid;
         private static bool _firstToBeAdded = true;
         private DateTime startTime;
+        private readonly List<object> _iterationGoos = new List<object>();
 
         /// <inheritdoc />
         public GH_EmuComponent(string name, string nickname, string description, string category, string subCategory)
@@ -126,6 +128,18 @@ namespace Emu.Grasshopper
             string version = EmuPlugin.Version.ToString();
             string id = EmuPlugin.CurrentMetadataFile.Guid;
             DataLog.SubmitWithTime(_name, errors > 0 ? ReturnStatus.Failure : ReturnStatus.Success, runTime, version, id, _numberOfHits, _elementsModified);
+        }
+
+        /// <summary>
+        /// The object that this iteration of a solution (one per branch or item) fills and outputs: the given one for
+        /// the first iteration, a new one for each further iteration. Each is kept across solves, so what it made in
+        /// the model is updated in place, and no two iterations of one solution output the same object.
+        /// </summary>
+        protected T IterationGoo<T>(IGH_DataAccess DA, T first) where T : new()
+        {
+            if (_iterationGoos.Count == 0) _iterationGoos.Add(first);
+            if (DA.Iteration == _iterationGoos.Count) _iterationGoos.Add(new T());
+            return (T)_iterationGoos[DA.Iteration];
         }
 
         /// <inheritdoc />

@@ -54,6 +54,7 @@ namespace Emu.Grasshopper
 
         protected override void SolveInstance(IGH_DataAccess DA)
         {
+            _section = IterationGoo(DA, _section);
             string index = string.Empty;
             double area = -1;
             double ix = -1;

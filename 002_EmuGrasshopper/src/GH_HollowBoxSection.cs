@@ -7,7 +7,7 @@ namespace Emu.Grasshopper
 {
     /// <summary>
     /// Component that builds a hollow rectangular section from height, width and wall thickness.
-    /// The same _section instance is reused and output on every solve.
+    /// The same _section instance per iteration is reused and output on every solve.
     /// </summary>
     public class GH_HollowBoxSection : GH_EmuComponent
     {
@@ -56,6 +56,7 @@ namespace Emu.Grasshopper
                 EmuAssemblyInfo.LeaveComponent(this);
                 return;
             }
+            _section = IterationGoo(DA, _section);
 
             string index = string.Empty;
             double height = -1;

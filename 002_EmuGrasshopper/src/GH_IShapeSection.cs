@@ -16,8 +16,8 @@ namespace Emu.Grasshopper
     public class GH_IShapeSection : GH_EmuComponent
     {
         /// <summary>
-        /// One section object lives as long as the component. Each solve overwrites its fields and
-        /// outputs the same instance again.
+        /// One section object per iteration lives as long as the component. Each solve overwrites
+        /// its fields and outputs the same instance again.
         /// </summary>
         GHT_IShapeSection _section;
 
@@ -89,6 +89,7 @@ namespace Emu.Grasshopper
                 EmuAssemblyInfo.LeaveComponent(this);
                 return;
             }
+            _section = IterationGoo(DA, _section);
 
             // GetData overwrites these values. Because the inputs are optional with defaults, an
             // unconnected input still supplies its registered default.

@@ -16,7 +16,7 @@ namespace Emu.Grasshopper
     public class GH_Lath : GH_EmuComponent
     {
         /// <summary>
-        /// One GHT_Lath is kept per component and reused, so its inner laths keep their identity
+        /// One GHT_Lath is kept per iteration and reused, so its inner laths keep their identity
         /// between solves.
         /// </summary>
         private GHT_Lath _lath;
@@ -74,6 +74,7 @@ namespace Emu.Grasshopper
                 EmuAssemblyInfo.LeaveComponent(this);
                 return;
             }
+            _lath = IterationGoo(DA, _lath);
 
             List<Line> lines = new List<Line>();
             // The -1 is always overwritten, because the group input has a default of 0 and GetData

@@ -15,7 +15,7 @@ namespace Emu.Grasshopper
         public GH_Restraint()
           : base("Restraint", "Restraint", "Restrain a node's degrees of freedom", Properties.Resources.PluginName, Properties.Resources.CategoryElement)
         {
-            // The same support object is reused and overwritten on each solve.
+            // The same support object per iteration is reused and overwritten on each solve.
             _nodeSupport = new GHT_NodeSupport();
         }
 
@@ -46,6 +46,7 @@ namespace Emu.Grasshopper
         protected override void SolveInstance(IGH_DataAccess DA)
         {
             if (!EmuAssemblyInfo.LicenseOk) { EmuAssemblyInfo.LeaveComponent(this); return; }
+            _nodeSupport = IterationGoo(DA, _nodeSupport);
 
             var points = new List<Point3d>();
 

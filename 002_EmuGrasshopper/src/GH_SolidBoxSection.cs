@@ -54,6 +54,7 @@ namespace Emu.Grasshopper
                 EmuAssemblyInfo.LeaveComponent(this);
                 return;
             }
+            _section = IterationGoo(DA, _section);
 
             string index = string.Empty;
             double height = -1;

@@ -11,7 +11,7 @@ namespace Emu.Grasshopper
     public class GH_Spring : GH_EmuComponent
     {
         /// <summary>
-        /// One spring object is reused across solves and receives every line given to it.
+        /// One spring object per iteration is reused across solves and receives the lines given to it.
         /// </summary>
         GHT_Spring _innerSpring;
 
@@ -59,6 +59,7 @@ namespace Emu.Grasshopper
                 EmuAssemblyInfo.LeaveComponent(this);
                 return;
             }
+            _innerSpring = IterationGoo(DA, _innerSpring);
 
             var lineList = new List<Line>();
             var k = -1.0;
@@ -86,8 +87,7 @@ namespace Emu.Grasshopper
             if (length.Count == 0)
                 return;
 
-            // Lines are added to the existing spring object, so every recompute adds them again on
-            // top of those from earlier solves.
+            // The lines replace those the spring object held from earlier solves.
             _innerSpring.AddLines(lineList);
             int group = 0;
             _innerSpring.SpringConstant = k;

@@ -10,8 +10,8 @@ namespace Emu.Grasshopper
     public class GH_SpringSurf : GH_EmuComponent
     {
         /// <summary>
-        /// One spring-surface object is reused and changed on every solve, so earlier outputs refer
-        /// to the same instance.
+        /// One spring-surface object per iteration is reused and changed on every solve, so earlier
+        /// outputs refer to the same instance.
         /// </summary>
         GHT_SpringSurf _innerSpringSurf;
 
@@ -56,6 +56,7 @@ namespace Emu.Grasshopper
                 EmuAssemblyInfo.LeaveComponent(this);
                 return;
             }
+            _innerSpringSurf = IterationGoo(DA, _innerSpringSurf);
 
             Surface surface = null;
             List<Point3d> points = new List<Point3d>();

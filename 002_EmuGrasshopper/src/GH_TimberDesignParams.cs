@@ -14,8 +14,8 @@ namespace Emu.Grasshopper
     public class GH_TimberDesignParams : GH_EmuComponent
     {
         /// <summary>
-        /// One parameters object is kept for the component's lifetime and changed on each solve, so
-        /// every earlier output refers to the same instance.
+        /// One parameters object per iteration is kept for the component's lifetime and changed on
+        /// each solve, so every earlier output of that iteration refers to the same instance.
         /// </summary>
         private TimberDesignParameters _designParams;
 
@@ -63,7 +63,7 @@ namespace Emu.Grasshopper
                 EmuAssemblyInfo.LeaveComponent(this);
                 return;
             }
-
+            _designParams = IterationGoo(DA, _designParams);
 
             bool activate = false;
             double util = -1;

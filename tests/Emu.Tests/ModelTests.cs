@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Emu.Grasshopper;
 using Emu.Structural.Elements;
@@ -218,6 +219,49 @@ namespace Emu.Tests
             var goo = new GHT_Model(0.01);
             goo.Reset();
             Assert.Equal(0.01, Model.Tolerance);
+        }
+
+        [Fact]
+        public void EachIterationOfASolutionOutputsItsOwnObjectKeptAcrossSolves()
+        {
+            // Two items on an item input make two iterations in one solution.
+            var doc = new GH_Document();
+            var elements = new GH_Component[] { doc.Add<GH_Bar>(), doc.Add<GH_Cable>(), doc.Add<GH_Beam>(), doc.Add<GH_Lath>(), doc.Add<GH_Spring>() };
+            foreach (var element in elements) { element.Set(0, L(0, 0, 0, 1, 0, 0)); element.Set(3, 1, 2); }
+            elements[4].Set(1, 100.0);
+            var model = ModelOf(doc, elements);
+            var others = new GH_Component[] { doc.Add<GH_Restraint>(), doc.Add<GH_CustomMaterial>(), doc.Add<GH_SolidBoxSection>(), doc.Add<GH_HollowBoxSection>(),
+                doc.Add<GH_IShapeSection>(), doc.Add<GH_GenericSection>(), doc.Add<GH_TimberDesignParams>(), doc.Add<GH_DynamicRelaxationProperties>(), doc.Add<GH_SpringSurf>() };
+            others[0].Set(0, new Point3d(0, 0, 0));
+            others[0].Set(1, true, false);
+            others[1].Set(1, 1000.0, 2000.0);
+            others[2].Set(0, "box");
+            others[2].Set(1, 0.2, 0.4);
+            others[2].Set(2, 0.1);
+            others[3].Set(1, 0.3, 0.4);
+            others[4].Set(5, 0.3, 0.4);
+            others[5].Set(0, "generic");
+            for (int i = 1; i < 5; i++) others[5].Set(i, 1.0, 2.0);
+            others[6].Set(0, true);
+            others[6].Set(1, 0.5, 0.9);
+            others[7].Set(0, 1.0, 2.0);
+            others[8].Set(0, NurbsSurface.CreateFromCorners(new Point3d(0, 0, 0), new Point3d(1, 0, 0), new Point3d(1, 1, 0), new Point3d(0, 1, 0)));
+            others[8].Set(1, new Point3d(0, 0, 1));
+            others[8].Set(2, 10.0, 20.0);
+            others[8].Set(3, 0.0);
+            others[8].Set(4, 0);
+            others[8].Set(5, 1);
+            doc.NewSolution(false);
+            var inner = Inner(model);
+            Assert.Equal(new[] { 1, 2, 1, 2, 1, 2, 1, 2, 1, 2 }, inner.Elements.InternalList.Select(e => e.Group));
+            List<object> Objects(GH_Component c) => c.Params.Output[0].VolatileData.AllData(false).Select(goo => goo.ScriptVariable()).ToList();
+            var outputs = elements.Concat(others).Select(Objects).ToList();
+            Assert.All(outputs, output => Assert.NotSame(output[0], output[1]));
+
+            doc.NewSolution(true);
+            Assert.Same(inner, Inner(model));
+            var again = elements.Concat(others).Select(Objects);
+            Assert.All(outputs.Zip(again, (first, second) => first.Zip(second, ReferenceEquals)), same => Assert.Equal(new[] { true, true }, same));
         }
 
         [Fact]

@@ -13,6 +13,8 @@ namespace Grasshopper.Kernel
     /// <summary>Data handed to one SolveInstance call.</summary>
     public interface IGH_DataAccess
     {
+        /// <summary>How many SolveInstance calls came before this one in the current solution.</summary>
+        int Iteration { get; }
         bool GetData<T>(int index, ref T destination);
         bool GetDataList<T>(int index, List<T> list);
         bool SetData(int index, object data);
@@ -75,7 +77,7 @@ namespace Grasshopper.Kernel
         {
             var trees = Params.Input.Select(input => input.VolatileData).ToList();
             var master = trees.OrderByDescending(tree => tree.PathCount).FirstOrDefault();
-            int branchCount = Math.Max(1, master?.PathCount ?? 0);
+            int branchCount = Math.Max(1, master?.PathCount ?? 0), iteration = 0;
             for (int branch = 0; branch < branchCount; branch++)
             {
                 var lists = trees.Select(tree => tree.PathCount == 0 ? new List<IGH_Goo>() : tree.get_Branch(tree.Paths[Math.Min(branch, tree.PathCount - 1)])).ToList();
@@ -85,7 +87,7 @@ namespace Grasshopper.Kernel
                     if (Params.Input[i].Access == GH_ParamAccess.item) itemCount = Math.Max(itemCount, lists[i].Count);
                 for (int item = 0; item < itemCount; item++)
                 {
-                    try { SolveInstance(new DataAccess(this, lists, item, path)); }
+                    try { SolveInstance(new DataAccess(this, lists, item, path, iteration++)); }
                     catch (Exception e) { AddRuntimeMessage(GH_RuntimeMessageLevel.Error, e.Message); }
                 }
             }
@@ -99,10 +101,12 @@ namespace Grasshopper.Kernel
             private readonly int m_item;
             private readonly GH_Path m_path;
 
-            public DataAccess(GH_Component component, List<IList> inputs, int item, GH_Path path)
+            public DataAccess(GH_Component component, List<IList> inputs, int item, GH_Path path, int iteration)
             {
-                m_component = component; m_inputs = inputs; m_item = item; m_path = path;
+                m_component = component; m_inputs = inputs; m_item = item; m_path = path; Iteration = iteration;
             }
+
+            public int Iteration { get; }
 
             /// <summary>The items an input offers this iteration: the current item for item access, else the whole branch.</summary>
             private IList<IGH_Goo> Items(int index)
