@@ -1,6 +1,7 @@
 using System;
 using Emu.Geometry;
 using Emu.Geometry.Structs;
+using Emu.Mathematics;
 using Emu.Structural.CrossSection;
 using Xunit;
 
@@ -69,6 +70,26 @@ namespace Emu.Tests
         {
             var plane = new EmuPlane(new EmuPoint(1, 0, 0), new EmuVector(1, 1, 0));
             Near(new EmuPoint(1.5, -0.5, 7), Transform.PlanarProjection(plane) * new EmuPoint(3, 1, 7));
+        }
+
+        [Fact]
+        public void GaussSolversPivotWhereEliminationZeroesTheDiagonal()
+        {
+            // x + y = 3, x + y + z = 6, y + z = 5 gives (1, 2, 3); eliminating x leaves a zero at (1, 1) with y below it.
+            double[,] K = { { 1, 1, 0 }, { 1, 1, 1 }, { 0, 1, 1 } }, M = { { 1, 1, 0, 3 }, { 1, 1, 1, 6 }, { 0, 1, 1, 5 } };
+            var core = new NumericalMatrix((double[,])M.Clone());
+            Assert.True(LinearEquationSolver.Solve(M));
+            Assert.True(GaussianElimination.Solve(core));
+            var solver = LinearSolverFactory.CreateLinearSolver(LinearSolverType.GaussianElimination);
+            var x = solver.Solve(MatrixFactory.CreateDefaultMatrix(K), MatrixFactory.CreateDefaultMatrix(new double[,] { { 3 }, { 6 }, { 5 } }));
+            for (int i = 0; i < 3; i++)
+            {
+                Near(i + 1, M[i, 3]);
+                Near(i + 1, core[i, 3]);
+                Near(i + 1, x[i, 0]);
+            }
+            Assert.Throws<InvalidOperationException>(() => solver.Solve(MatrixFactory.CreateDefaultMatrix(new double[,] { { 1, 1 }, { 1, 1 } }),
+                MatrixFactory.CreateDefaultMatrix(new double[,] { { 1 }, { 2 } })));
         }
     }
 }

@@ -22,7 +22,8 @@ namespace Emu.Mathematics
                 throw new System.ArgumentException("Not a legal size.");
             }
 
-            // Only rows whose diagonal is exactly zero are swapped, with the first lower row that
+            // Before column i is eliminated, a row whose diagonal is exactly zero (also one made
+            // zero by the elimination of earlier columns) is swapped with the first lower row that
             // is nonzero in that column. There is no partial pivoting by size.
             for (int i = 0; i + 1 < n; ++i)//This gaussian elimination step is to have a non zero lead pivot starting in top left corner of matrix.
             {
@@ -48,13 +49,10 @@ namespace Emu.Mathematics
                     }
                     else return false;//If there is no most left non zero lead pivot in row echelon form, the system is incorrect.
                 }
-            }
 
-            // Elimination with no division: row j becomes row_j*a - row_i*b. For [2,1|3],[4,3|7],
-            // row 1 becomes [0,2|2]. Values can grow with n because the rows are scaled rather
-            // than normalized.
-            for (int i = 0; i + 1 < n; ++i)//This gaussian elimination algorithm is to row reduce to row echelon form with most left pivot in first row and continuing down to the bottom right corner of the m + 1 by m matrix 
-            {//until this part of the algorithm terminates.
+                // Elimination with no division: row j becomes row_j*a - row_i*b. For [2,1|3],[4,3|7],
+                // row 1 becomes [0,2|2]. Values can grow with n because the rows are scaled rather
+                // than normalized.
                 for (int j = i + 1; j < n; ++j)
                 {
                     double a = mat[i, i];
@@ -104,8 +102,8 @@ namespace Emu.Mathematics
                 throw new System.ArgumentException("Not a legal size.");
             }
 
-            // Only rows with an exactly zero diagonal are swapped; there is no partial pivoting by
-            // size.
+            // Before column i is eliminated, a row with an exactly zero diagonal (also one made zero
+            // by the elimination) is swapped; there is no partial pivoting by size.
             for (int i = 0; i + 1 < n; ++i)//This gaussian elimination step is to have a non zero lead pivot starting in top left corner of matrix.
             {
                 if (mat[i, i] == 0)
@@ -128,11 +126,8 @@ namespace Emu.Mathematics
                     }
                     else return false;//If there is no most left non zero lead pivot in row echelon form, the system is incorrect.
                 }
-            }
 
-            // Division-free elimination: row_j*a - row_i*b. Magnitudes can grow with n.
-            for (int i = 0; i + 1 < n; ++i)//This gaussian elimination algorithm is to row reduce to row echelon form with most left pivot in first row and continuing down to the bottom right corner of the m + 1 by m matrix 
-            {//until this part of the algorithm terminates.
+                // Division-free elimination: row_j*a - row_i*b. Magnitudes can grow with n.
                 for (int j = i + 1; j < n; ++j)
                 {
                     double a = mat[i, i];

@@ -1,4 +1,5 @@
 using Emu.Mathematics.Matrix;
+using System;
 using System.Diagnostics;
 
 
@@ -11,7 +12,7 @@ namespace Emu.Mathematics
     public class GaussianEliminationSolver : LinearSolver
     {
         /// <summary>
-        /// Not used by Solve, which calls LinearEquationSolver directly.
+        /// Not used by Solve, which calls the static GaussianElimination.Solve directly.
         /// </summary>
         private readonly GaussianElimination solver;
 
@@ -45,17 +46,16 @@ namespace Emu.Mathematics
             Trace.Write(System.Environment.NewLine);
             augmentedMatrix.Print();
 
-            // The cast gives null for any non-CoreMatrix result, and then nummat.InnerMatrix
-            // throws.
-            CoreMatrix nummat = augmentedMatrix as CoreMatrix;
-            // The result is only read back from augmentedMatrix, so the solution must be written
-            // into the same storage that augmentedMatrix uses.
-            LinearEquationSolver.Solve(nummat.InnerMatrix.TwoDData);
+            // The result is only read back from augmentedMatrix, so the solution is written into
+            // it in place through the IFeMatrix indexer, whichever matrix type the builder made.
+            // A system without a unique solution throws rather than returning a half-reduced column.
+            if (!GaussianElimination.Solve(augmentedMatrix))
+                throw new InvalidOperationException("The system of equations has no unique solution.");
             
             Trace.Write(System.Environment.NewLine);
             Trace.Write(System.Environment.NewLine);
             Trace.Write(System.Environment.NewLine);
-            nummat.Print();
+            augmentedMatrix.Print();
             Trace.Write(System.Environment.NewLine);
             Trace.Write(System.Environment.NewLine);
             Trace.Write(System.Environment.NewLine);

@@ -22,8 +22,9 @@ namespace Emu.Mathematics
                 throw new System.ArgumentException("Not a legal system of linear equations.");
             }
 
-            // Only rows with an exactly zero diagonal are swapped, with the first nonzero row
-            // below. A column that is zero at and below the diagonal gives false.
+            // Before column i is eliminated, a row with an exactly zero diagonal (also one made zero
+            // by the elimination) is swapped with the first nonzero row below. A column that is zero
+            // at and below the diagonal gives false.
             for (int i = 0; i + 1 < n; ++i)//This gaussian elimination step is to have a non zero lead pivot starting in top left corner of matrix.
             {
                 if (M[i, i] == 0)
@@ -46,12 +47,9 @@ namespace Emu.Mathematics
                     }
                     else return false;//If there is no most left non zero lead pivot in row echelon form, the system is incorrect.
                 }
-            }
 
-            // Division-free elimination: row_j*a - row_i*b. For [2,1|3],[4,3|7], row 1 becomes
-            // [0,2|2].
-            for (int i = 0; i + 1 < n; ++i)//This gaussian elimination algorithm is to row reduce to row echelon form with most left pivot in first row and continuing down to the bottom right corner of the m + 1 by m matrix 
-            {//until this part of the algorithm terminates.
+                // Division-free elimination: row_j*a - row_i*b. For [2,1|3],[4,3|7], row 1 becomes
+                // [0,2|2].
                 for (int j = i + 1; j < n; ++j)
                 {
                     double a = M[i, i];
