@@ -3,6 +3,7 @@ using Emu.Geometry;
 using Emu.Geometry.Structs;
 using Emu.Mathematics;
 using Emu.Structural.CrossSection;
+using Emu.Structural.Elements;
 using Xunit;
 
 namespace Emu.Tests
@@ -90,6 +91,17 @@ namespace Emu.Tests
             }
             Assert.Throws<InvalidOperationException>(() => solver.Solve(MatrixFactory.CreateDefaultMatrix(new double[,] { { 1, 1 }, { 1, 1 } }),
                 MatrixFactory.CreateDefaultMatrix(new double[,] { { 1 }, { 2 } })));
+        }
+
+        [Fact]
+        public void LineLoadWithAnIndexGivesFixedEndMoments()
+        {
+            // q = 2 down on a 3 m line along Y: qL/2 at each end and qL²/12 about X, opposite at the two ends.
+            var ends = new Model().ForceFactory.ApplyLinearLoad(0, new EmuLine(0, 0, 0, 0, 3, 0), new EmuVector(0, 0, -2));
+            Near(-3, ends[1].Force.Z);
+            Near(-1.5, ends[0].Moment.X);
+            Near(1.5, ends[1].Moment.X);
+            Near(1.5, ends[0].Moment.Length);
         }
     }
 }

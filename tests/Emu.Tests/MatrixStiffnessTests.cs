@@ -84,8 +84,8 @@ namespace Emu.Tests
             Assert.Equal(-P * 2, viewers[0].First<Vector3d>(2).Y, 6);
         }
 
-        /// <summary>Beams clamped at the origin under one Linear Load q on all of them: the move of the last beam's end and the root reaction.</summary>
-        static (Vector3d tip, Vector3d reaction) LineLoaded(Line[] lines, Vector3d q, bool local)
+        /// <summary>Beams clamped at the origin under one Linear Load q on all of them (or their own weight along q): the move of the last beam's end and the root reaction.</summary>
+        static (Vector3d tip, Vector3d reaction) LineLoaded(Line[] lines, Vector3d q, bool local, bool gravity = false)
         {
             var doc = new GH_Document();
             var beams = doc.Add<GH_Beam>();
@@ -93,10 +93,9 @@ namespace Emu.Tests
             var supports = doc.Add<GH_Restraint>();
             supports.Set(0, new Point3d(0, 0, 0));
             for (int i = 4; i <= 6; i++) supports.Set(i, true);
-            var load = doc.Add<GH_LinearLoad>();
-            load.Set(0, lines.Cast<object>().ToArray());
-            load.Set(1, q);
-            load.Set(3, local);
+            GH_Component load = gravity ? (GH_Component)doc.Add<GH_GravityLoad>() : doc.Add<GH_LinearLoad>();
+            load.Set(gravity ? 0 : 1, q);
+            if (!gravity) { load.Set(0, lines.Cast<object>().ToArray()); load.Set(3, local); }
             var model = doc.Add<GH_Model>();
             model.Wire(0, beams);
             model.Wire(3, load);
@@ -121,6 +120,10 @@ namespace Emu.Tests
             Assert.Equal(0, tip.Y, 12);
             Assert.Equal(q * L, reaction.X, 6);
             Assert.Equal(0, reaction.Y, 6);
+
+            // Its own weight W = qL: the fixed-end moments qL²/12 join the end forces, so the tip moves qL⁴/8EI.
+            (tip, reaction) = LineLoaded(new[] { new Line(0, 0, 0, 0, L, 0) }, new Vector3d(0, 0, -1), false, true);
+            Assert.Equal(-reaction.Z * Math.Pow(L, 3) / (8 * E * I), tip.Z, 9);
         }
 
         [Fact]

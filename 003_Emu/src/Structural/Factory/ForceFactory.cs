@@ -145,21 +145,25 @@ namespace Emu.Structural.Factory
             EmuVector direction = line.Direction;
             double magnitude = force.Length;
 
-            EmuVector newForcePerLength = new EmuVector(force);
+            // The load is turned to the axes of a plane whose Z axis runs along the line, the axes
+            // the helper below takes it in (its start moment is Z × q · L²/12, its end moment the
+            // opposite).
+            EmuPlane plane = new EmuPlane(line.From, direction);
+            EmuVector newForcePerLength = GetForceInLineCoords(force, plane);
 
             double qx = newForcePerLength.X;
             double qy = newForcePerLength.Y;
             double qz = newForcePerLength.Z;
             double qw = 0.0;
 
-            // The arguments are passed as qx, qz, qy and the result is only used for vectors that
-            // are never read; the nodes receive half the total load each, with zero moments.
-            double[] res = ComputeDofLoadsFromDistributedLoadInLocalCoordEMU(L, qx, qz, qy, qw);
+            // The nodes receive half the total load each, and the fixed-end moments turned back
+            // to global axes.
+            double[] res = ComputeDofLoadsFromDistributedLoadInLocalCoordEMU(L, qx, qy, qz, qw);
 
             EmuVector resForce = new EmuVector(res[0], res[1], res[2]);
-            EmuVector resMomFrom = new EmuVector(0, 0, 0);
+            EmuVector resMomFrom = res[3] * plane.XAxis + res[4] * plane.YAxis + res[5] * plane.ZAxis;
             EmuVector resMomTo = new EmuVector(res[6], res[7], res[8]);
-            EmuVector resMomTo2 = new EmuVector(0, 0, 0);
+            EmuVector resMomTo2 = res[9] * plane.XAxis + res[10] * plane.YAxis + res[11] * plane.ZAxis;
 
             //Test if force in global is equal
             ForceVector from = new ForceVector(index, line.From, force * (line.Length / 2), resMomFrom);
@@ -473,12 +477,13 @@ namespace Emu.Structural.Factory
 
 
 
-                //First and last node get the gravity moments
+                //First and last node get the gravity moments: the fixed-end moments qL²/12 of a
+                //beam, opposite at its two ends; pin-ended elements take none.
                 INode n1 = item.Nodes[0];
                 INode n2 = item.Nodes[1];
 
-                EmuVector m0 = new EmuVector();
-                EmuVector m1 = new EmuVector();
+                EmuVector m0 = item is Beam ? new EmuVector(x, y, z) : new EmuVector();
+                EmuVector m1 = -m0;
 
                 nodalMoments.Add(new Tuple<INode, EmuVector>(n1, m0));
                 nodalMoments.Add(new Tuple<INode, EmuVector>(n2, m1));
@@ -487,6 +492,7 @@ namespace Emu.Structural.Factory
             // Summing runs only over the forces built in this call, so loads already in the
             // repository at the same node are not merged with them.
             List<ForceVector> forces = this.ApplyGravityForce(nodes);
+            this.ApplyGravityNodalMoments(forces, nodalMoments);
 
             foreach (ForceVector item in forces)
             {
