@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Emu.Geometry.Structs;
 using Emu.Grasshopper;
 using Emu.Structural.Relax.Integration;
 using Grasshopper.Kernel;
@@ -188,6 +189,9 @@ namespace Emu.Tests
             Assert.Equal(2000, moments[0].X, 20.0);
             Assert.Equal(1000, moments[1].X, 20.0);
             Assert.Equal(4, viewer.Out<Plane>(3).Count);
+            // The beam's shear is (M_start + M_end) / L, the tip load.
+            var shear = (EmuVector)solver.First<GHT_AnalysisResults>(0).Result.ShearForceInElementNodes(0)[0];
+            Assert.Equal(1000, shear.Length, 20.0);
 
             // an element index keeps that element only, in its own branch
             viewer.Set(1, 1);

@@ -397,8 +397,9 @@ namespace Emu.Structural.Relax.Elements
 
     private void calculateShearForcesFromMoments()
     {
-      _localShearS[0] = _innerBeam.Material.E * _innerBeam.CrossSection.Ix * (_transformationMatrixS[0] * 6 + _transformationMatrixE[0] * 6) / CurrentLength;
-      _localShearS[1] = _innerBeam.Material.E * _innerBeam.CrossSection.Iy * -(_transformationMatrixS[1] * 6 + _transformationMatrixE[1] * 6) / CurrentLength;
+      // V = (M_start + M_end) / L = 6EI(θ1 + θ2) / L².
+      _localShearS[0] = _innerBeam.Material.E * _innerBeam.CrossSection.Ix * (_transformationMatrixS[0] * 6 + _transformationMatrixE[0] * 6) / (CurrentLength * CurrentLength);
+      _localShearS[1] = _innerBeam.Material.E * _innerBeam.CrossSection.Iy * -(_transformationMatrixS[1] * 6 + _transformationMatrixE[1] * 6) / (CurrentLength * CurrentLength);
     }
 
     public override void Initialize()
