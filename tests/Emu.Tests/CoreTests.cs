@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.Runtime.Serialization;
+using Emu.Data;
 using Emu.Geometry;
 using Emu.Geometry.Structs;
 using Emu.Mathematics;
@@ -102,6 +105,14 @@ namespace Emu.Tests
             Near(-1.5, ends[0].Moment.X);
             Near(1.5, ends[1].Moment.X);
             Near(1.5, ends[0].Moment.Length);
+        }
+
+        [Fact]
+        public void BinaryDataLoadsTheTypesItIsWrittenWithAndRefusesOthers()
+        {
+            var vectors = new List<EmuVector> { new EmuVector(1, 2, 3) };
+            Assert.Equal(vectors, Serialization.BinaryArrayDeSerialize<List<EmuVector>>(Serialization.BinaryArraySerialize(vectors)));
+            Assert.Throws<SerializationException>(() => Serialization.BinaryArrayDeSerialize<object>(Serialization.BinaryArraySerialize(new Version(1, 0))));
         }
     }
 }

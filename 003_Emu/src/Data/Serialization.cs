@@ -1,7 +1,9 @@
 using System;
 using System.IO;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Xml.Serialization;
 using System.Runtime.Serialization.Json;
@@ -59,7 +61,7 @@ namespace Emu.Data
                 fileStream = new FileStream(filePath, FileMode.Open);
 
                 // Deserializeation
-                BinaryFormatter binaryFormatter = new BinaryFormatter();
+                BinaryFormatter binaryFormatter = new BinaryFormatter() { Binder = new WrittenTypesBinder() };
                 obj = binaryFormatter.Deserialize(fileStream);
             }
             catch { throw; }
@@ -101,12 +103,36 @@ namespace Emu.Data
             rstVal.Write(serializedObject, 0, serializedObject.Length);
             rstVal.Seek(0, SeekOrigin.Begin);
 
-            var formatter = new BinaryFormatter();
+            var formatter = new BinaryFormatter() { Binder = new WrittenTypesBinder() };
             var obj = formatter.Deserialize(rstVal);
             rstVal.Close();
             return (T)obj;
         }
 
+        /// <summary>
+        /// Admits only the types that the binary files and arrays written here hold: Emu's own
+        /// serializable types, primitives and strings, and arrays and lists of these. A stream that
+        /// names any other type is refused before anything of it is built.
+        /// </summary>
+        private sealed class WrittenTypesBinder : SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = Type.GetType(typeName + ", " + assemblyName);
+                if (type == null || !Admitted(type))
+                {
+                    throw new SerializationException("The stream holds a type that Emu does not write: " + typeName);
+                }
+                return type;
+            }
+
+            private static bool Admitted(Type type)
+            {
+                if (type.IsArray) return Admitted(type.GetElementType());
+                if (type.IsGenericType) return type.GetGenericTypeDefinition() == typeof(List<>) && type.GetGenericArguments().All(Admitted);
+                return type.Assembly == typeof(Serialization).Assembly || type.IsPrimitive || type == typeof(string);
+            }
+        }
 
         public static void XMLFileSerialize<T>(string filePath, T obj)
         {
