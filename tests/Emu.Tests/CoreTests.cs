@@ -1,7 +1,12 @@
 using System;
+using System.Collections.Generic;
+using System.Runtime.Serialization;
+using Emu.Data;
 using Emu.Geometry;
 using Emu.Geometry.Structs;
+using Emu.Mathematics;
 using Emu.Structural.CrossSection;
+using Emu.Structural.Elements;
 using Xunit;
 
 namespace Emu.Tests
@@ -69,6 +74,45 @@ namespace Emu.Tests
         {
             var plane = new EmuPlane(new EmuPoint(1, 0, 0), new EmuVector(1, 1, 0));
             Near(new EmuPoint(1.5, -0.5, 7), Transform.PlanarProjection(plane) * new EmuPoint(3, 1, 7));
+        }
+
+        [Fact]
+        public void GaussSolversPivotWhereEliminationZeroesTheDiagonal()
+        {
+            // x + y = 3, x + y + z = 6, y + z = 5 gives (1, 2, 3); eliminating x leaves a zero at (1, 1) with y below it.
+            double[,] K = { { 1, 1, 0 }, { 1, 1, 1 }, { 0, 1, 1 } }, M = { { 1, 1, 0, 3 }, { 1, 1, 1, 6 }, { 0, 1, 1, 5 } };
+            var core = new NumericalMatrix((double[,])M.Clone());
+            Assert.True(LinearEquationSolver.Solve(M));
+            Assert.True(GaussianElimination.Solve(core));
+            var solver = LinearSolverFactory.CreateLinearSolver(LinearSolverType.GaussianElimination);
+            var x = solver.Solve(MatrixFactory.CreateDefaultMatrix(K), MatrixFactory.CreateDefaultMatrix(new double[,] { { 3 }, { 6 }, { 5 } }));
+            for (int i = 0; i < 3; i++)
+            {
+                Near(i + 1, M[i, 3]);
+                Near(i + 1, core[i, 3]);
+                Near(i + 1, x[i, 0]);
+            }
+            Assert.Throws<InvalidOperationException>(() => solver.Solve(MatrixFactory.CreateDefaultMatrix(new double[,] { { 1, 1 }, { 1, 1 } }),
+                MatrixFactory.CreateDefaultMatrix(new double[,] { { 1 }, { 2 } })));
+        }
+
+        [Fact]
+        public void LineLoadWithAnIndexGivesFixedEndMoments()
+        {
+            // q = 2 down on a 3 m line along Y: qL/2 at each end and qL²/12 about X, opposite at the two ends.
+            var ends = new Model().ForceFactory.ApplyLinearLoad(0, new EmuLine(0, 0, 0, 0, 3, 0), new EmuVector(0, 0, -2));
+            Near(-3, ends[1].Force.Z);
+            Near(-1.5, ends[0].Moment.X);
+            Near(1.5, ends[1].Moment.X);
+            Near(1.5, ends[0].Moment.Length);
+        }
+
+        [Fact]
+        public void BinaryDataLoadsTheTypesItIsWrittenWithAndRefusesOthers()
+        {
+            var vectors = new List<EmuVector> { new EmuVector(1, 2, 3) };
+            Assert.Equal(vectors, Serialization.BinaryArrayDeSerialize<List<EmuVector>>(Serialization.BinaryArraySerialize(vectors)));
+            Assert.Throws<SerializationException>(() => Serialization.BinaryArrayDeSerialize<object>(Serialization.BinaryArraySerialize(new Version(1, 0))));
         }
     }
 }
