@@ -1,7 +1,12 @@
 using System;
 using System.Linq;
+using Emu.Geometry.Structs;
 using Emu.Grasshopper;
+using Emu.Structural;
+using Emu.Structural.Elements;
+using Emu.Structural.Relax;
 using Emu.Structural.Relax.Integration;
+using Emu.Structural.Solvers;
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Data;
 using Rhino.Geometry;
@@ -62,6 +67,39 @@ namespace Emu.Tests
             solver.Wire(1, doc.Add<GH_DynamicRelaxationProperties>());
             solver.Set(2, 5000);
             return solver;
+        }
+
+        /// <summary>Beams A-B and B-C of a flat section (Iy nine times Ix), a short bar from C that is stiffer in tension than they are;
+        /// A clamped, the bar's end pinned, 1000 N down at C.</summary>
+        static Model BeamsAndBar()
+        {
+            var doc = new GH_Document();
+            var section = doc.Add<GH_SolidBoxSection>();
+            section.Set(0, "flat");
+            section.Set(1, 0.1);
+            section.Set(2, 0.3);
+            var beams = doc.Add<GH_Beam>();
+            beams.Set(0, new Line(A, B), new Line(B, C));
+            beams.Wire(2, section);
+            var bar = doc.Add<GH_Bar>();
+            bar.Set(0, new Line(C, new Point3d(2.2, 0, 0)));
+            var clamp = doc.Add<GH_Restraint>();
+            clamp.Set(0, A);
+            for (int i = 4; i <= 6; i++) clamp.Set(i, true);
+            var pin = doc.Add<GH_Restraint>();
+            pin.Set(0, new Point3d(2.2, 0, 0));
+            var pointLoad = doc.Add<GH_PointLoad>();
+            pointLoad.Set(0, C);
+            pointLoad.Set(1, new Vector3d(0, 0, -1000));
+            var model = doc.Add<GH_Model>();
+            model.Wire(0, beams);
+            model.Wire(0, bar);
+            model.Wire(1, section);
+            model.Wire(3, pointLoad);
+            model.Wire(4, clamp);
+            model.Wire(4, pin);
+            doc.NewSolution(false);
+            return model.First<GHT_Model>(0).Model;
         }
 
         static T View<T>(GH_Document doc, GH_Component results) where T : GH_Component, new()
@@ -259,6 +297,38 @@ namespace Emu.Tests
             Assert.Equal(new[] { 0 }, selector.Out<int>(0));
             Assert.Single(section.Errors());
             Assert.Equal(0, section.Params.Output[0].VolatileDataCount);
+        }
+
+        [Fact]
+        public void RotationalStepLimitsComeFromTheRotatingNodesAndTheirBeams()
+        {
+            var relax = new RelaxModel(BeamsAndBar(), new SymplecticEulerIntegration(new IntegrationProperties()));
+            var prop = new IntegrationProperties();
+            prop.CalcSafeDynamicTimeStep(relax.NodeDict, relax.ElemDict);
+            // A node on one beam has rotational mass 3 k, k being the beam's largest rotational stiffness (4 E Iy / L here),
+            // so the step is sqrt(2 * 3 k / k); the bar's end is the lightest node and the bar the stiffest element, but neither rotates.
+            Assert.Equal(Math.Sqrt(6), prop.TimeStepRot, 9);
+            // A rotation step is capped at 0.02 pi whatever its sign.
+            var tip = (RelaxNode6Dof)relax.NodeDict.Values.First(n => n is RelaxNode6Dof);
+            var capped = tip.StabilityControlRotation(new EmuVector(-1, 0.5, 0));
+            Assert.Equal(-0.02 * Math.PI, capped.X, 12);
+            Assert.Equal(0.01 * Math.PI, capped.Y, 12);
+        }
+
+        [Fact]
+        public void KineticDampingAndANewIntegratorWorkWithNodesThatDoNotRotate()
+        {
+            var model = BeamsAndBar();
+            var solver = new RelaxSolver(model);
+            var integrator = new SymplecticEulerIntegration(new IntegrationProperties(0.922, 0.922, .950));
+            solver.SetIntegationMethod(integrator);
+            Assert.Same(model, integrator.Model);
+            Assert.Equal(4, integrator.NodeDictionary.Count);
+            for (int i = 0; i < 200; i++)
+            {
+                solver.Solve();
+                solver.CalculateRotationalKineticEnergy(Damping.kinetic);
+            }
         }
     }
 }

@@ -110,8 +110,7 @@ namespace Emu.Structural.Relax
         #region public methods
         /// <summary>
         /// Translational mass is alpha times the summed axial stiffness E*A/L. Rotational mass adds
-        /// one rotational term per beam, but the else-if chain only takes the first term that beats
-        /// zero, not the largest.
+        /// the largest rotational term of each beam.
         /// </summary>
         public void CalcGsaFictiousMasses()
         {
@@ -135,11 +134,11 @@ namespace Emu.Structural.Relax
                     {
                         compTrans = compRot1;
                     }
-                    else if (compRot2 > compTrans)
+                    if (compRot2 > compTrans)
                     {
                         compTrans = compRot2;
                     }
-                    else if (compRot3 > compTrans)
+                    if (compRot3 > compTrans)
                     {
                         compTrans = compRot3;
                     }
@@ -173,11 +172,11 @@ namespace Emu.Structural.Relax
                 {
                     maxIm = Im1;
                 }
-                else if (Im2 > maxIm)
+                if (Im2 > maxIm)
                 {
                     maxIm = Im2;
                 }
-                else if (Im3 > maxIm)
+                if (Im3 > maxIm)
                 {
                     maxIm = Im3;
                 }
@@ -276,18 +275,18 @@ namespace Emu.Structural.Relax
             rotDof.NewRot[2] = 0.0;
         }
         /// <summary>
-        /// The cap is 0.02π rad, about 0.0628. Only positive components are compared, and all three
-        /// are scaled by the largest one, keeping their ratio.
+        /// The cap is 0.02π rad, about 0.0628. Component sizes are compared, and all three are
+        /// scaled by the largest one, keeping their ratio.
         /// </summary>
         public EmuVector StabilityControlRotation(EmuVector vec)
         {
             _distRot = Math.PI * 0.02;
-            if ((vec.X > _distRot) || (vec.Y > _distRot) || (vec.Z > _distRot))
+            if ((Math.Abs(vec.X) > _distRot) || (Math.Abs(vec.Y) > _distRot) || (Math.Abs(vec.Z) > _distRot))
             {
                 double maxMove = -1000000;
-                maxMove = Math.Max(maxMove, vec.X);
-                maxMove = Math.Max(maxMove, vec.Y);
-                maxMove = Math.Max(maxMove, vec.Z);
+                maxMove = Math.Max(maxMove, Math.Abs(vec.X));
+                maxMove = Math.Max(maxMove, Math.Abs(vec.Y));
+                maxMove = Math.Max(maxMove, Math.Abs(vec.Z));
                 double factor = _distRot / maxMove;
                 vec.X *= factor;
                 vec.Y *= factor;

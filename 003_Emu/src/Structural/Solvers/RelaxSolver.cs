@@ -74,12 +74,14 @@ namespace Emu.Structural.Solvers
         }
 
         /// <summary>
-        /// Only the field is replaced. The new integrator is not wired to the model or dictionaries
-        /// as the constructor does.
+        /// The new integrator is wired to the model and dictionaries as the constructor does.
         /// </summary>
         public void SetIntegationMethod(IIntegrator integrator)
         {
             _integrator = integrator;
+            _integrator.Model = _originalModel;
+            _integrator.NodeDictionary = _model.NodeDict;
+            _integrator.ElementDictionary = _model.ElemDict;
         }
 
 
@@ -387,7 +389,9 @@ namespace Emu.Structural.Solvers
                 {
                     foreach (var item in _model.NodeDict)
                     {
-                        ((item.Value) as RelaxNode6Dof).RotDof.VelocityAngular = new EmuVector(0.0, 0.0, 0.0);
+                        RelaxNode6Dof node6Dof = item.Value as RelaxNode6Dof;
+                        if (node6Dof != null)
+                            node6Dof.RotDof.VelocityAngular = new EmuVector(0.0, 0.0, 0.0);
                     }
                 }
             }

@@ -234,18 +234,22 @@ namespace Emu.Structural.Relax.Integration
                 {
                     maxStiffnessTranslational = currentStifnessTrans;
                 }
-                currentStifnessRot = relaxElement.StiffnessRotational;
-                if (currentStifnessRot > maxStiffnessRotationl)
-                {
-                    maxStiffnessRotationl = currentStifnessRot;
-                }
             }
             // No safety factor is applied here. Example: m = 2 and k = 100 give 0.2.
             timeStepTrans1 = Math.Sqrt((2 * minTraRelaxNode.MassFictTrans) / maxStiffnessTranslational);
             // This runs only when a RelaxNode6Dof exists. Otherwise timeStepRot1 stays 0, and the
-            // smaller-of choice below makes the rotational step 0.
+            // smaller-of choice below makes the rotational step 0. The rotational stiffness is
+            // taken from the elements at the lightest rotational node.
             if (minRotRelaxNode != null)
             {
+                foreach (RelaxElement relaxElement in minRotRelaxNode.AdjacentElements)
+                {
+                    currentStifnessRot = relaxElement.StiffnessRotational;
+                    if (currentStifnessRot > maxStiffnessRotationl)
+                    {
+                        maxStiffnessRotationl = currentStifnessRot;
+                    }
+                }
                 timeStepRot1 = Math.Sqrt((2 * minRotRelaxNode.MassFictRot) / maxStiffnessRotationl);
             }
 
@@ -272,7 +276,7 @@ namespace Emu.Structural.Relax.Integration
                 }
             }
             timeStepTrans2 = Math.Sqrt(maxFictMassTranslationSpring * 2 / maxTraStiffElement.StiffnessTranslational);
-            timeStepRot2 = Math.Sqrt(maxFictMassAngularSpring * 2 / maxTraStiffElement.StiffnessRotational);
+            timeStepRot2 = Math.Sqrt(maxFictMassAngularSpring * 2 / (maxRotStiffElement ?? maxTraStiffElement).StiffnessRotational);
 
             double timeStepTrans;
             double timeStepRot;
