@@ -2,6 +2,7 @@ using System;
 using Emu.Geometry;
 using Emu.Geometry.Structs;
 using Emu.Structural.CrossSection;
+using Emu.Structural.Design.Timer;
 using Xunit;
 
 namespace Emu.Tests
@@ -69,6 +70,25 @@ namespace Emu.Tests
         {
             var plane = new EmuPlane(new EmuPoint(1, 0, 0), new EmuVector(1, 1, 0));
             Near(new EmuPoint(1.5, -0.5, 7), Transform.PlanarProjection(plane) * new EmuPoint(3, 1, 7));
+        }
+
+        [Fact]
+        public void TransformMovesPointsButNotDirections()
+        {
+            var direction = new EmuVector(1, 2, 3);
+            direction.Transform(Transform.Translation(5, 6, 7));
+            Assert.Equal(new EmuVector(1, 2, 3), direction);
+        }
+
+        [Fact]
+        public void TimberJointModesFollowEurocode5()
+        {
+            // EN 1995-1-1 (8.6 d-f) with beta = 1: beta is taken off after the root, and double yielding carries 1.15.
+            double fh = 20, t1 = 40, t2 = 60, d = 8, my = 26800;
+            var joint = new TimberJoints();
+            Near(1.05 * fh * t1 * d / 3 * (Math.Sqrt(4 + 12 * my / (fh * d * t1 * t1)) - 1), joint.FailureMode04(fh, fh, t1, t2, d, 1, my));
+            Near(1.05 * fh * t2 * d / 3 * (Math.Sqrt(4 + 12 * my / (fh * d * t2 * t2)) - 1), joint.FailureMode05(fh, fh, t1, t2, d, 1, my));
+            Near(1.15 * Math.Sqrt(2 * my * fh * d), joint.FailureMode06(fh, fh, t1, t2, d, 1, my));
         }
     }
 }

@@ -50,23 +50,23 @@ namespace Emu.Structural.Design.Timer
 
 		public double FailureMode04(double fh1k, double fh2k, double t1, double t2, double d, double beta, double MyRk)
 		{
-			// The factor 1.05 is applied to the modes that include fastener yielding. A
-			// square-root argument that is negative produces NaN.
-			return 1.05 * (fh1k * t1 * d / (2 + beta)) * Math.Sqrt(2 * beta * (1 + beta)
-				+ (4 * beta * (2 + beta) * MyRk / (fh1k * d * Math.Pow(t1, 2))) - beta);
+			// The factor 1.05 is applied to the modes with one yield hinge in the fastener, 1.15 to
+			// the mode with two. A square-root argument that is negative produces NaN.
+			return 1.05 * (fh1k * t1 * d / (2 + beta)) * (Math.Sqrt(2 * beta * (1 + beta)
+				+ (4 * beta * (2 + beta) * MyRk / (fh1k * d * Math.Pow(t1, 2)))) - beta);
 		}
 
 		public double FailureMode05(double fh1k, double fh2k, double t1, double t2, double d, double beta, double MyRk)
 		{
-			return 1.05 * (fh1k * t2 * d / (1 + 2 * beta)) * Math.Sqrt(2 * Math.Pow(beta, 2) * (1 + beta) +
-				4 * beta * (1 + 2 * beta) * MyRk / (fh1k * d * Math.Pow(t2, 2)) - beta);
+			return 1.05 * (fh1k * t2 * d / (1 + 2 * beta)) * (Math.Sqrt(2 * Math.Pow(beta, 2) * (1 + beta) +
+				4 * beta * (1 + 2 * beta) * MyRk / (fh1k * d * Math.Pow(t2, 2))) - beta);
 		}
 
 		public double FailureMode06(double fh1k, double fh2k, double t1, double t2, double d, double beta, double MyRk)
 		{
 			// Double yielding of the fastener, which depends only on the yield moment, the
 			// embedment strength and the diameter, not on the thicknesses.
-			return 1.05 * Math.Sqrt(2 * beta / (1 + beta)) * Math.Sqrt(2 * MyRk * fh1k * d);
+			return 1.15 * Math.Sqrt(2 * beta / (1 + beta)) * Math.Sqrt(2 * MyRk * fh1k * d);
 		}
 
 
