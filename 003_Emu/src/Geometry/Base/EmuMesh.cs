@@ -1105,12 +1105,11 @@ namespace Emu.Geometry.Base
         }
 
         /// <summary>
-        /// This counts EmuEmuFaces, which nothing shown here fills, not the face list returned by
-        /// GetFaces.
+        /// This counts the face list returned by GetFaces.
         /// </summary>
         public int HowManyPanels()
         {
-            return EmuEmuFaces.Count;
+            return EmuFaces.Count;
         }
 
         /// <summary>

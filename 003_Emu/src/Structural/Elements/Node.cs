@@ -64,21 +64,19 @@ namespace Emu.Structural.Elements
         public double X
         {
             get { return Location.X; }
-            // The setter assigns to its own parameter, so writing X, Y or Z leaves the location
-            // unchanged; move a node by replacing Location.
-            set { value = Location.X; }
+            set { Location.X = value; }
         }
 
         public double Y
         {
             get { return Location.Y; }
-            set { value = Location.Y; }
+            set { Location.Y = value; }
         }
 
         public double Z
         {
             get { return Location.Z; }
-            set { value = Location.Z; }
+            set { Location.Z = value; }
         }
 
         private bool _isRotatable;

@@ -38,11 +38,10 @@ namespace Emu.Structural.MatrixStiffness
         }
 
         /// <summary>
-        /// Chains to the main constructor with a null model, and node creation then dereferences
-        /// numericalModel.
+        /// Chains to the main constructor with an empty model that keeps the current tolerance.
         /// </summary>
         public MatrixModel()
-            : this(null)
+            : this(new Model(Model.Tolerance))
         {
 
         }

@@ -22,7 +22,7 @@ namespace Emu.Structural.Support
         #region Constructors
 
         public NodalSupport()
-            : this(null) { }
+            : this(new bool[6]) { }
 
         /// <summary>
         /// A null array is accepted and then makes the Tx..Rz accessors throw. Any other length
