@@ -6,6 +6,7 @@ using Emu.Geometry;
 using Emu.Geometry.Structs;
 using Emu.Mathematics;
 using Emu.Structural.CrossSection;
+using Emu.Structural.Design.Timer;
 using Emu.Structural.Elements;
 using Xunit;
 
@@ -113,6 +114,25 @@ namespace Emu.Tests
             var vectors = new List<EmuVector> { new EmuVector(1, 2, 3) };
             Assert.Equal(vectors, Serialization.BinaryArrayDeSerialize<List<EmuVector>>(Serialization.BinaryArraySerialize(vectors)));
             Assert.Throws<SerializationException>(() => Serialization.BinaryArrayDeSerialize<object>(Serialization.BinaryArraySerialize(new Version(1, 0))));
+        }
+
+        [Fact]
+        public void TransformMovesPointsButNotDirections()
+        {
+            var direction = new EmuVector(1, 2, 3);
+            direction.Transform(Transform.Translation(5, 6, 7));
+            Assert.Equal(new EmuVector(1, 2, 3), direction);
+        }
+
+        [Fact]
+        public void TimberJointModesFollowEurocode5()
+        {
+            // EN 1995-1-1 (8.6 d-f) with beta = 1: beta is taken off after the root, and double yielding carries 1.15.
+            double fh = 20, t1 = 40, t2 = 60, d = 8, my = 26800;
+            var joint = new TimberJoints();
+            Near(1.05 * fh * t1 * d / 3 * (Math.Sqrt(4 + 12 * my / (fh * d * t1 * t1)) - 1), joint.FailureMode04(fh, fh, t1, t2, d, 1, my));
+            Near(1.05 * fh * t2 * d / 3 * (Math.Sqrt(4 + 12 * my / (fh * d * t2 * t2)) - 1), joint.FailureMode05(fh, fh, t1, t2, d, 1, my));
+            Near(1.15 * Math.Sqrt(2 * my * fh * d), joint.FailureMode06(fh, fh, t1, t2, d, 1, my));
         }
     }
 }
