@@ -1,7 +1,14 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using Emu.Data;
 using Emu.Geometry;
+using Emu.Geometry.Base;
 using Emu.Geometry.Structs;
+using Emu.Mathematics;
 using Emu.Structural.CrossSection;
+using Emu.Structural.Material;
+using Emu.Structural.Repositories;
 using Xunit;
 
 namespace Emu.Tests
@@ -69,6 +76,110 @@ namespace Emu.Tests
         {
             var plane = new EmuPlane(new EmuPoint(1, 0, 0), new EmuVector(1, 1, 0));
             Near(new EmuPoint(1.5, -0.5, 7), Transform.PlanarProjection(plane) * new EmuPoint(3, 1, 7));
+        }
+
+        [Fact]
+        public void PlaneFromEquationFitAndRemap()
+        {
+            // a*x + b*y + c*z + d = 0 with one coefficient as with several: 2z + 4 = 0 is z = -2.
+            Near(new EmuPoint(0, 0, -2), new EmuPlane(0, 0, 2, 4).Origin);
+            Near(new EmuPoint(0, 5, 0), new EmuPlane(0, 1, 0, -5).Origin);
+            Assert.True(EmuPlane.FitEmuPlaneToPoints(new[] { new EmuPoint(0, 0, 1), new EmuPoint(1, 0, 3), new EmuPoint(0, 1, 1) }, out var fit));
+            Assert.Equal(0, fit.DistanceTo(new EmuPoint(2, 5, 5)), 9);
+            Assert.False(EmuPlane.FitEmuPlaneToPoints(new[] { new EmuPoint(0, 0, 0), new EmuPoint(1, 1, 1), new EmuPoint(2, 2, 5) }, out _));
+            Assert.False(EmuPlane.FitEmuPlaneToPoints(new[] { new EmuPoint(0, 0, 0), new EmuPoint(1, 1, 1), new EmuPoint(2, 2, 5) }, out _, out _));
+            EmuPlane.WorldXY.RemapToEmuPlaneSpace(new EmuPoint(1, 2, -3), out EmuPoint below);
+            Near(new EmuPoint(1, 2, -3), below);
+        }
+
+        [Fact]
+        public void IntersectionsOfSegmentsPlanesAndPolylines()
+        {
+            // Short perpendicular segments still cross at their middles.
+            Assert.True(Intersection.LineLine(new EmuLine(0, -0.1, 0, 0, 0.1, 0), new EmuLine(-0.1, 0, 0, 0.1, 0, 0), true, out double p0, out double p1));
+            Near(0.5, p0);
+            Near(0.5, p1);
+            var plane = new EmuPlane(new EmuPoint(0.3, 0.7, 1.1), new EmuVector(0.2, 0.5, 0.9));
+            Assert.Equal(LinePlaneXStatus.infinte, Intersection.LinePlane(new EmuLine(plane.PointAt(0.1, 0.4), plane.PointAt(1.2, -0.7)), plane, out _));
+
+            // A line through the square's corners (1,0) and (0,1) meets it twice, not once per segment.
+            var square = new EmuPolyline(new List<EmuPoint> { new EmuPoint(0, 0, 0), new EmuPoint(1, 0, 0), new EmuPoint(1, 1, 0), new EmuPoint(0, 1, 0) }, true);
+            Assert.Equal(2, Intersection.PolyLineLineIntersection(square, new EmuLine(2, -1, 0, -1, 2, 0), out _, out var onLine));
+            Near(1.0 / 3, onLine[0]);
+            Near(2.0 / 3, onLine[1]);
+        }
+
+        [Fact]
+        public void AreasAnglesBoxesAndDomainsKeepTheirSense()
+        {
+            var clockwise = new EmuPolyline(new List<EmuPoint> { new EmuPoint(0, 0, 0), new EmuPoint(0, 1, 0), new EmuPoint(1, 1, 0), new EmuPoint(1, 0, 0) }, true);
+            Near(1, clockwise.TryGetArea());
+            Near(1.5 * Math.PI, EmuVector.VectorAngle(new EmuVector(1, 0, 0), new EmuVector(0, 1, 0), EmuPlane.WorldXY, false));
+            Near(0.5 * Math.PI, EmuVector.VectorAngle(new EmuVector(1, 0, 0), new EmuVector(0, -1, 0), EmuPlane.WorldXY, false));
+
+            // A box inside another, around it, or across it.
+            EmuBoundingBox big = new EmuBoundingBox(0, 0, 0, 10, 10, 10), small = new EmuBoundingBox(2, 3, 4, 5, 6, 7);
+            foreach (var box in new[] { EmuBoundingBox.Intersection(small, big), EmuBoundingBox.Intersection(big, small) })
+            {
+                Near(small.Min, box.Min);
+                Near(small.Max, box.Max);
+            }
+            var across = EmuBoundingBox.Intersection(new EmuBoundingBox(-5, 2, 2, 15, 4, 4), big);
+            Near(new EmuPoint(0, 2, 2), across.Min);
+            Near(new EmuPoint(10, 4, 4), across.Max);
+            Near(EmuPoint.Origin, EmuBoundingBox.Intersection(new EmuBoundingBox(11, 0, 0, 12, 1, 1), big).Max);
+
+            EmuDomain down = new EmuDomain(3, 1), up = new EmuDomain(3, 2);
+            Assert.True(down < up && down <= up && !(down >= up) && !(down > up));
+            Assert.Equal(new EmuDomain(1, 2), EmuDomain.FromUnion(new EmuDomain(1, 2), EmuDomain.Unset));
+            Assert.Equal(new EmuDomain(1, 2), EmuDomain.FromUnion(new EmuDomain(1, 2), new EmuDomain(double.NaN, double.NaN)));
+        }
+
+        [Fact]
+        public void FacesAndMeshesTrackTheirGeometry()
+        {
+            var pentagon = new EmuFace(Enumerable.Range(0, 5).Select(i => new EmuVertex(Math.Cos(i * 0.4 * Math.PI), Math.Sin(i * 0.4 * Math.PI), 0, i)).ToList(), 0);
+            pentagon.SetCornerArea();
+            Near(pentagon.Area, pentagon.GetCorners().Sum(v => v.Area));
+
+            // A 30-75-75 triangle is no match for an equilateral one, though no angle is 20 degrees larger.
+            var equilateral = new EmuFace(new List<EmuVertex> { new EmuVertex(0, 0, 0, 0), new EmuVertex(1, 0, 0, 1), new EmuVertex(0.5, Math.Sqrt(0.75), 0, 2) }, 0);
+            double h = Math.PI / 12;
+            var sharp = new EmuFace(new List<EmuVertex> { new EmuVertex(0, 0, 0, 0), new EmuVertex(Math.Cos(h), -Math.Sin(h), 0, 1), new EmuVertex(Math.Cos(h), Math.Sin(h), 0, 2) }, 1);
+            Assert.False(sharp.CheckAngles(equilateral, 20));
+            // A match with a mirrored quad turns the corners to line up with it.
+            double[][] quad = { new[] { 0.0, 0 }, new[] { 4.0, 0 }, new[] { 3.0, 2 }, new[] { 0.0, 1 } };
+            var face = new EmuFace(quad.Select((p, i) => new EmuVertex(p[0], p[1], 0, i)).ToList(), 0);
+            var mirrored = new EmuFace(new[] { 2, 1, 0, 3 }.Select(i => new EmuVertex(-quad[i][0], quad[i][1], 0, i)).ToList(), 1);
+            Assert.True(face.CheckAngles(mirrored, 1));
+            for (int i = 0; i < 4; i++) Near(mirrored.GetAngles()[i], face.GetAngles()[i]);
+
+            var mesh = new EmuMesh();
+            mesh.AddVertexBy3dPt(new EmuPoint(0, 0, 0));
+            mesh.AddVertexBy3dPt(new EmuPoint(1, 1, 1));
+            mesh.GetBoundingBox();
+            mesh.Transform(Transform.Translation(1, 0, 0));
+            mesh.AddVertexBy3dPt(new EmuPoint(5, 0, 0));
+            Near(new EmuPoint(5, 1, 1), mesh.GetBoundingBox().Max);
+            Near(new EmuPoint(1, 0, 0), mesh.GetBoundingBox().Min);
+        }
+
+        [Fact]
+        public void MatrixColoursAndRepositoriesTakeWhatTheyAreGiven()
+        {
+            var m = new DenseMatrix<double>(2, 2);
+            Assert.Throws<IndexOutOfRangeException>(() => m.SetColumn(2, new[] { 7.0, 8.0 }));
+            Assert.Equal(new double[4], m.OneDData);
+
+            Assert.Equal(System.Drawing.Color.FromArgb(255, 0, 0), ColorUtilities.ConvertToColorRedBlue(2, 0, 1));
+            Assert.Equal(System.Drawing.Color.FromArgb(0, 70, 255), ColorUtilities.ConvertToColorRedBlue(-1, 0, 1));
+
+            var repository = new MaterialRepository();
+            var list = new List<IMaterial> { new GenericElasticMaterial() };
+            repository.InternalList = list;
+            Assert.Same(list, repository.InternalList);
+            repository.InternalStore = new IMaterial[] { new GenericElasticMaterial(), new GenericElasticMaterial() };
+            Assert.Equal(2, repository.Count);
         }
     }
 }

@@ -206,6 +206,8 @@ namespace Emu.Data
             if (value <= (min + valueRange))
             {
                 cp = (value - min) / valueRange;
+                if (cp < 0)
+                    cp = 0;
                 mappedColor = System.Drawing.Color.FromArgb(0, (int)(185 * cp) + 70, 255);
             }
             else if (value > (min + valueRange) && value <= (min + 2 * valueRange))
@@ -221,8 +223,8 @@ namespace Emu.Data
             else if (value > (min + 3 * valueRange))
             {
                 cp = 1.0 - ((value - (min + 3 * valueRange)) / valueRange);
-                if (cp > 255)
-                    cp = 255;
+                if (cp < 0)
+                    cp = 0;
                 mappedColor = System.Drawing.Color.FromArgb(255, (int)(255 * (cp)), 0);
             }
             return mappedColor;

@@ -27,7 +27,7 @@ namespace Emu.Geometry {
       // up.
       if (System.Math.Abs( d ) < eps) {
         // Are Line and Plane parallel?
-        if (n == 0.0)
+        if (System.Math.Abs( n ) < eps)
           return LinePlaneXStatus.infinte; // overlapping
         else
           return LinePlaneXStatus.none; // parallel, but not overlapping.
@@ -88,6 +88,9 @@ namespace Emu.Geometry {
         }
 
         if (LineLine( pLine.Segments[i], line, true, out double param0, out double param1 )) {
+          // A hit on a corner is found on both segments that meet there; it is counted once.
+          if (paramLine.Exists( t => line.PointAt( t ).DistanceTo( line.PointAt( param1 ) ) < planarTolerance ))
+            continue;
           count++;
 
           // PolyLine param is segment index + segment param:
@@ -130,14 +133,15 @@ namespace Emu.Geometry {
       EmuVector _By = line1.To - line1.From; //line1.Direction;
       EmuVector _E = line0.From - line1.From;
 
-      // Parameters come from a 2x2 system whose determinant AA*BB-AB² tends to zero as the
-      // directions become parallel, so small determinants give NaN parameters and false.
+      // Parameters come from a 2x2 system whose determinant AA*BB-AB² = AA*BB*sin² of the angle
+      // between the directions, so directions within about 0.1 degree of parallel (or a zero-length
+      // segment) give NaN parameters and false, whatever the segments' lengths.
       double _AA = EmuVector.DotProduct( _Ay, _Ay );
       double _AB = EmuVector.DotProduct( _Ay, _By );
       double _BB = EmuVector.DotProduct( _By, _By );
 
       // Solving 2x2 linear system of dot products; parallel lines have no single solution
-      if (_AA * _BB - _AB * _AB < 0.0017239487234092835) {
+      if (_AA * _BB - _AB * _AB <= 0.0017239487234092835 * 0.0017239487234092835 * _AA * _BB) {
         param0 = double.NaN;
         param1 = double.NaN;
         return false;

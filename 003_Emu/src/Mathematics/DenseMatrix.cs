@@ -148,12 +148,12 @@ namespace Emu.Mathematics
 
         protected bool IsRowIndexInRange(int rowIdx)
         {
-            return 0 <= rowIdx && rowIdx <= rowCount;
+            return 0 <= rowIdx && rowIdx < rowCount;
         }
 
         private bool IsColIndxInRange(int colIdx)
         {
-            return 0 <= colIdx && colIdx <= colCount;
+            return 0 <= colIdx && colIdx < colCount;
         }
 
         private bool IsIndexInRange(int rowIdx, int colIdx)
@@ -249,7 +249,7 @@ namespace Emu.Mathematics
         /// </summary>
         public void SetSubMatrix(int rowIdx, int rowCount, int colIdx, int colCount, DenseMatrix<T> data)
         {
-            if (IsIndexInRange(rowIdx, colIdx) && IsIndexInRange(rowIdx + rowCount, colIdx + colCount))
+            if (IsIndexInRange(rowIdx, colIdx) && IsIndexInRange(rowIdx + rowCount - 1, colIdx + colCount - 1))
             {
                 for (int r = rowIdx; r < rowIdx + rowCount; r++)
                 {

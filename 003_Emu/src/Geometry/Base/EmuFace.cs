@@ -382,9 +382,8 @@ namespace Emu.Geometry.Base
           {
             for (int k = 0; k < _angles.Count; k++)
             {
-              // Only positive differences count as a mismatch, so a corner angle below the
-              // reference always passes.
-              if ((_angles[(k + l) % _angles.Count] - RefemuFaceAngles[k]) > angleTol)
+              // A corner angle further than angleTol from the reference, either way, is a mismatch.
+              if (Math.Abs(_angles[(k + l) % _angles.Count] - RefemuFaceAngles[k]) > angleTol)
               {
                 // Each mismatch rotates the corners by one, so after a match the corners line up
                 // with the reference face.
@@ -400,8 +399,9 @@ namespace Emu.Geometry.Base
               }
             }
           }
-          // This reverses the reference face's list from GetAngles, which is newly built there.
-          RefemuFaceAngles.Reverse();
+          // The corners are reversed with their angles, so a match in this pass also lines the
+          // corners up with the reference face.
+          _angles.Reverse();
           _corners.Reverse();
         }
       }
@@ -592,8 +592,8 @@ namespace Emu.Geometry.Base
       {
         foreach (EmuVertex n in _corners)
         {
-          // Every face other than a triangle splits its area four ways, even pentagons.
-          n.AddArea(_area / 4);
+          // Every face other than a triangle splits its area evenly among its corners.
+          n.AddArea(_area / _type);
         }
       }
     }

@@ -1404,9 +1404,9 @@ namespace Emu.Geometry.Base
 
         public override EmuBoundingBox GetBoundingBox()
         {
-            // The box is computed on first use and then cached. Moving vertices or Transform does
-            // not reset the cache.
-            if (!m_boundingBox.IsValid) CalcBoundingBox();
+            // The box is computed afresh on every call, so moved or added vertices and Transform
+            // are always enclosed.
+            CalcBoundingBox();
             return m_boundingBox;
         }
     }

@@ -653,8 +653,7 @@ namespace Emu.Geometry.Structs
             //      +-----b              h
 
             var result = new EmuBoundingBox(0, 0, 0, 0, 0, 0);
-            // Collects the corners of a that lie in b. Only this count gates the per-axis work
-            // below.
+            // Collects the corners of a that lie in b; any such corner means the boxes overlap.
             var a_cor = a.GetCorners();
             var list = new List<EmuPoint>();
             for (int i = 0; i < a_cor.Length; i++)
@@ -665,9 +664,12 @@ namespace Emu.Geometry.Structs
                 }
             }
 
-            // When no corner or every corner of a lies in b, the zero box at the origin is
-            // returned as it stands.
-            if (list.Count == 0 || list.Count == 8)
+            // With no corner of a in b, b may still lie inside a or cross it; only boxes apart on
+            // some axis (touching counts as apart when strict) return the zero box at the origin.
+            Func<double, double, double, double, bool> apart = (aMin, aMax, bMin, bMax) =>
+                strict ? aMax <= bMin || bMax <= aMin : aMax < bMin || bMax < aMin;
+            if (list.Count == 0 && (apart(a.m_min_x, a.m_max_x, b.m_min_x, b.m_max_x)
+                || apart(a.m_min_y, a.m_max_y, b.m_min_y, b.m_max_y) || apart(a.m_min_z, a.m_max_z, b.m_min_z, b.m_max_z)))
             {
                 return result;
             }

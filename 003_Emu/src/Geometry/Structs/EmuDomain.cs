@@ -155,7 +155,7 @@ namespace Emu.Geometry.Structs
     /// <param name="b">The second EmuDomain to compare.</param>
     public static bool operator <=(EmuDomain a, EmuDomain b)
     {
-      return a.m_t0 < b.m_t0 || (a.m_t0 == b.m_t0 && (a.Max < b.Max || a.m_t1 == b.m_t1));
+      return a.m_t0 < b.m_t0 || (a.m_t0 == b.m_t0 && a.m_t1 <= b.m_t1);
     }
 
     /// <summary>
@@ -185,7 +185,7 @@ namespace Emu.Geometry.Structs
     /// <param name="b">The second EmuDomain to compare.</param>
     public static bool operator >=(EmuDomain a, EmuDomain b)
     {
-      return a.m_t0 > b.m_t0 || (a.m_t0 == b.m_t0 && (a.Max > b.m_t1 || a.Max == b.m_t1));
+      return a.m_t0 > b.m_t0 || (a.m_t0 == b.m_t0 && a.m_t1 >= b.m_t1);
     }
 
 
@@ -368,6 +368,10 @@ namespace Emu.Geometry.Structs
       if (!a.IsValid)
       {
         return b.IsValid ? b : new EmuDomain(t0, t1);
+      }
+      if (!b.IsValid)
+      {
+        return a;
       }
 
       // The result is increasing, e.g. [5,1] with [3,8] gives [1,8].

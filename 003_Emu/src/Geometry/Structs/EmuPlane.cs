@@ -82,10 +82,10 @@ namespace Emu.Geometry.Structs {
       /// <summary>
       /// Construct a plane from 4 numbers.
       /// </summary>
-      /// <param name="a">Plane quation a value where a*x + b*y + c*z = d.</param>
-      /// <param name="b">Plane quation a value where a*x + b*y + c*z = d.</param>
-      /// <param name="c">Plane quation a value where a*x + b*y + c*z = d.</param>
-      /// <param name="d">Plane quation a value where a*x + b*y + c*z = d.</param>
+      /// <param name="a">Plane quation a value where a*x + b*y + c*z + d = 0.</param>
+      /// <param name="b">Plane quation a value where a*x + b*y + c*z + d = 0.</param>
+      /// <param name="c">Plane quation a value where a*x + b*y + c*z + d = 0.</param>
+      /// <param name="d">Plane quation a value where a*x + b*y + c*z + d = 0.</param>
     public EmuPlane(double a, double b, double c, double d) {
     // All-zero coefficients describe no plane, so there is no normal to build from.
     if(a == 0 && b == 0 && c == 0) {
@@ -104,7 +104,7 @@ namespace Emu.Geometry.Structs {
             }
          // The origin is set after the frame, because assigning a world plane replaces every
          // field.
-         Origin = new EmuPoint(0.0, 0.0, d);
+         Origin = new EmuPoint(0.0, 0.0, -d / c);
          return;
       }
       if ((a == 0) & (c == 0)) {
@@ -117,7 +117,7 @@ namespace Emu.Geometry.Structs {
          m_zaxis = new EmuVector(0, -1, 0);
          }
 
-         Origin = new EmuPoint(0.0, d, 0.0);
+         Origin = new EmuPoint(0.0, -d / b, 0.0);
          return;
       }
       if ((b == 0) & (c == 0)) {
@@ -129,7 +129,7 @@ namespace Emu.Geometry.Structs {
          m_yaxis = new EmuVector(0, 1, 0);
          m_zaxis = new EmuVector(-1, 0, 0);
          }
-         Origin = new EmuPoint(d, 0.0, 0.0);
+         Origin = new EmuPoint(-d / a, 0.0, 0.0);
          return;
       }
       // From here on at least two of a, b and c are nonzero, because the single-axis cases have
@@ -382,8 +382,8 @@ namespace Emu.Geometry.Structs {
    // for the plane equation a*x + b*y + c = z
 
   plane = new EmuPlane(result[0], result[1], -1, result[2]);
-  // Returns true for any input; the solver result is not checked.
-  return true;
+  // A singular system leaves infinite or NaN coefficients, and with them an invalid plane.
+  return plane.IsValid;
   }
 
        /// <summary>
@@ -400,7 +400,7 @@ namespace Emu.Geometry.Structs {
          // must be materialized first. An empty sequence makes Max throw
          // InvalidOperationException.
          var actual = new EmuPlane();
-         FitEmuPlaneToPoints(points, out actual);
+         var fitted = FitEmuPlaneToPoints(points, out actual);
 
          var deviations = new List<double>();
          foreach (var point in points) {
@@ -413,7 +413,7 @@ namespace Emu.Geometry.Structs {
          var deviation = deviations.Max();
          plane = actual;
          maximumDeviation = deviation;
-         return true;
+         return fitted;
       }
 
       /// <summary>
@@ -569,16 +569,15 @@ namespace Emu.Geometry.Structs {
     /// Remaps a EmuPoint from word space into EmuPlane space.
     /// </summary>
     /// <param name="ptSample">An point in world space.</param>
-    /// <param name="ptEmuPlane">An EmuPoint on the x-axis of this EmuPlane. The z the distance from ptSample and the xy parameter is the closest point</param>
+    /// <param name="ptEmuPlane">An EmuPoint on the x-axis of this EmuPlane. The z the signed distance from ptSample and the xy parameter is the closest point</param>
     /// <returns>True on success.</returns>
     public bool RemapToEmuPlaneSpace(EmuPoint ptSample, out EmuPoint ptEmuPlane) {
       if (!ClosestParameter(ptSample, out var x, out var y)) {
         ptEmuPlane = EmuPoint.Unset;
         return false;
       }
-      // The distance is unsigned, so points at equal distance on opposite sides map to the same
-      // result.
-      var d = DistanceTo(ptSample);
+      // The distance is signed, negative on the side opposite the normal.
+      var d = DistanceToSigned(ptSample);
       ptEmuPlane = new EmuPoint(x, y, d);
 
       return true;

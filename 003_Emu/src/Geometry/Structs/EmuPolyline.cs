@@ -286,7 +286,8 @@ namespace Emu.Geometry.Structs
     }
 
     /// <summary>
-    /// Returns -1 as a failure marker when the polyline is open or non-planar.
+    /// Returns -1 as a failure marker when the polyline is open or non-planar; an area is never
+    /// negative, whichever way the corners run.
     /// </summary>
     public double TryGetArea()
     {
@@ -294,7 +295,7 @@ namespace Emu.Geometry.Structs
         return -1;
 
       List<EmuPoint> corners = this.Corners;
-      return TryGetArea(corners);
+      return Math.Abs(TryGetArea(corners));
     }
 
     /// <summary>

@@ -599,7 +599,10 @@ namespace Emu.Geometry.Structs
                 return 0.0;
             if (Math.Abs(ff - Math.PI) < 1.0E-064)
                 return Math.PI;
-            // In the clockwise case no orientation test is made, so the result stays in [0, pi].
+            // If the cross product points along the plane normal, b lies counter-clockwise from a,
+            // so the clockwise turn is the reflex angle 2*pi - ff; otherwise it is ff.
+            if (plane.ZAxis.IsParallelTo(CrossProduct(a, b)) == 1)
+                return 2.0 * Math.PI - ff;
             return ff;
         }
 

@@ -64,13 +64,13 @@ namespace Emu.Structural.Repositories
         public List<T> InternalList
         {
             get { return _internalStore; }
-            // The setter assigns to its own parameter, so the store is never replaced.
-            set { value = _internalStore; }
+            set { _internalStore = value; }
         }
         public ICollection<T> InternalStore
         {
             get { return _internalStore; }
-            set { value = _internalStore; }
+            // A collection that is not a List is copied into a new one.
+            set { _internalStore = value as List<T> ?? new List<T>(value); }
         }
 
         #endregion
