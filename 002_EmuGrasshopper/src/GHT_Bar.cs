@@ -29,8 +29,9 @@ namespace Emu.Grasshopper
             _innerBars = new List<Bar>();
         }
 
-        public GHT_Bar(Point3d start, Point3d end, GHT_XSection crossSection, GHT_Material material) : base()
+        public GHT_Bar(Point3d start, Point3d end, GHT_XSection crossSection, GHT_Material material) : this()
         {
+            AddLines(new List<Line> { new Line(start, end) });
             CrossSection = crossSection;
             Material = material;    
         }

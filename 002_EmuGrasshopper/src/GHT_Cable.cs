@@ -29,11 +29,11 @@ namespace Emu.Grasshopper
         }
         
         /// <summary>
-        /// This constructor leaves _innerCables null and ignores start and end, so CountElements
-        /// and ToEmuElement need the parameterless constructor.
+        /// A cable of one line, from start to end.
         /// </summary>
-        public GHT_Cable(Point3d start,Point3d end,GHT_XSection crossSection,GHT_Material material)
+        public GHT_Cable(Point3d start,Point3d end,GHT_XSection crossSection,GHT_Material material) : this()
         {
+            AddLines(new List<Line> { new Line(start, end) });
             CrossSection = crossSection;
             Material = material;
         }

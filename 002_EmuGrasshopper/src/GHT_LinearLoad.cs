@@ -43,9 +43,9 @@ namespace Emu.Grasshopper
         /// <param name="force">The force.</param>
         public GHT_LinearLoad(List<Line> lines, Vector3d force)
         {
-            // Neither argument is stored, so TempLines stays null and ToString and ToEmuLoad fail
-            // for instances built this way.
             this._internalForceList = new List<ForceVector[]>();
+            this.TempLines = lines;
+            this.Force = force;
         }
         #endregion
 

@@ -63,9 +63,9 @@ namespace Emu.Grasshopper
         /// <inheritdoc/>
         public GHT_NodeSupport(Point3d position, bool UX, bool UY, bool UZ, bool RX, bool RY, bool RZ)
         {
-            // This constructor never initialises _innerSupportList, so ToEmuSupport and Clear need
-            // an instance built by the parameterless constructor.
             this.TempNodes = new List<GHT_Node>();
+            this._innerSupportList = new List<NodalSupport>();
+            this.TempNodes.Add(new GHT_Node(position));
             this.UX = UX;
             this.UY = UY;
             this.UZ = UZ;
@@ -78,12 +78,11 @@ namespace Emu.Grasshopper
         /// <inheritdoc/>
         public GHT_NodeSupport(List<Point3d> positions, bool UX, bool UY, bool UZ, bool RX, bool RY, bool RZ)
         {
-            // The positions list is not stored here; TempNodes stays empty until
-            // SetNodeSupportPositions is called.
             this.TempNodes = new List<GHT_Node>();
+            this._innerSupportList = new List<NodalSupport>();
             foreach (var pos in positions)
             {
-
+                this.TempNodes.Add(new GHT_Node(pos));
             }
 
             this.UX = UX;

@@ -56,7 +56,7 @@ namespace Emu.Grasshopper
         /// <param name="position">The position.</param>
         /// <param name="force">The force.</param>
         /// <param name="moment">The moment.</param>
-        public GHT_PointLoad(Point3d position, Vector3d force, Vector3d moment)
+        public GHT_PointLoad(Point3d position, Vector3d force, Vector3d moment) : this()
         {
             this.Node = new GHT_Node(position);
             this.Force = force;

@@ -54,10 +54,11 @@ namespace Emu.Grasshopper
         }
 
         /// <inheritdoc/>
-        public GHT_Spring(Point3d start, Point3d end, double springConstant)
+        public GHT_Spring(Point3d start, Point3d end, double springConstant) : this()
         {
-            // Start and end are not stored, so springs built this way have no lines and
-            // _innerSprings stays null.
+            // One spring from start to end, at rest at its length as the component's default.
+            this.AddLines(new List<Line> { new Line(start, end) });
+            this.TargetLength = new List<double> { start.DistanceTo(end) };
             this.SpringConstant = springConstant;
         }
 

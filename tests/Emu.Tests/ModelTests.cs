@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Emu.Grasshopper;
 using Emu.Structural.Elements;
@@ -150,6 +151,27 @@ namespace Emu.Tests
             // Σ Fz: point 10 N, 2 m at 100 N/m, 1 m² at 2000 N/m², and the self-weight at 1 N per kg.
             Assert.Equal(-10 - 200 - 2000 - model.First<double>(1), forces.Sum(f => f.Force.Z), 6);
             Assert.All(forces, f => Assert.True(f.IndexInModel >= 0));
+        }
+
+        [Fact]
+        public void GooMadeFromPointsAssembles()
+        {
+            Point3d a = new Point3d(0, 0, 0), b = new Point3d(1, 0, 0), c = new Point3d(1, 1, 0);
+            var beam = new GHT_Beam { YAxis = new List<Vector3d>() };
+            beam.AddLines(new List<Line> { new Line(a, b) });
+            var doc = new GH_Document();
+            var model = doc.Add<GH_Model>();
+            model.Set(0, beam, new GHT_Bar(a, b, null, null), new GHT_Cable(b, c, null, null), new GHT_Spring(c, a, 100.0));
+            model.Set(3, new GHT_PointLoad(b, new Vector3d(0, 0, -10), new Vector3d()), new GHT_LinearLoad(new List<Line> { new Line(a, b) }, new Vector3d(0, 0, -100)));
+            model.Set(4, new GHT_NodeSupport(a, true, true, true, false, false, false), new GHT_NodeSupport(new List<Point3d> { b, c }, true, true, true, false, false, false));
+            doc.NewSolution(false);
+
+            Assert.Empty(model.Errors());
+            var inner = Inner(model);
+            Assert.Equal(new[] { "Beam", "Bar", "Cable", "Spring" }, inner.Elements.InternalList.Select(e => e.GetType().Name));
+            Assert.Equal(Math.Sqrt(2), ((Spring)inner.Elements.InternalList.Last()).TargetLength, 9);
+            Assert.Equal(3, inner.Supports.Count);
+            Assert.Equal(-110, inner.Forces.InternalList.Sum(f => f.Force.Z), 9);
         }
 
         [Fact]
