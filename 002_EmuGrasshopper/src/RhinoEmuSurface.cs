@@ -111,7 +111,8 @@ namespace Emu.Grasshopper
                 double tolerance = rCurve.GetLength() * 0.01; // 1% of total length
 
                 // A single surface turned into a brep normally has one face, so in practice every
-                // edge that passes the distance test counts as naked, including seam edges.
+                // edge passes the distance test; the edge's valence then leaves out seam edges,
+                // which the face meets on both sides.
                 for (int indexFace = 0; indexFace < brep.Faces.Count; indexFace++)
                 {
                     NurbsSurface faceSurface = brep.Faces[indexFace].ToNurbsSurface();
@@ -124,8 +125,8 @@ namespace Emu.Grasshopper
                     }
                 }
                 // Exactly one face means naked. Zero faces, from a missed closest point, or two or
-                // more faces leaves the edge out.
-                if (faceCount == 1) { _nakedEdges.Add(emuCurve); }
+                // more faces leaves the edge out, and so does an edge not naked in the brep.
+                if (faceCount == 1 && brep.Edges[indexEdge].Valence == EdgeAdjacency.Naked) { _nakedEdges.Add(emuCurve); }
             }
         }
 
@@ -327,9 +328,10 @@ namespace Emu.Grasshopper
         {
             Point3d rPoint;
             Vector3d[] rDerivates;
-            // rDerivates is read right after the call whether or not it succeeded, so the point
-            // and derivative arrays are built even on failure.
+            // The point and derivative arrays are built even on failure; a failed evaluation gives
+            // no derivatives, and then the array is empty.
             bool success = _surface.Evaluate(u, v, nuberDerivates, out rPoint, out rDerivates);
+            rDerivates = rDerivates ?? new Vector3d[0];
             point = new EmuPoint(rPoint.X, rPoint.Y, rPoint.Z);
             derivates = new EmuVector[rDerivates.Length];
             for (int i = 0; i < rDerivates.Length; i++)
@@ -366,10 +368,11 @@ namespace Emu.Grasshopper
         /// <returns></returns>
         public IEmuPolySurface CreatePolySurfaceFromTwoSurfaces(IEmuSurface other, double tolerance)
         {
-            // The other surface must be a RhinoEmuSurface or the cast throws. Only the first
-            // joined brep is kept, and an empty join result throws an index error.
+            // The other surface must be a RhinoEmuSurface or the cast throws. Surfaces that do not
+            // join into one brep give null.
             RhinoEmuSurface fs = (RhinoEmuSurface)other;
-            return new EmuRhinoPolySurface(Brep.JoinBreps(new Brep[2] { _surface.ToBrep(), fs._surface.ToBrep() }, tolerance)[0]);
+            Brep[] joinedBrep = Brep.JoinBreps(new Brep[2] { _surface.ToBrep(), fs._surface.ToBrep() }, tolerance);
+            return joinedBrep != null && joinedBrep.Length == 1 ? new EmuRhinoPolySurface(joinedBrep[0]) : null;
         }
 
         /// <summary>
@@ -393,8 +396,12 @@ namespace Emu.Grasshopper
             ptNormals.Unitize();
 
             // The points must be enough for a degree-3 interpolation. With too few, the method
-            // fails and the pull step has no curve to work on.
+            // fails and null is returned.
             Curve interpolatedCurve = Curve.CreateInterpolatedCurve(pts, 3);
+            if (interpolatedCurve == null)
+            {
+                return null;
+            }
 
             // The curve is pulled onto face 0 of the brep, the only face for a single surface. If
             // the pull gives nothing, the unpulled interpolated curve is returned instead.
@@ -558,10 +565,10 @@ namespace Emu.Grasshopper
                 bListToJoin.Add(((RhinoEmuSurface)surface)._surface.ToBrep());
             }
 
-            // When the inputs fall into several disconnected groups, only the first joined brep is
-            // returned and the rest are dropped.
+            // A failed join gives null, and inputs that fall into several disconnected groups give
+            // several breps; neither is one joined surface.
             Brep[] joinedBrep = Brep.JoinBreps(bListToJoin, tolerance);
-            if (joinedBrep.Length > 0)
+            if (joinedBrep != null && joinedBrep.Length == 1)
             {
                 joinedPolySurf = new EmuRhinoPolySurface(joinedBrep[0]);
                 return true;

@@ -136,6 +136,12 @@ namespace Rhino.Geometry
             }
         }
 
+        internal bool HasSide(Point3d a, Point3d b)
+        {
+            var loop = Loop;
+            return Enumerable.Range(0, loop.Count).Any(i => loop[i].Equals(a) && loop[(i + 1) % loop.Count].Equals(b) || loop[i].Equals(b) && loop[(i + 1) % loop.Count].Equals(a));
+        }
+
         /// <summary>Finds a side of this face that is also a side of other, within tolerance.</summary>
         internal bool SharesSide(BrepFace other, double tolerance, out Point3d a, out Point3d b)
         {
@@ -153,10 +159,14 @@ namespace Rhino.Geometry
         }
     }
 
-    /// <summary>A straight side of a face.</summary>
+    public enum EdgeAdjacency { None = 0, Naked = 1, Interior = 2, NonManifold = 3 }
+
+    /// <summary>A straight side of a face; naked when one face has it, interior when two do.</summary>
     public class BrepEdge : Curve
     {
-        internal BrepEdge(Point3d start, Point3d end) : base(new[] { start, end }) { }
+        internal BrepEdge(Point3d start, Point3d end, int faceCount) : base(new[] { start, end }) { Valence = (EdgeAdjacency)Math.Min(faceCount, 3); }
+
+        public EdgeAdjacency Valence { get; }
     }
 
     public class Brep : GeometryBase
@@ -182,7 +192,7 @@ namespace Rhino.Geometry
                     {
                         Point3d a = loop[i], b = loop[(i + 1) % loop.Count];
                         if (!list.Any(e => e.PointAtStart.Equals(a) && e.PointAtEnd.Equals(b) || e.PointAtStart.Equals(b) && e.PointAtEnd.Equals(a)))
-                            list.Add(new BrepEdge(a, b));
+                            list.Add(new BrepEdge(a, b, FaceList.Count(f => f.HasSide(a, b))));
                     }
                 }
                 return edges = new BrepEdgeList(list);

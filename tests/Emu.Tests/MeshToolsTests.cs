@@ -124,6 +124,17 @@ namespace Emu.Tests
         }
 
         [Fact]
+        public void SpringSurfSurfaceJoinsOnlyWhatTouches()
+        {
+            RhinoEmuSurface Patch(double x) => new RhinoEmuSurface(NurbsSurface.CreateFromCorners(new Point3d(x, 0, 0), new Point3d(x + 4, 0, 0), new Point3d(x + 4, 4, 2), new Point3d(x, 4, 2)));
+            RhinoEmuSurface surface = Patch(0), neighbour = Patch(4), apart = Patch(10);
+            Assert.True(surface.JoinSurfaces(new[] { surface, neighbour }, 0.001, out var joined) && joined != null);
+            Assert.NotNull(surface.CreatePolySurfaceFromTwoSurfaces(neighbour, 0.001));
+            Assert.False(surface.JoinSurfaces(new[] { surface, apart }, 0.001, out joined));
+            Assert.Null(surface.CreatePolySurfaceFromTwoSurfaces(apart, 0.001));
+        }
+
+        [Fact]
         public void TimberDatabaseReadsClassesWithDensitiesInKgPerCubicMetre()
         {
             string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "SolidTimberStrengthClasses.csv");
