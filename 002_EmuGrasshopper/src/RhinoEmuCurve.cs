@@ -209,9 +209,13 @@ namespace Emu.Grasshopper
         /// <returns>The list of curve parameters at the division points. The list has Count = segmentCount + 1; Or null on error.</returns>
         public double[] DivideByCount(int segmentCount, bool includeEnds, out EmuPoint[] points)
         {
-            // The points array is read without a null check, so a failed division throws here
-            // rather than returning null as the summary says.
+            // A failed division gives no points; null is returned then, as the summary says.
             var cs = _crv.DivideByCount(segmentCount, includeEnds, out Point3d[] eps);
+            if (eps == null)
+            {
+                points = null;
+                return null;
+            }
             points = new EmuPoint[eps.Length];
             for (int i = 0; i < eps.Length; i++)
                 points[i] = new EmuPoint(eps[i].X, eps[i].Y, eps[i].Z);
@@ -239,9 +243,13 @@ namespace Emu.Grasshopper
         /// <returns>The curve parameters at equal arc-length segments. This is an increasing list of numbers in the Curve's domain.</returns>
         public double[] DivideByLength(double segmentLength, bool includeStart, out EmuPoint[] points)
         {
-            // As with DivideByCount, a division that fails gives a null point array and throws on
-            // eps.Length.
+            // As with DivideByCount, a division that fails gives no points, and null is returned.
             var cs = _crv.DivideByLength(segmentLength, includeStart, out Point3d[] eps);
+            if (eps == null)
+            {
+                points = null;
+                return null;
+            }
             points = new EmuPoint[eps.Length];
             for (int i = 0; i < eps.Length; i++)
                 points[i] = new EmuPoint(eps[i].X, eps[i].Y, eps[i].Z);
@@ -291,8 +299,9 @@ namespace Emu.Grasshopper
             var vec = new Vector3d(direction.X, direction.Y, direction.Z);
             // The direction is scaled by distance, so a non-unit direction changes the extrusion
             // length. For example, (0,0,2) with distance 3 extrudes 6 units. When creation fails,
-            // the wrapper holds null instead of the method returning null.
-            return new RhinoEmuSurface(Surface.CreateExtrusion(_crv, vec * distance));
+            // null is returned.
+            var srf = Surface.CreateExtrusion(_crv, vec * distance);
+            return srf == null ? null : new RhinoEmuSurface(srf);
         }
 
         /// <summary>
@@ -307,8 +316,9 @@ namespace Emu.Grasshopper
             foreach(var pt in pts)
                 rPts.Add(RhinoUtils.CreateRhinoPointFromEmuPoint(pt));
 
-            // If interpolation fails, a wrapper around null is returned, not null itself.
-            return new RhinoEmuCurve(Curve.CreateInterpolatedCurve(rPts, degree));
+            // If interpolation fails, null is returned, not a wrapper around null.
+            var crv = Curve.CreateInterpolatedCurve(rPts, degree);
+            return crv == null ? null : new RhinoEmuCurve(crv);
         }
 
         /// <summary>
