@@ -328,8 +328,8 @@ namespace Emu.Grasshopper
         }
 
         /// <summary>
-        /// An exception from one unit is swallowed, so the other units still unroll. A failed
-        /// unit's unrolled data stays unset, and the getters below will use it.
+        /// An exception from one unit is passed on, since a failed unit's unrolled data stays
+        /// unset and the getters below would use it.
         /// </summary>
         private void UnrollUnits()
         {
@@ -342,7 +342,7 @@ namespace Emu.Grasshopper
                 catch
                 {
                     var index = unit.Index;
-
+                    throw;
                 }
             }
 

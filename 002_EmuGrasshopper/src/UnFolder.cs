@@ -14,8 +14,8 @@ namespace Emu.Grasshopper
     public class UnFolder
     {
         /// <summary>
-        /// Every brep piece produced by the full unroll is appended here and never cleared, so a
-        /// later area match also sees pieces from earlier calls on the same instance.
+        /// The brep pieces produced by the latest full unroll, so the area match sees only the
+        /// pieces of the unit being unfolded.
         /// </summary>
         private List<Brep> _edges;
 
@@ -366,12 +366,14 @@ namespace Emu.Grasshopper
             var unrolledBreps = unroller.PerformUnroll(out unrolledCurves, out unrolledPoints, out unrolledTexts).ToList();
             // The pieces are stored before they are joined, because the area match needs each face
             // as a separate piece.
+            _edges.Clear();
             _edges.AddRange(unrolledBreps);
-            var sdf = Brep.JoinBreps(unrolledBreps, 0.001);
+            // A failed join keeps the pieces as they are.
+            var sdf = Brep.JoinBreps(unrolledBreps, 0.001) ?? unrolledBreps.ToArray();
             unrolledBreps.Clear();
-            // Only the first joined brep is kept, so any piece that did not join into it is
-            // dropped from UnfoldedBrep.
-            unrolledBreps.Add(sdf[0]);
+            // Every joined brep is kept, so pieces that do not join into one stay in UnfoldedBrep
+            // side by side, and no pieces give none.
+            unrolledBreps.AddRange(sdf);
             
 
             // Get points

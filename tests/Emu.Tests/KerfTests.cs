@@ -26,8 +26,7 @@ namespace Emu.Tests
         private static IEnumerable<Point3d> Corners(Brep brep) => Enumerable.Range(0, brep.Faces.Count)
             .SelectMany(i => new[] { brep.Faces[i].PointAt(0, 0), brep.Faces[i].PointAt(1, 0), brep.Faces[i].PointAt(1, 1), brep.Faces[i].PointAt(0, 1) });
 
-        [Fact]
-        public void KerfStructureUnrollsOneFlatStripPerFaceOfAnOctahedron()
+        private static Mesh Octahedron()
         {
             var mesh = new Mesh();
             foreach (var p in new[] { new Point3d(1, 0, 0), new Point3d(0, 1, 0), new Point3d(-1, 0, 0), new Point3d(0, -1, 0), new Point3d(0, 0, 1), new Point3d(0, 0, -1) })
@@ -37,9 +36,23 @@ namespace Emu.Tests
                 mesh.Faces.AddFace(i, (i + 1) % 4, 4);
                 mesh.Faces.AddFace((i + 1) % 4, i, 5);
             }
+            return mesh;
+        }
+
+        private static KerfApp Kerf(double holeDistance)
+        {
+            var app = new KerfApp(Octahedron());
+            app.SetHoleDistances(holeDistance, 0.03);
+            app.TraverseSequence = new List<int> { 0, 1, 2, 3, 4, 5 };
+            return app;
+        }
+
+        [Fact]
+        public void KerfStructureUnrollsOneFlatStripPerFaceOfAnOctahedron()
+        {
             var document = new GH_Document();
             var component = document.Add<GH_KerfStructure>();
-            component.Set(0, mesh);
+            component.Set(0, Octahedron());
             component.Set(1, 0, 1, 2, 3, 4, 5);
             document.NewSolution(true);
 
@@ -79,6 +92,21 @@ namespace Emu.Tests
                 Assert.All(new[] { 0, 0.5, 1 }.Select(flat.PointAtNormalizedLength), p => Assert.True(Math.Abs(p.Z) < 1e-9 && Distance(unrolled[path[0]], p) < 1e-9));
                 Assert.Equal(line.GetLength(), flat.GetLength(), 9);
             }
+        }
+
+        [Fact]
+        public void UnitsUnfoldedByOneUnfolderGetTheirOwnPiecesAndAFailedUnrollIsReported()
+        {
+            var app = Kerf(0.04);
+            app.Initialize();
+            string Pieces() => string.Join(" | ", app.KerfUnits.SelectMany(unit => unit.KerfFaces).Select(face => string.Join(" ", Corners(face.Unrolled))));
+            var own = Pieces();
+            var unfolder = new UnFolder();
+            foreach (var unit in app.KerfUnits) unfolder.Unfold(unit);
+            Assert.Equal(own, Pieces());
+
+            // Holes beyond the sheet lie on no face, so no unit unrolls.
+            Assert.ThrowsAny<Exception>(() => Kerf(0.5).Initialize());
         }
     }
 }
