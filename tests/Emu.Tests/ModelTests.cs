@@ -154,6 +154,27 @@ namespace Emu.Tests
         }
 
         [Fact]
+        public void GooMadeFromPointsAssembles()
+        {
+            Point3d a = new Point3d(0, 0, 0), b = new Point3d(1, 0, 0), c = new Point3d(1, 1, 0);
+            var beam = new GHT_Beam { YAxis = new List<Vector3d>() };
+            beam.AddLines(new List<Line> { new Line(a, b) });
+            var doc = new GH_Document();
+            var model = doc.Add<GH_Model>();
+            model.Set(0, beam, new GHT_Bar(a, b, null, null), new GHT_Cable(b, c, null, null), new GHT_Spring(c, a, 100.0));
+            model.Set(3, new GHT_PointLoad(b, new Vector3d(0, 0, -10), new Vector3d()), new GHT_LinearLoad(new List<Line> { new Line(a, b) }, new Vector3d(0, 0, -100)));
+            model.Set(4, new GHT_NodeSupport(a, true, true, true, false, false, false), new GHT_NodeSupport(new List<Point3d> { b, c }, true, true, true, false, false, false));
+            doc.NewSolution(false);
+
+            Assert.Empty(model.Errors());
+            var inner = Inner(model);
+            Assert.Equal(new[] { "Beam", "Bar", "Cable", "Spring" }, inner.Elements.InternalList.Select(e => e.GetType().Name));
+            Assert.Equal(Math.Sqrt(2), ((Spring)inner.Elements.InternalList.Last()).TargetLength, 9);
+            Assert.Equal(3, inner.Supports.Count);
+            Assert.Equal(-110, inner.Forces.InternalList.Sum(f => f.Force.Z), 9);
+        }
+
+        [Fact]
         public void DefaultsCarryRemarksAndAnUnknownMaterialIdIsAnError()
         {
             var doc = new GH_Document();
