@@ -75,9 +75,7 @@ namespace Emu.Grasshopper
             }
             if (DA.GetData(2, ref moment))
             {
-                // Y and Z are swapped on purpose here; a moment given as (1, 2, 3) is stored as
-                // (1, 3, 2).
-                pLoad.Moment = new Vector3d(moment.X, moment.Z, moment.Y);
+                pLoad.Moment = moment;
             }
             // The index is required to reach output but is never stored on the load.
             if (!DA.GetData(3, ref index))

@@ -14,7 +14,7 @@ namespace Emu.Tests
 
         /// <summary>Elements → restraints → point load → model → matrix stiffness solver, with the result viewers wired to it.</summary>
         static (GH_LinearStaticSolver solver, GH_Component[] viewers) Solve<TElement>(Line[] lines, Point3d[] supported, bool clamped,
-            Point3d[] heldInY, Point3d loaded) where TElement : GH_Component, new()
+            Point3d[] heldInY, Point3d loaded, Vector3d moment = default) where TElement : GH_Component, new()
         {
             var doc = new GH_Document();
             var elements = doc.Add<TElement>();
@@ -36,6 +36,7 @@ namespace Emu.Tests
             var load = doc.Add<GH_PointLoad>();
             load.Set(0, loaded);
             load.Set(1, new Vector3d(0, 0, -P));
+            load.Set(2, moment);
             model.Wire(3, load);
             var solver = doc.Add<GH_LinearStaticSolver>();
             solver.Wire(0, model);
@@ -48,8 +49,8 @@ namespace Emu.Tests
             return (solver, viewers);
         }
 
-        static (GH_LinearStaticSolver solver, GH_Component[] viewers) Cantilever(double length) =>
-            Solve<GH_Beam>(new[] { new Line(new Point3d(0, 0, 0), new Point3d(length, 0, 0)) }, new[] { new Point3d(0, 0, 0) }, true, new Point3d[0], new Point3d(length, 0, 0));
+        static (GH_LinearStaticSolver solver, GH_Component[] viewers) Cantilever(double length, Vector3d moment = default) =>
+            Solve<GH_Beam>(new[] { new Line(new Point3d(0, 0, 0), new Point3d(length, 0, 0)) }, new[] { new Point3d(0, 0, 0) }, true, new Point3d[0], new Point3d(length, 0, 0), moment);
 
         [Fact]
         public void TwoBarTrussGivesHandBarForcesAndDisplacement()
@@ -80,8 +81,11 @@ namespace Emu.Tests
             Assert.Equal(new Vector3d(0, 0, P), viewers[0].First<Vector3d>(1));
             Assert.Equal(P, viewers[0].First<double>(3), 6);
 
-            // The root also takes the moment of the tip load about it.
+            // The root also takes the moment of the tip load about it, and a moment at the tip about the same axes.
             Assert.Equal(-P * 2, viewers[0].First<Vector3d>(2).Y, 6);
+            var withMoment = Cantilever(2, new Vector3d(0, 300, 700)).viewers[0].First<Vector3d>(2);
+            Assert.Equal(-P * 2 - 300, withMoment.Y, 6);
+            Assert.Equal(-700, withMoment.Z, 6);
         }
 
         /// <summary>Beams clamped at the origin under one Linear Load q on all of them: the move of the last beam's end and the root reaction.</summary>
