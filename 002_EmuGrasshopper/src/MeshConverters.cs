@@ -21,9 +21,9 @@ namespace Emu.Grasshopper
             //////////////////////////////////////////////////////
             ///wichtig startpunkt für vertices und mesh_faces herausfinden
             var vertexStart = structure.GetVertices().Count;
-            // Computed but never used below: faces are added with the Rhino face index i, not
-            // offset by this value.
-            var faceStart = structure.FindMaxFaceIndex();
+            // New face indices start one above the structure's largest, as vertex indices start
+            // at its vertex count.
+            var faceStart = structure.FindMaxFaceIndex() + 1;
             var isNode = false;
             //wenns mesh ist soll es weiter gehen
 
@@ -59,7 +59,7 @@ namespace Emu.Grasshopper
                     if (mesh.Faces[i].IsTriangle)
                     {
                         edges.Add(structure.AddEdgeByVertices(verts[2], verts[0]));
-                        structure.AddFaceByNodesAndBarsIndex(verts, edges, i, layerName);
+                        structure.AddFaceByNodesAndBarsIndex(verts, edges, i + faceStart, layerName);
                     }
                     else
                     {
@@ -67,7 +67,7 @@ namespace Emu.Grasshopper
                         verts.Add(structure.GetVertex(v4));
                         edges.Add(structure.AddEdgeByVertices(verts[2], verts[3]));
                         edges.Add(structure.AddEdgeByVertices(verts[3], verts[0]));
-                        structure.AddFaceByNodesAndBarsIndex(verts, edges, i, layerName);
+                        structure.AddFaceByNodesAndBarsIndex(verts, edges, i + faceStart, layerName);
                     }
 
 

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using Emu.Geometry.Base;
 using Emu.Grasshopper;
 using Grasshopper.Kernel;
 using Rhino.Geometry;
@@ -29,6 +30,22 @@ namespace Emu.Tests
             Assert.All(vectors, v => { Assert.True(v.Unitize()); Assert.Equal(new Vector3d(0, 0, 1), v); });
             Assert.Equal(new Point3d(2, 1, 1), normals.Out<Point3d>(1)[5]);
             Assert.Equal(2, normals.Out<double>(2).Sum(), 9);
+        }
+
+        [Fact]
+        public void MeshesAppendedToOneStructureGetTheirOwnFaceIndices()
+        {
+            // Two triangles, at x = 0 and x = 5, appended one after the other: faces 0 and 1.
+            var structure = new EmuMesh();
+            foreach (var x in new[] { 0.0, 5.0 })
+            {
+                var mesh = new Mesh();
+                foreach (var p in new[] { new Point3d(x, 0, 0), new Point3d(x + 1, 0, 0), new Point3d(x, 1, 0) }) mesh.Vertices.Add(p);
+                mesh.Faces.AddFace(0, 1, 2);
+                Assert.True(MeshConverters.CreateNodesBarsPanelsFromMeshNew(ref structure, mesh, "panels"));
+            }
+            Assert.Equal(new[] { 0, 1 }, structure.GetFaces().Select(f => f.Index));
+            Assert.Equal(5, structure.GetFace(1).GetCorners()[0].Point.X);
         }
 
         [Fact]
