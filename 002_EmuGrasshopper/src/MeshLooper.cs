@@ -212,7 +212,15 @@ namespace Emu.Grasshopper
                 foreach (var face in vert.RingFaces)
                 {
                     var cornerindices = face.GetCornerIndices();
-                    m.AddFaceByIndices(cornerindices[0], cornerindices[1], cornerindices[2], face.Index);
+                    // A quad's corner across from the looped vertex is no ring vertex, so it is
+                    // added here.
+                    foreach (var corner in face.GetCorners())
+                        if (m.GetVertex(corner.Index) == null)
+                            m.AddVertexBy3dPt(corner.Point, corner.Index);
+                    if (cornerindices.Length == 4)
+                        m.AddFaceByIndices(cornerindices[0], cornerindices[1], cornerindices[2], cornerindices[3], face.Index);
+                    else
+                        m.AddFaceByIndices(cornerindices[0], cornerindices[1], cornerindices[2], face.Index);
                 }
 
                 var mesh = RhinoUtils.BuildRhinoMeshFromEmuMesh(m);

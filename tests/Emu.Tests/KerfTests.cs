@@ -27,6 +27,26 @@ namespace Emu.Tests
             .SelectMany(i => new[] { brep.Faces[i].PointAt(0, 0), brep.Faces[i].PointAt(1, 0), brep.Faces[i].PointAt(1, 1), brep.Faces[i].PointAt(0, 1) });
 
         [Fact]
+        public void RingMeshOfALoopedVertexKeepsItsQuads()
+        {
+            // 2 x 2 unit quads; the middle vertex (1, 1, 0) is the only inner one, so it alone is looped.
+            var mesh = new Mesh();
+            for (int j = 0; j <= 2; j++)
+                for (int i = 0; i <= 2; i++) mesh.Vertices.Add(new Point3d(i, j, 0));
+            for (int j = 0; j < 2; j++)
+                for (int i = 0; i < 2; i++) mesh.Faces.AddFace(3 * j + i, 3 * j + i + 1, 3 * j + i + 4, 3 * j + i + 3);
+            var emuMesh = RhinoUtils.CreateEmuMeshFromRhinoMesh(mesh);
+            var looper = new MeshLooper(emuMesh);
+            looper.SetTraverser(new SequentialTraverser(emuMesh));
+            looper.InitializeLooping(0);
+
+            var ring = looper.CreateRingMeshes().Single();
+            Assert.Equal(4, ring.Faces.Count);
+            Assert.All(Enumerable.Range(0, 4), f => Assert.True(ring.Faces[f].IsQuad));
+            Assert.Equal(9, ring.Vertices.Count);
+        }
+
+        [Fact]
         public void KerfStructureUnrollsOneFlatStripPerFaceOfAnOctahedron()
         {
             var mesh = new Mesh();
