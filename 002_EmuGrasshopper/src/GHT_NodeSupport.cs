@@ -172,10 +172,15 @@ namespace Emu.Grasshopper
                 else // Make new support
                 {
                     // Every node past the end of the inner list gets a new support, so growing the
-                    // input adds supports but shrinking it leaves the extra ones in the model.
+                    // input adds supports; shrinking it removes the extra ones below.
                     NodalSupport nSupport = model.Model.SupportFactory.CreateNodalSupport(this.TempNodes[i].ToEmuNode().Location, UX, UY, UZ, RX, RY, RZ);
                     this._innerSupportList.Add(nSupport);
                 }
+            }
+            for (int i = this._innerSupportList.Count - 1; i >= this.TempNodes.Count; i--)
+            {
+                model.Model.Supports.Remove(this._innerSupportList[i]);
+                this._innerSupportList.RemoveAt(i);
             }
         }
 

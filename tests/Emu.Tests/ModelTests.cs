@@ -189,15 +189,19 @@ namespace Emu.Tests
             lath.Set(0, L(0, 0, 0, 0, 0, 1), L(0, 0, 1, 0, 0, 2));
             var spring = doc.Add<GH_Spring>();
             spring.Set(0, L(2, 0, 0, 3, 0, 0), L(3, 0, 0, 4, 0, 0));
+            var restraint = doc.Add<GH_Restraint>();
+            restraint.Set(0, new Point3d(0, 0, 0), new Point3d(2, 0, 0), new Point3d(4, 0, 0));
             var model = ModelOf(doc, bar, cable, lath, spring);
             model.Wire(2, steel);
+            model.Wire(4, restraint);
             doc.NewSolution(false);
             var inner = Inner(model);
             var kept = inner.Elements.InternalList.OfType<Cable>().Single();
 
-            // Without Rebuild: laths move, a spring goes, a bar comes, the cable takes the material by id.
+            // Without Rebuild: laths move, a spring goes with its restraint, a bar comes, the cable takes the material by id.
             lath.Set(0, L(0, 0, 0, 0, 0, 1), L(0, 0, 1, 0, 0, 3));
             spring.Set(0, L(2, 0, 0, 3, 0, 0));
+            restraint.Set(0, new Point3d(0, 0, 0), new Point3d(2, 0, 0));
             bar.Set(0, L(0, 0, 0, 1, 0, 0), L(1, 0, 0, 2, 0, 0), L(2, 0, 0, 2, 1, 0));
             cable.Set(1, "steel");
             doc.NewSolution(false);
@@ -208,6 +212,7 @@ namespace Emu.Tests
             Assert.Equal(3.0, elements.OfType<Lath>().Last().EndPoint.Z);
             Assert.Same(kept, elements.OfType<Cable>().Single());
             Assert.Equal("steel", kept.Material.TextIndex);
+            Assert.Equal(2, inner.Supports.Count);
 
             // Rebuild: a new inner model with the same elements, keeping the model's tolerance.
             model.Set(5, true);
