@@ -3,6 +3,7 @@ namespace Emu.Grasshopper
     using global::Grasshopper.Kernel;
     using System;
     using System.Collections.Generic;
+    using System.Globalization;
     using System.Windows.Forms;
     using Emu.Data;
     using Emu.Grasshopper.Properties;
@@ -74,22 +75,22 @@ namespace Emu.Grasshopper
 
         private GHT_TimberMaterial CreateTimberMaterial(string[] stringArr)
         {
-            // Each row needs at least 13 columns, and numbers are parsed with the current culture.
+            // Each row needs at least 13 columns; numbers have a decimal point, whatever the culture.
             GHT_TimberMaterial createdMaterial = new GHT_TimberMaterial
             {
                 Name = stringArr[0],
-                Fmk = double.Parse(stringArr[1]) * Math.Pow(10, 6),
-                Ft0k = double.Parse(stringArr[2]) * Math.Pow(10, 6),
-                Ft90k = double.Parse(stringArr[3]) * Math.Pow(10, 6),
-                Fc0k = double.Parse(stringArr[4]) * Math.Pow(10, 6),
-                fc90k = double.Parse(stringArr[5]) * Math.Pow(10, 6),
-                fvk = double.Parse(stringArr[6]) * Math.Pow(10, 6),
-                E0_05 = double.Parse(stringArr[7]) * Math.Pow(10, 6),
-                E0mean = double.Parse(stringArr[8]) * Math.Pow(10, 6),
-                E90mean = double.Parse(stringArr[9]) * Math.Pow(10, 6),
-                Gmean = double.Parse(stringArr[10]) * Math.Pow(10, 6),
-                Rho_k = double.Parse(stringArr[11]),
-                Rho_mean = double.Parse(stringArr[12]),
+                Fmk = double.Parse(stringArr[1], CultureInfo.InvariantCulture) * Math.Pow(10, 6),
+                Ft0k = double.Parse(stringArr[2], CultureInfo.InvariantCulture) * Math.Pow(10, 6),
+                Ft90k = double.Parse(stringArr[3], CultureInfo.InvariantCulture) * Math.Pow(10, 6),
+                Fc0k = double.Parse(stringArr[4], CultureInfo.InvariantCulture) * Math.Pow(10, 6),
+                fc90k = double.Parse(stringArr[5], CultureInfo.InvariantCulture) * Math.Pow(10, 6),
+                fvk = double.Parse(stringArr[6], CultureInfo.InvariantCulture) * Math.Pow(10, 6),
+                E0_05 = double.Parse(stringArr[7], CultureInfo.InvariantCulture) * Math.Pow(10, 6),
+                E0mean = double.Parse(stringArr[8], CultureInfo.InvariantCulture) * Math.Pow(10, 6),
+                E90mean = double.Parse(stringArr[9], CultureInfo.InvariantCulture) * Math.Pow(10, 6),
+                Gmean = double.Parse(stringArr[10], CultureInfo.InvariantCulture) * Math.Pow(10, 6),
+                Rho_k = double.Parse(stringArr[11], CultureInfo.InvariantCulture),
+                Rho_mean = double.Parse(stringArr[12], CultureInfo.InvariantCulture),
             };
             // The result of ToString is discarded.
             createdMaterial.ToString();

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Emu.Geometry.Base;
@@ -147,11 +148,15 @@ namespace Emu.Tests
             var doc = new GH_Document();
             var reader = doc.Add<GH_ReadTimberMaterialDatabase>();
             reader.Set(0, path);
-            doc.NewSolution(false);
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE"); // a decimal comma machine reads the file's decimal points
+            try { doc.NewSolution(false); }
+            finally { CultureInfo.CurrentCulture = culture; }
             var materials = reader.Out<GHT_TimberMaterial>(0);
             var c24 = materials.Single(m => m.Name == "C24");
             Assert.Equal(10, materials.Count);
             Assert.Equal(24e6, c24.Fmk);
+            Assert.Equal(0.5e6, c24.Ft90k);
             Assert.Equal(11000e6, c24.E0mean);
             Assert.Equal(350, c24.Rho_k);
             Assert.Equal(420, c24.Rho_mean);
