@@ -1,6 +1,8 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using Emu.Geometry.Base;
 using Emu.Grasshopper;
 using Grasshopper.Kernel;
 using Rhino.Geometry;
@@ -29,6 +31,22 @@ namespace Emu.Tests
             Assert.All(vectors, v => { Assert.True(v.Unitize()); Assert.Equal(new Vector3d(0, 0, 1), v); });
             Assert.Equal(new Point3d(2, 1, 1), normals.Out<Point3d>(1)[5]);
             Assert.Equal(2, normals.Out<double>(2).Sum(), 9);
+        }
+
+        [Fact]
+        public void MeshesAppendedToOneStructureGetTheirOwnFaceIndices()
+        {
+            // Two triangles, at x = 0 and x = 5, appended one after the other: faces 0 and 1.
+            var structure = new EmuMesh();
+            foreach (var x in new[] { 0.0, 5.0 })
+            {
+                var mesh = new Mesh();
+                foreach (var p in new[] { new Point3d(x, 0, 0), new Point3d(x + 1, 0, 0), new Point3d(x, 1, 0) }) mesh.Vertices.Add(p);
+                mesh.Faces.AddFace(0, 1, 2);
+                Assert.True(MeshConverters.CreateNodesBarsPanelsFromMeshNew(ref structure, mesh, "panels"));
+            }
+            Assert.Equal(new[] { 0, 1 }, structure.GetFaces().Select(f => f.Index));
+            Assert.Equal(5, structure.GetFace(1).GetCorners()[0].Point.X);
         }
 
         [Fact]
@@ -141,11 +159,15 @@ namespace Emu.Tests
             var doc = new GH_Document();
             var reader = doc.Add<GH_ReadTimberMaterialDatabase>();
             reader.Set(0, path);
-            doc.NewSolution(false);
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE"); // a decimal comma machine reads the file's decimal points
+            try { doc.NewSolution(false); }
+            finally { CultureInfo.CurrentCulture = culture; }
             var materials = reader.Out<GHT_TimberMaterial>(0);
             var c24 = materials.Single(m => m.Name == "C24");
             Assert.Equal(10, materials.Count);
             Assert.Equal(24e6, c24.Fmk);
+            Assert.Equal(0.5e6, c24.Ft90k);
             Assert.Equal(11000e6, c24.E0mean);
             Assert.Equal(350, c24.Rho_k);
             Assert.Equal(420, c24.Rho_mean);
