@@ -59,19 +59,19 @@ namespace Emu.Grasshopper
             {
                 if (j < _innerBeams.Count)
                 {
-                    var bar = _innerBeams[j];
-                    bar.Material = emuMat;
-                    bar.CrossSection = emuSec;
-                    bar.Group = Group;
-                    bar.StartPoint = _tempLines[j].From.ToEmuPoint();
-                    bar.EndPoint = _tempLines[j].To.ToEmuPoint();
+                    var beam = _innerBeams[j];
+                    beam.Material = emuMat;
+                    beam.CrossSection = emuSec;
+                    beam.Group = Group;
+                    beam.StartPoint = _tempLines[j].From.ToEmuPoint();
+                    beam.EndPoint = _tempLines[j].To.ToEmuPoint();
 
                     // An unset vector means no axis was given, so the beam's existing axis is
                     // kept.
                     var localAxis = GetLocalYAxis(j);
                     if (localAxis.IsValid)
                     {
-                        bar.SetYAxis(GH_Beam.GetNextItemInList(YAxis, j).ToEmuVector(), true);
+                        beam.SetYAxis(GH_Beam.GetNextItemInList(YAxis, j).ToEmuVector(), true);
                     }
                 }
                 else

@@ -62,8 +62,8 @@ namespace Emu.Grasshopper
             if (_tempLines.Count != _innerCables.Count)
             {
                 //Remove all elements in cable
-                foreach (Cable _innerLath in _innerCables)
-                    model.Model.Elements.Remove(_innerLath);
+                foreach (Cable innerCable in _innerCables)
+                    model.Model.Elements.Remove(innerCable);
 
                 _innerCables.Clear();
             }
@@ -72,11 +72,11 @@ namespace Emu.Grasshopper
             { 
                 if (index < _innerCables.Count)
                 {
-                    var innerLath = _innerCables[index];
-                    innerLath.Material = emuMat;
-                    innerLath.CrossSection = emuXSection;
-                    innerLath.StartPoint = _tempLines[index].From.ToEmuPoint();
-                    innerLath.EndPoint = _tempLines[index].To.ToEmuPoint();
+                    var innerCable = _innerCables[index];
+                    innerCable.Material = emuMat;
+                    innerCable.CrossSection = emuXSection;
+                    innerCable.StartPoint = _tempLines[index].From.ToEmuPoint();
+                    innerCable.EndPoint = _tempLines[index].To.ToEmuPoint();
                 }
                 else
                 {

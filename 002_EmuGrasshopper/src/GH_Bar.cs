@@ -98,18 +98,18 @@ namespace Emu.Grasshopper
         /// A GHT_XSection is stored as the object; anything else is stored by its ToString text as
         /// an index, and the other field is nulled so only one source is set.
         /// </summary>
-        public static GHT_XSection TryCastSec(GHT_Element _bar, object objSec)
+        public static GHT_XSection TryCastSec(GHT_Element bar, object objSec)
         {
             var sec = objSec as GHT_XSection;
             if (sec != null)
             {
-                _bar.CrossSection = sec;
-                _bar.CrossSectionId = null;
+                bar.CrossSection = sec;
+                bar.CrossSectionId = null;
             }
             else
             {
-                _bar.CrossSectionId = objSec.ToString();
-                _bar.CrossSection = null;
+                bar.CrossSectionId = objSec.ToString();
+                bar.CrossSection = null;
             }
             return sec;
         }

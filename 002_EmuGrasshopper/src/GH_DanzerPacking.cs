@@ -100,8 +100,8 @@ namespace Emu.Grasshopper {
                 return;
             }
 
-            foreach (Tetrahedron vert in tetra.Children) {
-                GetLeaves(vert, ref leavesMesh, ref leavesType, level - 1);
+            foreach (Tetrahedron child in tetra.Children) {
+                GetLeaves(child, ref leavesMesh, ref leavesType, level - 1);
             }
         }
 

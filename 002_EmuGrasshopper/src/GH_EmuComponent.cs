@@ -161,10 +161,10 @@ namespace Emu.Grasshopper
             bool baseReturn = base.AppendMenuItems(menu);
 
 
-            var openFolder = new ToolStripButton(Resources.EmuTutorials);
+            var openSite = new ToolStripButton(Resources.EmuTutorials);
             // The menu item opens the Emu website, not the local folder.
-            openFolder.Click += OpenEmuSite;
-            menu.Items.Add(openFolder);
+            openSite.Click += OpenEmuSite;
+            menu.Items.Add(openSite);
 
             return baseReturn;
         }

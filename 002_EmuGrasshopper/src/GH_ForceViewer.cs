@@ -47,7 +47,7 @@ namespace Emu.Grasshopper
             if (!DA.GetData(0, ref goo)) return;
             var result = goo.Result;
             var forList = new List<Vector3d>();
-            var tapperedList = new List<Vector3d>();
+            var momList = new List<Vector3d>();
             // Output lists are indexed by node index, one entry per node, so item i matches node i
             // in the model.
             for (int i = 0; i < goo.Model.Model.NodeCount; i++)
@@ -56,10 +56,10 @@ namespace Emu.Grasshopper
                 var moms = result.MomentInNode(i);
                 forList.Add(new Vector3d(force.X, force.Y, force.Z));
                 // Unlike the reaction forces component, moments here keep their sign.
-                tapperedList.Add(new Vector3d(moms.X, moms.Y, moms.Z));
+                momList.Add(new Vector3d(moms.X, moms.Y, moms.Z));
             }
             DA.SetDataList(0, forList);
-            DA.SetDataList(1, tapperedList);
+            DA.SetDataList(1, momList);
         }
     }
 }

@@ -20,17 +20,17 @@ namespace Emu.Grasshopper
         {
             // The model tolerance comes from the active Rhino document, or 0.0001 when no document
             // is open.
-            double size = -1;
+            double tolerance = -1;
             if (Rhino.RhinoDoc.ActiveDoc != null)
             {
-                size = Rhino.RhinoDoc.ActiveDoc.ModelAbsoluteTolerance;
+                tolerance = Rhino.RhinoDoc.ActiveDoc.ModelAbsoluteTolerance;
             }
             else
             {
-                size = 0.0001;
+                tolerance = 0.0001;
             }
 
-            _model = new GHT_Model(size);
+            _model = new GHT_Model(tolerance);
             _rebuildGuard = new RebuildGuard();
         }
 

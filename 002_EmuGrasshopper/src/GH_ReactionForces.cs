@@ -50,9 +50,9 @@ namespace Emu.Grasshopper
             if (!DA.GetData(0, ref goo)) return;
             var result = goo.Result;
             var model = goo.Model;
-            var forListTransp=new List<Vector3d>();
-            var listTransp=new List<Vector3d>();
-            var lst = new List<Point3d>();
+            var forces=new List<Vector3d>();
+            var moments=new List<Vector3d>();
+            var locations = new List<Point3d>();
             var normalForce = 0.0;
             // Each support is cast to NodalSupport; any other support type yields a null and the
             // index lookup throws.
@@ -62,17 +62,17 @@ namespace Emu.Grasshopper
                 // Locations come from the displaced node position, so they follow the deformed
                 // model rather than the input geometry.
                 var pt = result.DisplacedNode(index);
-                lst.Add(new Point3d(pt.X, pt.Y, pt.Z));
+                locations.Add(new Point3d(pt.X, pt.Y, pt.Z));
                 var forc = result.NodeReactionForce(index);
                 // Only the Z component is summed, so the Vertical output assumes Z is up; an empty
                 // support list gives 0.
                 normalForce += forc.Z;
-                forListTransp.Add(new Vector3d(forc.X, forc.Y, forc.Z));
-                listTransp.Add(new Vector3d(result.NodeReactionForce(index, DofType.XX), result.NodeReactionForce(index, DofType.YY), result.NodeReactionForce(index, DofType.ZZ)));
+                forces.Add(new Vector3d(forc.X, forc.Y, forc.Z));
+                moments.Add(new Vector3d(result.NodeReactionForce(index, DofType.XX), result.NodeReactionForce(index, DofType.YY), result.NodeReactionForce(index, DofType.ZZ)));
             }
-            DA.SetDataList(0, lst);
-            DA.SetDataList(1, forListTransp);
-            DA.SetDataList(2, listTransp);
+            DA.SetDataList(0, locations);
+            DA.SetDataList(1, forces);
+            DA.SetDataList(2, moments);
             DA.SetData(3,normalForce);
         }
     }
