@@ -24,7 +24,7 @@ namespace Emu.Grasshopper
             // New face indices start one above the structure's largest, as vertex indices start
             // at its vertex count.
             var faceStart = structure.FindMaxFaceIndex() + 1;
-            var isNode = false;
+            var meshAdded = false;
             //wenns mesh ist soll es weiter gehen
 
             if (mesh != null && mesh.Vertices.Count > 2)
@@ -75,12 +75,12 @@ namespace Emu.Grasshopper
 
                 // The return value is true only when the mesh is non-null and has at least 3
                 // vertices; otherwise the structure is left unchanged.
-                isNode = true;
+                meshAdded = true;
 
             }
 
 
-            return isNode;
+            return meshAdded;
         }
 
         /// <summary>
@@ -149,7 +149,7 @@ namespace Emu.Grasshopper
                 var faceIndices = emuFace.GetCornerIndices();
                 // Type 3 means a triangle. Any other type is treated as a quad and reads four
                 // corner indices.
-                if (emuFace.Type == 3)
+                if (emuFace.Type == EmuWires.Structures.Base.TypeMesh.Triangle)
                     output.Faces.AddFace(faceIndices[0], faceIndices[1], faceIndices[2]);
                 else
                     output.Faces.AddFace(faceIndices[0], faceIndices[1], faceIndices[2], faceIndices[3]);
