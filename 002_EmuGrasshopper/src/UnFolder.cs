@@ -17,11 +17,11 @@ namespace Emu.Grasshopper
         /// The brep pieces produced by the latest full unroll, so the area match sees only the
         /// pieces of the unit being unfolded.
         /// </summary>
-        private List<Brep> _edges;
+        private List<Brep> _unrolledPieces;
 
         public UnFolder()
         {
-            _edges = new List<Brep>();
+            _unrolledPieces = new List<Brep>();
         }
 
         /// <summary>
@@ -243,17 +243,17 @@ namespace Emu.Grasshopper
             Brep hit = null;
             double closestMatch = 10000000;
 
-            for (int i = 0; i < _edges.Count; i++)
+            for (int i = 0; i < _unrolledPieces.Count; i++)
             {
-                var edge = _edges[i];
-                var unrolledArea = AreaMassProperties.Compute(edge).Area;
+                var piece = _unrolledPieces[i];
+                var unrolledArea = AreaMassProperties.Compute(piece).Area;
                 var areaRatio1 = loftFaceArea / unrolledArea;
                 double diff = Math.Abs(ratio - areaRatio1);
 
                 if (diff < closestMatch)
                 {
                     closestMatch = diff;
-                    hit = edge;
+                    hit = piece;
                 }
             }
 
@@ -307,7 +307,7 @@ namespace Emu.Grasshopper
             Curve[] c;
             Point3d[] p;
             TextDot[] t;
-            var unrolledBreps = unroller.PerformUnroll(out c, out p, out t);
+            unroller.PerformUnroll(out c, out p, out t);
 
             // Get points
             var ptList = p.ToList<Point3d>();
@@ -326,8 +326,7 @@ namespace Emu.Grasshopper
             Point3d[] unrolledPoints;
             TextDot[] unrolledTexts;
 
-            var unrolledBreps =
-                unroller.PerformUnroll(out unrolledCurves, out unrolledPoints, out unrolledTexts);
+            unroller.PerformUnroll(out unrolledCurves, out unrolledPoints, out unrolledTexts);
 
             return unrolledCurves.ToList();
         }
@@ -366,14 +365,14 @@ namespace Emu.Grasshopper
             var unrolledBreps = unroller.PerformUnroll(out unrolledCurves, out unrolledPoints, out unrolledTexts).ToList();
             // The pieces are stored before they are joined, because the area match needs each face
             // as a separate piece.
-            _edges.Clear();
-            _edges.AddRange(unrolledBreps);
+            _unrolledPieces.Clear();
+            _unrolledPieces.AddRange(unrolledBreps);
             // A failed join keeps the pieces as they are.
-            var sdf = Brep.JoinBreps(unrolledBreps, 0.001) ?? unrolledBreps.ToArray();
+            var joinedBreps = Brep.JoinBreps(unrolledBreps, 0.001) ?? unrolledBreps.ToArray();
             unrolledBreps.Clear();
             // Every joined brep is kept, so pieces that do not join into one stay in UnfoldedBrep
             // side by side, and no pieces give none.
-            unrolledBreps.AddRange(sdf);
+            unrolledBreps.AddRange(joinedBreps);
             
 
             // Get points
