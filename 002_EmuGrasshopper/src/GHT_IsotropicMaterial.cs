@@ -52,7 +52,6 @@ namespace Emu.Grasshopper {
                 _innerMaterial.E = E;
                 _innerMaterial.G = G;
                 _innerMaterial.Nu = Nu;
-                _innerMaterial.TextIndex = TextIndex;
             }
 
             return _innerMaterial;

@@ -156,8 +156,7 @@ namespace Emu.Grasshopper
 
                     // Update the possition of the support in Emu model.
                     double distance = inputNode.DistanceTo(nSupport.InternalPoint);
-                    var innerFix = this._innerSupportList[i];
-                    var modelNode = model.Model.Nodes[innerFix.IndexInModel];
+                    var modelNode = model.Model.Nodes[nSupport.IndexInModel];
                     // Copies the model node's point before overwriting X, Y and Z, so the stored
                     // point is replaced by a new struct rather than edited through a shared
                     // reference.
@@ -166,7 +165,7 @@ namespace Emu.Grasshopper
                     tempLocation.Y = inputNode.Y;
                     tempLocation.Z = inputNode.Z;
 
-                    model.Model.Nodes[innerFix.IndexInModel].Location.Point = new Emu.Geometry.Structs.EmuPoint(tempLocation);
+                    model.Model.Nodes[nSupport.IndexInModel].Location.Point = new Emu.Geometry.Structs.EmuPoint(tempLocation);
                 }
                 else // Make new support
                 {

@@ -127,23 +127,23 @@ namespace Emu.Grasshopper
         /// <summary>
         /// Converts section input to xsection if possible
         /// </summary>
-        /// <param name="_bar"></param>
+        /// <param name="bar"></param>
         /// <param name="objSec"></param>
         /// <returns></returns>
-        public static GHT_XSection TryCastSec(GHT_Element _bar, object objSec)
+        public static GHT_XSection TryCastSec(GHT_Element bar, object objSec)
         {
             // A non-section input falls back to its ToString() as an id; a null objSec would throw
             // here, so callers only pass data that GetData returned.
             GHT_XSection crossSection = objSec as GHT_XSection;
             if (crossSection != null)
             {
-                _bar.CrossSection = crossSection;
-                _bar.CrossSectionId = null;
+                bar.CrossSection = crossSection;
+                bar.CrossSectionId = null;
             }
             else
             {
-                _bar.CrossSectionId = objSec.ToString();
-                _bar.CrossSection = null;
+                bar.CrossSectionId = objSec.ToString();
+                bar.CrossSection = null;
             }
 
             return crossSection;
@@ -290,32 +290,28 @@ namespace Emu.Grasshopper
             // replacing an item with another keeps the result false.
             if (lastXsections == null) return true;
 
-            bool changed = xSecs.Count != lastXsections.Count;
-            return changed;
+            return xSecs.Count != lastXsections.Count;
         }
 
         private bool MaterialsChanged(List<GHT_Material> mats)
         {
             if (lastMat == null) return true;
 
-            bool changed = mats.Count != lastMat.Count;
-            return changed;
+            return mats.Count != lastMat.Count;
         }
 
         private bool LoadsChanged(List<GHT_Load> loads)
         {
             if (lastLoads == null) return true;
 
-            bool changed = loads.Count != lastLoads.Count;
-            return changed;
+            return loads.Count != lastLoads.Count;
         }
 
         private bool SupportsChanged(List<GHT_Support> supps)
         {
             if (lastSupports == null) return true;
 
-            bool changed = supps.Count != lastSupports.Count;
-            return changed;
+            return supps.Count != lastSupports.Count;
         }
 
     }

@@ -57,19 +57,19 @@ namespace Emu.Grasshopper
         {
             // Collects the index returned by each Add call so all seven inputs can be made
             // optional in one pass.
-            List<int> params_angle = new List<int>();
+            List<int> optIndices = new List<int>();
 
             // The index is text and ends up in TextIndex, not in the integer Index property.
-            params_angle.Add(pManager.AddTextParameter("Index", "Index", "Index of the cross section", GH_ParamAccess.item, "IShape")); 
-            params_angle.Add(pManager.AddNumberParameter("Top Flange Width [m]", "TW", "Top Flange Width [m]", GH_ParamAccess.item, 0.25));
-            params_angle.Add(pManager.AddNumberParameter("Top Flange Thickness [m]", "TT", "Top Flange Thickness [m]", GH_ParamAccess.item, 0.038));
-            params_angle.Add(pManager.AddNumberParameter("Bottom Flange Width [m]", "BW", "Bottom Flange Width [m]", GH_ParamAccess.item, 0.25));
-            params_angle.Add(pManager.AddNumberParameter("Bottom Flange Thickness [m]", "BT", "Bottom Flange Thickness [m]", GH_ParamAccess.item, 0.038));
-            params_angle.Add(pManager.AddNumberParameter("Web Height [m]", "WH", "Web Height [m]", GH_ParamAccess.item, 0.3));
-            params_angle.Add(pManager.AddNumberParameter("Web Thickness [m]", "WT", "Web Thickness [m]", GH_ParamAccess.item, 0.025));
+            optIndices.Add(pManager.AddTextParameter("Index", "Index", "Index of the cross section", GH_ParamAccess.item, "IShape")); 
+            optIndices.Add(pManager.AddNumberParameter("Top Flange Width [m]", "TW", "Top Flange Width [m]", GH_ParamAccess.item, 0.25));
+            optIndices.Add(pManager.AddNumberParameter("Top Flange Thickness [m]", "TT", "Top Flange Thickness [m]", GH_ParamAccess.item, 0.038));
+            optIndices.Add(pManager.AddNumberParameter("Bottom Flange Width [m]", "BW", "Bottom Flange Width [m]", GH_ParamAccess.item, 0.25));
+            optIndices.Add(pManager.AddNumberParameter("Bottom Flange Thickness [m]", "BT", "Bottom Flange Thickness [m]", GH_ParamAccess.item, 0.038));
+            optIndices.Add(pManager.AddNumberParameter("Web Height [m]", "WH", "Web Height [m]", GH_ParamAccess.item, 0.3));
+            optIndices.Add(pManager.AddNumberParameter("Web Thickness [m]", "WT", "Web Thickness [m]", GH_ParamAccess.item, 0.025));
 
             // Make the parameters optional... for our own sanity
-            foreach (int item in params_angle)
+            foreach (int item in optIndices)
                 pManager[item].Optional = true; 
         }
 
@@ -111,7 +111,6 @@ namespace Emu.Grasshopper
             if (!DA.GetData(5, ref webHeight)) { return; }
             if (!DA.GetData(6, ref webThickness)) { return; }
 
-            _section.TextIndex = textIndex;
             _section.TextIndex = textIndex;
             _section.TopWidth = topWidth;
             _section.TopThickness = topThickness;

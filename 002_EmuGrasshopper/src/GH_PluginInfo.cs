@@ -37,7 +37,7 @@ namespace Emu.Grasshopper {
                 "Emu is an interactive structural analysis and form-finding tool based on 6DOF dynamic relaxation. It is aimed to be used in early design stages but yet giving real structural feedback, both in terms of behaviour and data.";
             string output = string.Empty;
             output += "-----------\n";
-            output += EmuPlugin.EmuDescription().ToString();
+            output += EmuPlugin.EmuDescription();
             output += "\n-----------\n";
             output += description;
             output += "\n-----------\n";

@@ -341,7 +341,6 @@ namespace Emu.Grasshopper
                 }
                 catch
                 {
-                    var index = unit.Index;
                     throw;
                 }
             }

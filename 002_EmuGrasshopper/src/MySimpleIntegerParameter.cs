@@ -103,10 +103,10 @@ namespace Emu.Grasshopper
             widthText = Math.Max(widthText + 10, 80);
                         
             // Used as the height: 60 fits three 20-unit text rows.
-            int capsuleWidth = 60;
+            int capsuleHeight = 60;
 
             // Set the bounds of the component
-            this.Bounds = new RectangleF(Pivot, new SizeF(widthText, capsuleWidth));
+            this.Bounds = new RectangleF(Pivot, new SizeF(widthText, capsuleHeight));
         }
 
         public override void ExpireLayout()
@@ -166,7 +166,7 @@ namespace Emu.Grasshopper
 
                 // Draw the mean and median
                 textBounds.Y += 20;
-                graphics.DrawString("Median: " + Owner.MedianValue.ToString(), GH_FontServer.StandardItalic, Brushes.Black, textBounds, stringFormat);
+                graphics.DrawString("Median: " + Owner.MedianValue, GH_FontServer.StandardItalic, Brushes.Black, textBounds, stringFormat);
 
                 textBounds.Y += 20;
                 graphics.DrawString(string.Format("Mean: {0:0.00}", Owner.MeanValue), GH_FontServer.StandardItalic, Brushes.Black, textBounds, stringFormat);
