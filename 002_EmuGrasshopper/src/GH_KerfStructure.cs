@@ -174,7 +174,7 @@ namespace Emu.Grasshopper
             DataTree<bool> hasSeamData = new DataTree<bool>();
             DataTree<bool> isNakedData = new DataTree<bool>();
             app.GetKerfFaceHasSeamData(hasSeamData);
-            app.GetKerfFaceIsNakedDate(isNakedData);
+            app.GetKerfFaceIsNakedData(isNakedData);
 
             // Unrolled Ziptie on seamface
             DataTree<Point3d> unrolledZiptiesOnSeamFace = new DataTree<Point3d>();

@@ -529,7 +529,7 @@ namespace Emu.Grasshopper
             }
         }
 
-        public void GetKerfFaceIsNakedDate(DataTree<bool> tree)
+        public void GetKerfFaceIsNakedData(DataTree<bool> tree)
         {
             int m = 0;
 
