@@ -10,52 +10,52 @@ namespace Emu.Geometry
     public struct Transform : IComparable<Transform>, IEquatable<Transform>
     {
 
-        internal double qe;
-        internal double qf;
-        internal double qg;
-        internal double qh;
-        internal double qi;
-        internal double qj;
-        internal double qk;
-        internal double ql;
-        internal double qm;
-        internal double qn;
-        internal double qo;
-        internal double qp;
-        internal double qq;
-        internal double qr;
-        internal double qs;
-        internal double qt;
+        internal double m_00;
+        internal double m_01;
+        internal double m_02;
+        internal double m_03;
+        internal double m_10;
+        internal double m_11;
+        internal double m_12;
+        internal double m_13;
+        internal double m_20;
+        internal double m_21;
+        internal double m_22;
+        internal double m_23;
+        internal double m_30;
+        internal double m_31;
+        internal double m_32;
+        internal double m_33;
 
         /// <summary>
         /// Identity is rebuilt on every access, so callers may modify the returned value freely.
         /// </summary>
-        public static Transform Identity { get { return new Transform() { qe = 1, qj = 1, qo = 1, qt = 1 }; } }
+        public static Transform Identity { get { return new Transform() { m_00 = 1, m_11 = 1, m_22 = 1, m_33 = 1 }; } }
         /// <summary>
         /// Every entry is set to the library's unset marker. This is distinct from the default
         /// struct, which is all zeros.
         /// </summary>
-        public static Transform Unset { get { return new Transform() { qe = EmuMath.UnsetValue, qf = EmuMath.UnsetValue, qg = EmuMath.UnsetValue, qh = EmuMath.UnsetValue, qi = EmuMath.UnsetValue, qj = EmuMath.UnsetValue, qk = EmuMath.UnsetValue, ql = EmuMath.UnsetValue, qm = EmuMath.UnsetValue, qn = EmuMath.UnsetValue, qo = EmuMath.UnsetValue, qp = EmuMath.UnsetValue, qq = EmuMath.UnsetValue, qr = EmuMath.UnsetValue, qs = EmuMath.UnsetValue, qt = EmuMath.UnsetValue }; } }
+        public static Transform Unset { get { return new Transform() { m_00 = EmuMath.UnsetValue, m_01 = EmuMath.UnsetValue, m_02 = EmuMath.UnsetValue, m_03 = EmuMath.UnsetValue, m_10 = EmuMath.UnsetValue, m_11 = EmuMath.UnsetValue, m_12 = EmuMath.UnsetValue, m_13 = EmuMath.UnsetValue, m_20 = EmuMath.UnsetValue, m_21 = EmuMath.UnsetValue, m_22 = EmuMath.UnsetValue, m_23 = EmuMath.UnsetValue, m_30 = EmuMath.UnsetValue, m_31 = EmuMath.UnsetValue, m_32 = EmuMath.UnsetValue, m_33 = EmuMath.UnsetValue }; } }
 
-        public double M00 { get { return this.qe; } set { this.qe = value; } }
-        public double M01 { get { return this.qf; } set { this.qf = value; } }
-        public double M02 { get { return this.qg; } set { this.qg = value; } }
-        public double M03 { get { return this.qh; } set { this.qh = value; } }
+        public double M00 { get { return this.m_00; } set { this.m_00 = value; } }
+        public double M01 { get { return this.m_01; } set { this.m_01 = value; } }
+        public double M02 { get { return this.m_02; } set { this.m_02 = value; } }
+        public double M03 { get { return this.m_03; } set { this.m_03 = value; } }
 
-        public double M10 { get { return this.qi; } set { this.qi = value; } }
-        public double M11 { get { return this.qj; } set { this.qj = value; } }
-        public double M12 { get { return this.qk; } set { this.qk = value; } }
-        public double M13 { get { return this.ql; } set { this.ql = value; } }
+        public double M10 { get { return this.m_10; } set { this.m_10 = value; } }
+        public double M11 { get { return this.m_11; } set { this.m_11 = value; } }
+        public double M12 { get { return this.m_12; } set { this.m_12 = value; } }
+        public double M13 { get { return this.m_13; } set { this.m_13 = value; } }
 
-        public double M20 { get { return this.qm; } set { this.qm = value; } }
-        public double M21 { get { return this.qn; } set { this.qn = value; } }
-        public double M22 { get { return this.qo; } set { this.qo = value; } }
-        public double M23 { get { return this.qp; } set { this.qp = value; } }
+        public double M20 { get { return this.m_20; } set { this.m_20 = value; } }
+        public double M21 { get { return this.m_21; } set { this.m_21 = value; } }
+        public double M22 { get { return this.m_22; } set { this.m_22 = value; } }
+        public double M23 { get { return this.m_23; } set { this.m_23 = value; } }
 
-        public double M30 { get { return this.qq; } set { this.qq = value; } }
-        public double M31 { get { return this.qr; } set { this.qr = value; } }
-        public double M32 { get { return this.qs; } set { this.qs = value; } }
-        public double M33 { get { return this.qt; } set { this.qt = value; } }
+        public double M30 { get { return this.m_30; } set { this.m_30 = value; } }
+        public double M31 { get { return this.m_31; } set { this.m_31 = value; } }
+        public double M32 { get { return this.m_32; } set { this.m_32 = value; } }
+        public double M33 { get { return this.m_33; } set { this.m_33 = value; } }
 
         public double this[int row, int column]
         {
@@ -68,31 +68,31 @@ namespace Emu.Geometry
 
                 if (row == 0)
                 {
-                    if (column == 0) return qe;
-                    else if (column == 1) return qf;
-                    else if (column == 2) return qg;
-                    else if (column == 3) return qh;
+                    if (column == 0) return m_00;
+                    else if (column == 1) return m_01;
+                    else if (column == 2) return m_02;
+                    else if (column == 3) return m_03;
                 }
                 else if (row == 1)
                 {
-                    if (column == 0) return qi;
-                    else if (column == 1) return qj;
-                    else if (column == 2) return qk;
-                    else if (column == 3) return ql;
+                    if (column == 0) return m_10;
+                    else if (column == 1) return m_11;
+                    else if (column == 2) return m_12;
+                    else if (column == 3) return m_13;
                 }
                 else if (row == 2)
                 {
-                    if (column == 0) return qm;
-                    else if (column == 1) return qn;
-                    else if (column == 2) return qo;
-                    else if (column == 3) return qp;
+                    if (column == 0) return m_20;
+                    else if (column == 1) return m_21;
+                    else if (column == 2) return m_22;
+                    else if (column == 3) return m_23;
                 }
                 else if (row == 3)
                 {
-                    if (column == 0) return qq;
-                    else if (column == 1) return qr;
-                    else if (column == 2) return qs;
-                    else if (column == 3) return qt;
+                    if (column == 0) return m_30;
+                    else if (column == 1) return m_31;
+                    else if (column == 2) return m_32;
+                    else if (column == 3) return m_33;
                 }
                 // All out-of-range indices are rejected above, so this line is never reached.
                 throw new IndexOutOfRangeException("Something's gone seriously wrong here. A row and column got passed to the matrix that weren't checked and not caught."  );
@@ -106,34 +106,34 @@ namespace Emu.Geometry
 
                 if (row == 0)
                 {
-                    if (column == 0) qe = value;
-                    else if (column == 1) qf = value;
-                    else if (column == 2) qg = value;
-                    else if (column == 3) qh = value;
+                    if (column == 0) m_00 = value;
+                    else if (column == 1) m_01 = value;
+                    else if (column == 2) m_02 = value;
+                    else if (column == 3) m_03 = value;
                     return;
                 }
                 else if (row == 1)
                 {
-                    if (column == 0) qi = value;
-                    else if (column == 1) qj = value;
-                    else if (column == 2) qk = value;
-                    else if (column == 3) ql = value;
+                    if (column == 0) m_10 = value;
+                    else if (column == 1) m_11 = value;
+                    else if (column == 2) m_12 = value;
+                    else if (column == 3) m_13 = value;
                     return;
                 }
                 else if (row == 2)
                 {
-                    if (column == 0) qm = value;
-                    else if (column == 1) qn = value;
-                    else if (column == 2) qo = value;
-                    else if (column == 3) qp = value;
+                    if (column == 0) m_20 = value;
+                    else if (column == 1) m_21 = value;
+                    else if (column == 2) m_22 = value;
+                    else if (column == 3) m_23 = value;
                     return;
                 }
                 else if (row == 3)
                 {
-                    if (column == 0) qq = value;
-                    else if (column == 1) qr = value;
-                    else if (column == 2) qs = value;
-                    else if (column == 3) qt = value;
+                    if (column == 0) m_30 = value;
+                    else if (column == 1) m_31 = value;
+                    else if (column == 2) m_32 = value;
+                    else if (column == 3) m_33 = value;
                     return;
                 }
                 // Unreachable after the range checks above, because every row branch returns.
@@ -147,10 +147,10 @@ namespace Emu.Geometry
         /// </summary>
         public Transform(double diagonalValue) : this()
         {
-            qe = diagonalValue;
-            qj = diagonalValue;
-            qo = diagonalValue;
-            qt = 1.0;
+            m_00 = diagonalValue;
+            m_11 = diagonalValue;
+            m_22 = diagonalValue;
+            m_33 = 1.0;
         }
 
         public static Transform Translation(EmuVector motion)
@@ -161,11 +161,11 @@ namespace Emu.Geometry
         public static Transform Translation(double dx, double dy, double dz)
         {
             Transform rc = Identity;
-            rc.qh = dx;
-            rc.ql = dy;
-            rc.qp = dz;
-            // Identity already set qt to 1. This repeats it so the matrix stays affine.
-            rc.qt = 1.0;
+            rc.m_03 = dx;
+            rc.m_13 = dy;
+            rc.m_23 = dz;
+            // Identity already set m_33 to 1. This repeats it so the matrix stays affine.
+            rc.m_33 = 1.0;
             return rc;
         }
 
@@ -208,19 +208,19 @@ namespace Emu.Geometry
             //then axis/angle rotation
             Transform xftm = new Transform()
             {
-                qe = cosAngle + rotationAxis.X * rotationAxis.X * (1 - cosAngle),
-                qf = rotationAxis.X * rotationAxis.Y * (1 - cosAngle) - rotationAxis.Z * sinAngle,
-                qg = rotationAxis.X * rotationAxis.Z * (1 - cosAngle) + rotationAxis.Y * sinAngle,
+                m_00 = cosAngle + rotationAxis.X * rotationAxis.X * (1 - cosAngle),
+                m_01 = rotationAxis.X * rotationAxis.Y * (1 - cosAngle) - rotationAxis.Z * sinAngle,
+                m_02 = rotationAxis.X * rotationAxis.Z * (1 - cosAngle) + rotationAxis.Y * sinAngle,
 
-                qi = rotationAxis.Y * rotationAxis.X * (1 - cosAngle) + rotationAxis.Z * sinAngle,
-                qj = cosAngle + rotationAxis.Y * rotationAxis.Y * (1 - cosAngle),
-                qk = rotationAxis.Y * rotationAxis.Z * (1 - cosAngle) - rotationAxis.X * sinAngle,
+                m_10 = rotationAxis.Y * rotationAxis.X * (1 - cosAngle) + rotationAxis.Z * sinAngle,
+                m_11 = cosAngle + rotationAxis.Y * rotationAxis.Y * (1 - cosAngle),
+                m_12 = rotationAxis.Y * rotationAxis.Z * (1 - cosAngle) - rotationAxis.X * sinAngle,
 
-                qm = rotationAxis.Z * rotationAxis.X * (1 - cosAngle) - rotationAxis.Y * sinAngle,
-                qn = rotationAxis.Z * rotationAxis.Y * (1 - cosAngle) + rotationAxis.X * sinAngle,
-                qo = cosAngle + rotationAxis.Z * rotationAxis.Z * (1 - cosAngle),
+                m_20 = rotationAxis.Z * rotationAxis.X * (1 - cosAngle) - rotationAxis.Y * sinAngle,
+                m_21 = rotationAxis.Z * rotationAxis.Y * (1 - cosAngle) + rotationAxis.X * sinAngle,
+                m_22 = cosAngle + rotationAxis.Z * rotationAxis.Z * (1 - cosAngle),
 
-                qt = 1.0
+                m_33 = 1.0
             };
 
             //then translate back
@@ -294,16 +294,16 @@ namespace Emu.Geometry
 
             Transform b = new Transform()
             {
-                qe = x1.X,
-                qi = x1.Y,
-                qm = x1.Z,
-                qf = y1.X,
-                qj = y1.Y,
-                qn = y1.Z,
-                qg = z1.X,
-                qk = z1.Y,
-                qo = z1.Z,
-                qt = 1
+                m_00 = x1.X,
+                m_10 = x1.Y,
+                m_20 = x1.Z,
+                m_01 = y1.X,
+                m_11 = y1.Y,
+                m_21 = y1.Z,
+                m_02 = z1.X,
+                m_12 = z1.Y,
+                m_22 = z1.Z,
+                m_33 = 1
             };
 
             return b * a;
@@ -325,22 +325,22 @@ namespace Emu.Geometry
 
             return new Transform()
             {
-                qe = 1 - 2 * a * a,
-                qf = -2 * a * b,
-                qg = -2 * a * c,
-                qh = -2 * a * d,
+                m_00 = 1 - 2 * a * a,
+                m_01 = -2 * a * b,
+                m_02 = -2 * a * c,
+                m_03 = -2 * a * d,
 
-                qi = -2 * a * b,
-                qj = 1 - 2 * b * b,
-                qk = -2 * b * c,
-                ql = -2 * b * d,
+                m_10 = -2 * a * b,
+                m_11 = 1 - 2 * b * b,
+                m_12 = -2 * b * c,
+                m_13 = -2 * b * d,
 
-                qm = -2 * a * c,
-                qn = -2 * b * c,
-                qo = 1 - 2 * c * c,
-                qp = -2 * c * d,
+                m_20 = -2 * a * c,
+                m_21 = -2 * b * c,
+                m_22 = 1 - 2 * c * c,
+                m_23 = -2 * c * d,
 
-                qt = 1
+                m_33 = 1
             };
         }
         /// <summary>
@@ -357,22 +357,22 @@ namespace Emu.Geometry
 
             return new Transform()
             {
-                qe = 1 - a * a,
-                qf = -a * b,
-                qg = -a * c,
-                qh = -a * d,
+                m_00 = 1 - a * a,
+                m_01 = -a * b,
+                m_02 = -a * c,
+                m_03 = -a * d,
 
-                qi = -a * b,
-                qj = 1 - b * b,
-                qk = -b * c,
-                ql = -b * d,
+                m_10 = -a * b,
+                m_11 = 1 - b * b,
+                m_12 = -b * c,
+                m_13 = -b * d,
 
-                qm = -a * c,
-                qn = -b * c,
-                qo = 1 - c * c,
-                qp = -c * d,
+                m_20 = -a * c,
+                m_21 = -b * c,
+                m_22 = 1 - c * c,
+                m_23 = -c * d,
 
-                qt = 1
+                m_33 = 1
             };
         }
         public static Transform ChangeBasis(EmuPlane plane0, EmuPlane plane1) { return PlaneToPlane(plane0, plane1); }
@@ -402,18 +402,18 @@ namespace Emu.Geometry
         public static bool operator ==(Transform a, Transform b)
         {
             return
-              a.qe == b.qe && a.qf == b.qf && a.qg == b.qg && a.qh == b.qh &&
-              a.qi == b.qi && a.qj == b.qj && a.qk == b.qk && a.ql == b.ql &&
-              a.qm == b.qm && a.qn == b.qn && a.qo == b.qo && a.qp == b.qp &&
-              a.qq == b.qq && a.qr == b.qr && a.qs == b.qs && a.qt == b.qt;
+              a.m_00 == b.m_00 && a.m_01 == b.m_01 && a.m_02 == b.m_02 && a.m_03 == b.m_03 &&
+              a.m_10 == b.m_10 && a.m_11 == b.m_11 && a.m_12 == b.m_12 && a.m_13 == b.m_13 &&
+              a.m_20 == b.m_20 && a.m_21 == b.m_21 && a.m_22 == b.m_22 && a.m_23 == b.m_23 &&
+              a.m_30 == b.m_30 && a.m_31 == b.m_31 && a.m_32 == b.m_32 && a.m_33 == b.m_33;
         }
         public static bool operator !=(Transform a, Transform b)
         {
             return
-              a.qe != b.qe || a.qf != b.qf || a.qg != b.qg || a.qh != b.qh ||
-              a.qi != b.qi || a.qj != b.qj || a.qk != b.qk || a.ql != b.ql ||
-              a.qm != b.qm || a.qn != b.qn || a.qo != b.qo || a.qp != b.qp ||
-              a.qq != b.qq || a.qr != b.qr || a.qs != b.qs || a.qt != b.qt;
+              a.m_00 != b.m_00 || a.m_01 != b.m_01 || a.m_02 != b.m_02 || a.m_03 != b.m_03 ||
+              a.m_10 != b.m_10 || a.m_11 != b.m_11 || a.m_12 != b.m_12 || a.m_13 != b.m_13 ||
+              a.m_20 != b.m_20 || a.m_21 != b.m_21 || a.m_22 != b.m_22 || a.m_23 != b.m_23 ||
+              a.m_30 != b.m_30 || a.m_31 != b.m_31 || a.m_32 != b.m_32 || a.m_33 != b.m_33;
         }
         /// <summary>
         /// Row-major product: entry (r,c) is row r of a dotted with column c of b. In a * b, b is
@@ -423,22 +423,22 @@ namespace Emu.Geometry
         {
             return new Transform()
             {
-                qe = a.qe * b.qe + a.qf * b.qi + a.qg * b.qm + a.qh * b.qq,
-                qf = a.qe * b.qf + a.qf * b.qj + a.qg * b.qn + a.qh * b.qr,
-                qg = a.qe * b.qg + a.qf * b.qk + a.qg * b.qo + a.qh * b.qs,
-                qh = a.qe * b.qh + a.qf * b.ql + a.qg * b.qp + a.qh * b.qt,
-                qi = a.qi * b.qe + a.qj * b.qi + a.qk * b.qm + a.ql * b.qq,
-                qj = a.qi * b.qf + a.qj * b.qj + a.qk * b.qn + a.ql * b.qr,
-                qk = a.qi * b.qg + a.qj * b.qk + a.qk * b.qo + a.ql * b.qs,
-                ql = a.qi * b.qh + a.qj * b.ql + a.qk * b.qp + a.ql * b.qt,
-                qm = a.qm * b.qe + a.qn * b.qi + a.qo * b.qm + a.qp * b.qq,
-                qn = a.qm * b.qf + a.qn * b.qj + a.qo * b.qn + a.qp * b.qr,
-                qo = a.qm * b.qg + a.qn * b.qk + a.qo * b.qo + a.qp * b.qs,
-                qp = a.qm * b.qh + a.qn * b.ql + a.qo * b.qp + a.qp * b.qt,
-                qq = a.qq * b.qe + a.qr * b.qi + a.qs * b.qm + a.qt * b.qq,
-                qr = a.qq * b.qf + a.qr * b.qj + a.qs * b.qn + a.qt * b.qr,
-                qs = a.qq * b.qg + a.qr * b.qk + a.qs * b.qo + a.qt * b.qs,
-                qt = a.qq * b.qh + a.qr * b.ql + a.qs * b.qp + a.qt * b.qt
+                m_00 = a.m_00 * b.m_00 + a.m_01 * b.m_10 + a.m_02 * b.m_20 + a.m_03 * b.m_30,
+                m_01 = a.m_00 * b.m_01 + a.m_01 * b.m_11 + a.m_02 * b.m_21 + a.m_03 * b.m_31,
+                m_02 = a.m_00 * b.m_02 + a.m_01 * b.m_12 + a.m_02 * b.m_22 + a.m_03 * b.m_32,
+                m_03 = a.m_00 * b.m_03 + a.m_01 * b.m_13 + a.m_02 * b.m_23 + a.m_03 * b.m_33,
+                m_10 = a.m_10 * b.m_00 + a.m_11 * b.m_10 + a.m_12 * b.m_20 + a.m_13 * b.m_30,
+                m_11 = a.m_10 * b.m_01 + a.m_11 * b.m_11 + a.m_12 * b.m_21 + a.m_13 * b.m_31,
+                m_12 = a.m_10 * b.m_02 + a.m_11 * b.m_12 + a.m_12 * b.m_22 + a.m_13 * b.m_32,
+                m_13 = a.m_10 * b.m_03 + a.m_11 * b.m_13 + a.m_12 * b.m_23 + a.m_13 * b.m_33,
+                m_20 = a.m_20 * b.m_00 + a.m_21 * b.m_10 + a.m_22 * b.m_20 + a.m_23 * b.m_30,
+                m_21 = a.m_20 * b.m_01 + a.m_21 * b.m_11 + a.m_22 * b.m_21 + a.m_23 * b.m_31,
+                m_22 = a.m_20 * b.m_02 + a.m_21 * b.m_12 + a.m_22 * b.m_22 + a.m_23 * b.m_32,
+                m_23 = a.m_20 * b.m_03 + a.m_21 * b.m_13 + a.m_22 * b.m_23 + a.m_23 * b.m_33,
+                m_30 = a.m_30 * b.m_00 + a.m_31 * b.m_10 + a.m_32 * b.m_20 + a.m_33 * b.m_30,
+                m_31 = a.m_30 * b.m_01 + a.m_31 * b.m_11 + a.m_32 * b.m_21 + a.m_33 * b.m_31,
+                m_32 = a.m_30 * b.m_02 + a.m_31 * b.m_12 + a.m_32 * b.m_22 + a.m_33 * b.m_32,
+                m_33 = a.m_30 * b.m_03 + a.m_31 * b.m_13 + a.m_32 * b.m_23 + a.m_33 * b.m_33
             };
         }
         public static EmuPoint operator *(Transform m, EmuPoint p)
@@ -447,10 +447,10 @@ namespace Emu.Geometry
             double y = p.Y;
             double z = p.Z;
             EmuPoint rc = new EmuPoint();
-            rc.X = m.qe * x + m.qf * y + m.qg * z + m.qh;
-            rc.Y = m.qi * x + m.qj * y + m.qk * z + m.ql;
-            rc.Z = m.qm * x + m.qn * y + m.qo * z + m.qp;
-            var w = m.qq * x + m.qr * y + m.qs * z + m.qt;
+            rc.X = m.m_00 * x + m.m_01 * y + m.m_02 * z + m.m_03;
+            rc.Y = m.m_10 * x + m.m_11 * y + m.m_12 * z + m.m_13;
+            rc.Z = m.m_20 * x + m.m_21 * y + m.m_22 * z + m.m_23;
+            var w = m.m_30 * x + m.m_31 * y + m.m_32 * z + m.m_33;
             // A zero homogeneous w would divide by zero. The result is then left unscaled rather
             // than set to infinity. For affine matrices the bottom row is 0,0,0,1, so w is always
             // 1.
@@ -464,7 +464,7 @@ namespace Emu.Geometry
             return rc;
         }
         /// <summary>
-        /// Vectors are directions and have no position, so the translation column (qh, ql, qp) and
+        /// Vectors are directions and have no position, so the translation column (m_03, m_13, m_23) and
         /// the bottom row are both ignored.
         /// </summary>
         public static EmuVector operator *(Transform m, EmuVector v)
@@ -474,9 +474,9 @@ namespace Emu.Geometry
             double z = v.Z;
             return new EmuVector
             {
-                X = m.qe * x + m.qf * y + m.qg * z,
-                Y = m.qi * x + m.qj * y + m.qk * z,
-                Z = m.qm * x + m.qn * y + m.qo * z
+                X = m.m_00 * x + m.m_01 * y + m.m_02 * z,
+                Y = m.m_10 * x + m.m_11 * y + m.m_12 * z,
+                Z = m.m_20 * x + m.m_21 * y + m.m_22 * z
             };
         }
 
@@ -523,10 +523,10 @@ namespace Emu.Geometry
         public override int GetHashCode()
         {
             return
-              qe.GetHashCode() ^ qf.GetHashCode() ^ qg.GetHashCode() ^ qh.GetHashCode() ^
-              qi.GetHashCode() ^ qj.GetHashCode() ^ qk.GetHashCode() ^ ql.GetHashCode() ^
-              qm.GetHashCode() ^ qn.GetHashCode() ^ qo.GetHashCode() ^ qp.GetHashCode() ^
-              qq.GetHashCode() ^ qr.GetHashCode() ^ qs.GetHashCode() ^ qt.GetHashCode();
+              m_00.GetHashCode() ^ m_01.GetHashCode() ^ m_02.GetHashCode() ^ m_03.GetHashCode() ^
+              m_10.GetHashCode() ^ m_11.GetHashCode() ^ m_12.GetHashCode() ^ m_13.GetHashCode() ^
+              m_20.GetHashCode() ^ m_21.GetHashCode() ^ m_22.GetHashCode() ^ m_23.GetHashCode() ^
+              m_30.GetHashCode() ^ m_31.GetHashCode() ^ m_32.GetHashCode() ^ m_33.GetHashCode();
         }
 
         /// <summary>
@@ -537,10 +537,10 @@ namespace Emu.Geometry
         {
             System.Text.StringBuilder sb = new System.Text.StringBuilder();
             System.IFormatProvider fp = System.Globalization.CultureInfo.InvariantCulture;
-            sb.AppendFormat("{0}\t{1}\t{2}\t{3}\r\n", qe.ToString(fp), qf.ToString(fp), qg.ToString(fp), qh.ToString(fp));
-            sb.AppendFormat("{0}\t{1}\t{2}\t{3}\r\n", qi.ToString(fp), qj.ToString(fp), qk.ToString(fp), ql.ToString(fp));
-            sb.AppendFormat("{0}\t{1}\t{2}\t{3}\r\n", qm.ToString(fp), qn.ToString(fp), qo.ToString(fp), qp.ToString(fp));
-            sb.AppendFormat("{0}\t{1}\t{2}\t{3}\r\n", qq.ToString(fp), qr.ToString(fp), qs.ToString(fp), qt.ToString(fp));
+            sb.AppendFormat("{0}\t{1}\t{2}\t{3}\r\n", m_00.ToString(fp), m_01.ToString(fp), m_02.ToString(fp), m_03.ToString(fp));
+            sb.AppendFormat("{0}\t{1}\t{2}\t{3}\r\n", m_10.ToString(fp), m_11.ToString(fp), m_12.ToString(fp), m_13.ToString(fp));
+            sb.AppendFormat("{0}\t{1}\t{2}\t{3}\r\n", m_20.ToString(fp), m_21.ToString(fp), m_22.ToString(fp), m_23.ToString(fp));
+            sb.AppendFormat("{0}\t{1}\t{2}\t{3}\r\n", m_30.ToString(fp), m_31.ToString(fp), m_32.ToString(fp), m_33.ToString(fp));
             return sb.ToString();
         }
 

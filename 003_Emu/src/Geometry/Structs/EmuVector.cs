@@ -16,11 +16,11 @@ namespace Emu.Geometry.Structs
         /// Backing field for X; the fields keep X, Y, Z order so the sequential layout matches a
         /// three-double array.
         /// </summary>
-        internal double rz;
+        internal double m_x;
 
-        internal double sa;
+        internal double m_y;
 
-        internal double sb;
+        internal double m_z;
 
         #region Constructors
 
@@ -29,9 +29,9 @@ namespace Emu.Geometry.Structs
         /// </summary>
         public EmuVector(double x, double y, double z)
         {
-            this.rz = x;
-            this.sa = y;
-            this.sb = z;
+            this.m_x = x;
+            this.m_y = y;
+            this.m_z = z;
         }
 
         /// <summary>
@@ -39,9 +39,9 @@ namespace Emu.Geometry.Structs
         /// </summary>
         public EmuVector(EmuVector pt)
         {
-            this.rz = pt.rz;
-            this.sa = pt.sa;
-            this.sb = pt.sb;
+            this.m_x = pt.m_x;
+            this.m_y = pt.m_y;
+            this.m_z = pt.m_z;
         }
 
         /// <summary>
@@ -49,9 +49,9 @@ namespace Emu.Geometry.Structs
         /// </summary>
         public EmuVector(EmuPoint pt)
         {
-            this.rz = pt.m_x;
-            this.sa = pt.m_y;
-            this.sb = pt.m_z;
+            this.m_x = pt.m_x;
+            this.m_y = pt.m_y;
+            this.m_z = pt.m_z;
         }
 
         /// <summary>
@@ -61,9 +61,9 @@ namespace Emu.Geometry.Structs
         {
             // Only the first three entries are read; a shorter array throws
             // IndexOutOfRangeException and extra entries are ignored.
-            this.rz = coord[0];
-            this.sa = coord[1];
-            this.sb = coord[2];
+            this.m_x = coord[0];
+            this.m_y = coord[1];
+            this.m_z = coord[2];
         }
 
         #endregion Constructors
@@ -84,8 +84,8 @@ namespace Emu.Geometry.Structs
         /// </summary>
         public double X
         {
-            get { return this.rz; }
-            set { this.rz = value; }
+            get { return this.m_x; }
+            set { this.m_x = value; }
         }
 
         /// <summary>
@@ -93,8 +93,8 @@ namespace Emu.Geometry.Structs
         /// </summary>
         public double Y
         {
-            get { return this.sa; }
-            set { this.sa = value; }
+            get { return this.m_y; }
+            set { this.m_y = value; }
         }
 
         /// <summary>
@@ -102,8 +102,8 @@ namespace Emu.Geometry.Structs
         /// </summary>
         public double Z
         {
-            get { return this.sb; }
-            set { this.sb = value; }
+            get { return this.m_z; }
+            set { this.m_z = value; }
         }
 
         /// <summary>
@@ -111,14 +111,14 @@ namespace Emu.Geometry.Structs
         /// </summary>
         public double MaxCoordinate
         {
-            get { return DataUtilities.GetMaxValue(rz, sa, sb); }
+            get { return DataUtilities.GetMaxValue(m_x, m_y, m_z); }
         }
         /// <summary>
         /// Gets the least coordinate value of the Vector3.
         /// </summary>
         public double MinCoordinate
         {
-            get { return DataUtilities.GetMinValue(rz, sa, sb); }
+            get { return DataUtilities.GetMinValue(m_x, m_y, m_z); }
         }
 
         /// <summary>
@@ -126,9 +126,9 @@ namespace Emu.Geometry.Structs
         /// </summary>
         public void Zero()
         {
-            this.rz = 0;
-            this.sa = 0;
-            this.sb = 0;
+            this.m_x = 0;
+            this.m_y = 0;
+            this.m_z = 0;
         }
 
         /// <summary>
@@ -138,7 +138,7 @@ namespace Emu.Geometry.Structs
         {
             get
             {
-                if (!DataUtilities.IsValidDouble(rz) || !DataUtilities.IsValidDouble(sa) || !DataUtilities.IsValidDouble(sb)) return false;
+                if (!DataUtilities.IsValidDouble(m_x) || !DataUtilities.IsValidDouble(m_y) || !DataUtilities.IsValidDouble(m_z)) return false;
                 return true;
             }
         }
@@ -173,7 +173,7 @@ namespace Emu.Geometry.Structs
         {
             get
             {
-                return Hypotenuse(rz, sa, sb);
+                return Hypotenuse(m_x, m_y, m_z);
             }
         }
 
@@ -184,7 +184,7 @@ namespace Emu.Geometry.Structs
         {
             get
             {
-                return rz * rz + sa * sa + sb * sb;
+                return m_x * m_x + m_y * m_y + m_z * m_z;
             }
         }
         /// <summary>
@@ -196,7 +196,7 @@ namespace Emu.Geometry.Structs
             {
                 // The tolerance is about the square root of double epsilon, so a length such as
                 // 1.00000001 still counts as a unit vector.
-                return Math.Abs(Hypotenuse(rz, sa, sb) - 1) <= 1.490116119385e-08;
+                return Math.Abs(Hypotenuse(m_x, m_y, m_z) - 1) <= 1.490116119385e-08;
             }
         }
 
@@ -215,22 +215,22 @@ namespace Emu.Geometry.Structs
         /// </summary>
         public int CompareTo(EmuVector other)
         {
-            if (this.rz < other.rz)
+            if (this.m_x < other.m_x)
                 return -1;
 
-            if (this.rz > other.rz)
+            if (this.m_x > other.m_x)
                 return +1;
 
-            if (this.sa < other.sa)
+            if (this.m_y < other.m_y)
                 return -1;
 
-            if (this.sa > other.sa)
+            if (this.m_y > other.m_y)
                 return +1;
 
-            if (this.sb < other.sb)
+            if (this.m_z < other.m_z)
                 return -1;
 
-            if (this.sb > other.sb)
+            if (this.m_z > other.m_z)
                 return +1;
 
             return 0;
@@ -247,9 +247,9 @@ namespace Emu.Geometry.Structs
             if (!IsTiny() && IsValid)
             {
                 double num = Length;
-                rz /= num;
-                sa /= num;
-                sb /= num;
+                m_x /= num;
+                m_y /= num;
+                m_z /= num;
                 return true;
 
             }
@@ -273,42 +273,42 @@ namespace Emu.Geometry.Structs
             rotationAxis.Unitize();
             double d1 = Math.Sin(angleRadians);
             double d2 = Math.Cos(angleRadians);
-            double rotationAxisX = rotationAxis.rz;
-            double rotationAxisY = rotationAxis.sa;
-            double rotationAxisZ = rotationAxis.sb;
-            double x = this.rz;
-            double y = this.sa;
-            double z = this.sb;
+            double rotationAxisX = rotationAxis.m_x;
+            double rotationAxisY = rotationAxis.m_y;
+            double rotationAxisZ = rotationAxis.m_z;
+            double x = this.m_x;
+            double y = this.m_y;
+            double z = this.m_z;
             // Rotation about a unit coordinate axis uses the short planar formulas; only the
             // positive axes get this path, and a negative axis falls through to the general
             // Rodrigues form, which gives the same result.
             if (Math.Abs(rotationAxisX - 1) < zeroTolerance)
             {
-                y = d2 * this.sa - d1 * this.sb;
-                z = d1 * this.sa + d2 * this.sb;
+                y = d2 * this.m_y - d1 * this.m_z;
+                z = d1 * this.m_y + d2 * this.m_z;
             }
             else if (Math.Abs(rotationAxisY - 1) < zeroTolerance)
             {
-                x = d2 * this.rz + d1 * this.sb;
-                z = (-d1) * this.rz + d2 * this.sb;
+                x = d2 * this.m_x + d1 * this.m_z;
+                z = (-d1) * this.m_x + d2 * this.m_z;
             }
             else if (Math.Abs(rotationAxisZ - 1) < zeroTolerance)
             {
-                x = d2 * this.rz - d1 * this.sa;
-                y = d1 * this.rz + d2 * this.sa;
+                x = d2 * this.m_x - d1 * this.m_y;
+                y = d1 * this.m_x + d2 * this.m_y;
             }
             else
             {
                 // Rodrigues rotation matrix applied to the original components, so every output is
                 // computed from unchanged inputs before any field is written.
-                x = (this.rz * (d2 + rotationAxisX * rotationAxisX * (1.0 - d2)) + this.sa * (rotationAxisX * rotationAxisY * (1.0 - d2) - rotationAxisZ * d1) + this.sb * (rotationAxisX * rotationAxisZ * (1.0 - d2) + rotationAxisY * d1));
-                y = (this.rz * (rotationAxisY * rotationAxisX * (1.0 - d2) + rotationAxisZ * d1) + this.sa * (d2 + rotationAxisY * rotationAxisY * (1.0 - d2)) + this.sb * (rotationAxisY * rotationAxisZ * (1.0 - d2) - rotationAxisX * d1));
-                z = (this.rz * (rotationAxisZ * rotationAxisX * (1.0 - d2) - rotationAxisY * d1) + this.sa * (rotationAxisZ * rotationAxisY * (1.0 - d2) + rotationAxisX * d1) + this.sb * (d2 + rotationAxisZ * rotationAxisZ * (1.0 - d2)));
+                x = (this.m_x * (d2 + rotationAxisX * rotationAxisX * (1.0 - d2)) + this.m_y * (rotationAxisX * rotationAxisY * (1.0 - d2) - rotationAxisZ * d1) + this.m_z * (rotationAxisX * rotationAxisZ * (1.0 - d2) + rotationAxisY * d1));
+                y = (this.m_x * (rotationAxisY * rotationAxisX * (1.0 - d2) + rotationAxisZ * d1) + this.m_y * (d2 + rotationAxisY * rotationAxisY * (1.0 - d2)) + this.m_z * (rotationAxisY * rotationAxisZ * (1.0 - d2) - rotationAxisX * d1));
+                z = (this.m_x * (rotationAxisZ * rotationAxisX * (1.0 - d2) - rotationAxisY * d1) + this.m_y * (rotationAxisZ * rotationAxisY * (1.0 - d2) + rotationAxisX * d1) + this.m_z * (d2 + rotationAxisZ * rotationAxisZ * (1.0 - d2)));
             }
 
-            rz = x;
-            sa = y;
-            sb = z;
+            m_x = x;
+            m_y = y;
+            m_z = z;
             return true;
         }
 
@@ -320,9 +320,9 @@ namespace Emu.Geometry.Structs
             if (!IsValid)
                 return false;
 
-            rz = -rz;
-            sa = -sa;
-            sb = -sb;
+            m_x = -m_x;
+            m_y = -m_y;
+            m_z = -m_z;
             return true;
         }
         /// <summary>
@@ -369,7 +369,7 @@ namespace Emu.Geometry.Structs
             // The normalized dot product is the cosine of the angle, and a perpendicular pair
             // keeps it within sin(tolerance) of zero. With a zero-length vector the product is 0,
             // so the result is false.
-            if ((num > 0.0) && (Math.Abs((rz * other.rz + sa * other.sa + sb * other.sb) / num) <= Math.Sin(angleTolerance)))
+            if ((num > 0.0) && (Math.Abs((m_x * other.m_x + m_y * other.m_y + m_z * other.m_z) / num) <= Math.Sin(angleTolerance)))
                 flag = true;
             return flag;
         }
@@ -420,7 +420,7 @@ namespace Emu.Geometry.Structs
         public static EmuVector CrossProduct(EmuVector a, EmuVector b)
         {
             // Standard right-handed cross product: (ay*bz - az*by, az*bx - ax*bz, ax*by - ay*bx).
-            return new EmuVector(a.sa * b.sb - b.sa * a.sb, a.sb * b.rz - b.sb * a.rz, a.rz * b.sa - b.rz * a.sa);
+            return new EmuVector(a.m_y * b.m_z - b.m_y * a.m_z, a.m_z * b.m_x - b.m_z * a.m_x, a.m_x * b.m_y - b.m_x * a.m_y);
         }
 
         /// <summary>
@@ -428,7 +428,7 @@ namespace Emu.Geometry.Structs
         /// </summary>
         public static double DotProduct(EmuVector a, EmuVector b)
         {
-            return a.rz * b.rz + a.sa * b.sa + a.sb * b.sb;
+            return a.m_x * b.m_x + a.m_y * b.m_y + a.m_z * b.m_z;
         }
 
         /// <summary>
@@ -480,16 +480,16 @@ namespace Emu.Geometry.Structs
         #region serialization
         private EmuVector(SerializationInfo info, StreamingContext context)
         {
-            this.rz = info.GetDouble("x");
-            this.sa = info.GetDouble("y");
-            this.sb = info.GetDouble("z");
+            this.m_x = info.GetDouble("x");
+            this.m_y = info.GetDouble("y");
+            this.m_z = info.GetDouble("z");
         }
 
         void ISerializable.GetObjectData(SerializationInfo info, StreamingContext context)
         {
-            info.AddValue("x", this.rz);
-            info.AddValue("y", this.sa);
-            info.AddValue("z", this.sb);
+            info.AddValue("x", this.m_x);
+            info.AddValue("y", this.m_y);
+            info.AddValue("z", this.m_z);
         }
         #endregion
 
@@ -522,7 +522,7 @@ namespace Emu.Geometry.Structs
         {
             get
             {
-                return ((this.rz == 0.0) && (this.sa == 0.0) && (this.sb == 0.0));
+                return ((this.m_x == 0.0) && (this.m_y == 0.0) && (this.m_z == 0.0));
             }
         }
 
@@ -608,21 +608,21 @@ namespace Emu.Geometry.Structs
 
         public static EmuVector operator *(EmuVector vector, double t)
         {
-            return (new EmuVector(vector.rz * t, vector.sa * t, vector.sb * t));
+            return (new EmuVector(vector.m_x * t, vector.m_y * t, vector.m_z * t));
         }
         public static EmuVector Multiply(EmuVector vector, double t)
         {
-            return (new EmuVector(vector.rz * t, vector.sa * t, vector.sb * t));
+            return (new EmuVector(vector.m_x * t, vector.m_y * t, vector.m_z * t));
         }
 
         public static EmuVector operator *(double t, EmuVector vector)
         {
-            return (new EmuVector(vector.rz * t, vector.sa * t, vector.sb * t));
+            return (new EmuVector(vector.m_x * t, vector.m_y * t, vector.m_z * t));
         }
 
         public static EmuVector Multiply(double t, EmuVector vector)
         {
-            return (new EmuVector(vector.rz * t, vector.sa * t, vector.sb * t));
+            return (new EmuVector(vector.m_x * t, vector.m_y * t, vector.m_z * t));
         }
 
         /// <summary>
@@ -630,32 +630,32 @@ namespace Emu.Geometry.Structs
         /// </summary>
         public static EmuVector operator /(EmuVector vector, double t)
         {
-            return (new EmuVector(vector.rz / t, vector.sa / t, vector.sb / t));
+            return (new EmuVector(vector.m_x / t, vector.m_y / t, vector.m_z / t));
         }
 
         public static EmuVector Divide(EmuVector vector, double t)
         {
-            return (new EmuVector(vector.rz / t, vector.sa / t, vector.sb / t));
+            return (new EmuVector(vector.m_x / t, vector.m_y / t, vector.m_z / t));
         }
 
         public static EmuVector operator +(EmuVector vector1, EmuVector vector2)
         {
-            return (new EmuVector(vector1.rz + vector2.rz, vector1.sa + vector2.sa, vector1.sb + vector2.sb));
+            return (new EmuVector(vector1.m_x + vector2.m_x, vector1.m_y + vector2.m_y, vector1.m_z + vector2.m_z));
         }
 
         public static EmuVector Add(EmuVector vector1, EmuVector vector2)
         {
-            return (new EmuVector(vector1.rz + vector2.rz, vector1.sa + vector2.sa, vector1.sb + vector2.sb));
+            return (new EmuVector(vector1.m_x + vector2.m_x, vector1.m_y + vector2.m_y, vector1.m_z + vector2.m_z));
         }
 
         public static EmuVector operator -(EmuVector vector1, EmuVector vector2)
         {
-            return (new EmuVector(vector1.rz - vector2.rz, vector1.sa - vector2.sa, vector1.sb - vector2.sb));
+            return (new EmuVector(vector1.m_x - vector2.m_x, vector1.m_y - vector2.m_y, vector1.m_z - vector2.m_z));
         }
 
         public static EmuVector Subtract(EmuVector vector1, EmuVector vector2)
         {
-            return (new EmuVector(vector1.rz - vector2.rz, vector1.sa - vector2.sa, vector1.sb - vector2.sb));
+            return (new EmuVector(vector1.m_x - vector2.m_x, vector1.m_y - vector2.m_y, vector1.m_z - vector2.m_z));
         }
 
         /// <summary>
@@ -663,34 +663,34 @@ namespace Emu.Geometry.Structs
         /// </summary>
         public static double operator *(EmuVector vector1, EmuVector vector2)
         {
-            return (vector1.rz * vector2.rz + vector1.sa * vector2.sa + vector1.sb * vector2.sb);
+            return (vector1.m_x * vector2.m_x + vector1.m_y * vector2.m_y + vector1.m_z * vector2.m_z);
         }
 
         public static double Multiply(EmuVector vector1, EmuVector vector2)
         {
-            return (vector1.rz * vector2.rz + vector1.sa * vector2.sa + vector1.sb * vector2.sb);
+            return (vector1.m_x * vector2.m_x + vector1.m_y * vector2.m_y + vector1.m_z * vector2.m_z);
         }
 
         public static EmuVector operator -(EmuVector vector)
         {
-            return (new EmuVector(-vector.rz, -vector.sa, -vector.sb));
+            return (new EmuVector(-vector.m_x, -vector.m_y, -vector.m_z));
         }
 
         public static EmuVector Negate(EmuVector vector)
         {
-            return (new EmuVector(-vector.rz, -vector.sa, -vector.sb));
+            return (new EmuVector(-vector.m_x, -vector.m_y, -vector.m_z));
         }
 
         public static Boolean operator ==(EmuVector a, EmuVector b)
         {
             // Exact comparison, so NaN components make a vector unequal to itself; EqualsAlmost
             // gives a tolerant comparison.
-            return (a.rz == b.rz && a.sa == b.sa && a.sb == b.sb);
+            return (a.m_x == b.m_x && a.m_y == b.m_y && a.m_z == b.m_z);
         }
 
         public static Boolean operator !=(EmuVector a, EmuVector b)
         {
-            return (a.rz != b.rz || a.sa != b.sa || a.sb != b.sb);
+            return (a.m_x != b.m_x || a.m_y != b.m_y || a.m_z != b.m_z);
         }
 
         /// <summary>
@@ -760,7 +760,7 @@ namespace Emu.Geometry.Structs
         {
             // XOR of the component hashes, so permuted vectors such as (1,2,3) and (3,2,1)
             // collide; equal vectors still get equal hashes.
-            return rz.GetHashCode() ^ sa.GetHashCode() ^ sb.GetHashCode();
+            return m_x.GetHashCode() ^ m_y.GetHashCode() ^ m_z.GetHashCode();
         }
 
         public override string ToString()
@@ -772,7 +772,7 @@ namespace Emu.Geometry.Structs
 
         public double[] ToArray()
         {
-            double[] result = { rz, sa, sb };
+            double[] result = { m_x, m_y, m_z };
             return result;
         }
 
@@ -817,16 +817,16 @@ namespace Emu.Geometry.Structs
             double den;
             // Homogeneous divide: the bottom row of the matrix gives w, and a zero w leaves den at
             // 0, so the result collapses to the origin instead of dividing by zero.
-            den = xform.qq * rz + xform.qr * sa + xform.qs * sb + xform.qt;
+            den = xform.m_30 * m_x + xform.m_31 * m_y + xform.m_32 * m_z + xform.m_33;
             if (den != 0.0) den = 1.0 / den;
 
             // A vector is a direction, so the translation column is not applied.
-            double xx = den * (xform.qe * rz + xform.qf * sa + xform.qg * sb);
-            double yy = den * (xform.qi * rz + xform.qj * sa + xform.qk * sb);
-            double zz = den * (xform.qm * rz + xform.qn * sa + xform.qo * sb);
-            rz = xx;
-            sa = yy;
-            sb = zz;
+            double xx = den * (xform.m_00 * m_x + xform.m_01 * m_y + xform.m_02 * m_z);
+            double yy = den * (xform.m_10 * m_x + xform.m_11 * m_y + xform.m_12 * m_z);
+            double zz = den * (xform.m_20 * m_x + xform.m_21 * m_y + xform.m_22 * m_z);
+            m_x = xx;
+            m_y = yy;
+            m_z = zz;
         }
     }
 }
