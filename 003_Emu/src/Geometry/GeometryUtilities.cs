@@ -418,7 +418,7 @@ namespace Emu.Geometry
             return false;
         }
 
-        internal static double VectorAt(ICartesian pt, int index)
+        internal static double GetCoordinate(ICartesian pt, int index)
         {
             // Out-of-range indices are clamped rather than rejected, so -1 reads X and 5 reads Z.
             index = Math.Max(index, 0);

@@ -527,7 +527,7 @@ namespace Emu.Geometry.Base
 
         public double GetCoordinate(int axis)
         {
-            return GeometryUtilities.VectorAt(this, axis);
+            return GeometryUtilities.GetCoordinate(this, axis);
         }
 
         public EmuVertex CloneVertex()

@@ -195,7 +195,7 @@ namespace Emu.Geometry.Structs
 
     public double GetCoordinate(int axis)
     {
-      return GeometryUtilities.VectorAt(this, axis);
+      return GeometryUtilities.GetCoordinate(this, axis);
     }
 
     /// <summary>

@@ -800,7 +800,7 @@ namespace Emu.Geometry.Structs
 
         public double GetCoordinate(int axis)
         {
-            return GeometryUtilities.VectorAt((ICartesian)this, axis);
+            return GeometryUtilities.GetCoordinate(this, axis);
         }
 
         public bool PerpendicularTo(EmuVector other)

@@ -120,7 +120,7 @@ namespace Emu.Structural.Elements
 
         public double GetCoordinate(int axis)
         {
-            return GeometryUtilities.VectorAt(this, axis);
+            return GeometryUtilities.GetCoordinate(this, axis);
         }
 
         #endregion

@@ -271,7 +271,7 @@ namespace Emu.Structural.Relax
         {
             // Goes through ICartesian, so this returns the initial coordinate rather than the
             // current one.
-            return GeometryUtilities.VectorAt((ICartesian)this, axis);
+            return GeometryUtilities.GetCoordinate(this, axis);
         }
 
     }

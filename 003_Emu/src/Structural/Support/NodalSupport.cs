@@ -111,7 +111,7 @@ namespace Emu.Structural.Support
     #region Methods
     public double GetCoordinate(int axis)
     {
-      return GeometryUtilities.VectorAt(this, axis);
+      return GeometryUtilities.GetCoordinate(this, axis);
     }
 
     #endregion
