@@ -253,23 +253,23 @@ namespace Emu.Geometry
             }
 
             // The dot product of two unit vectors and the length of their cross product are the
-            // cosine and sine of the angle between them, in that order.
-            double sin = endDirection * startDirection;
+            // cosine and sine of the angle between them.
+            double cos = endDirection * startDirection;
             EmuVector axis = EmuVector.CrossProduct(startDirection, endDirection);
-            double cos = axis.Length;
+            double sin = axis.Length;
 
             // A zero or non-unitizable cross product means the directions are parallel or opposite
-            // and give no unique axis. Any perpendicular axis is used instead, with a quarter-turn
-            // pair of values whose sign follows the dot product.
-            if (0.0 == cos || !axis.Unitize())
+            // and give no unique axis. Any perpendicular axis is used instead, with no turn or a
+            // half turn as the sign of the dot product gives.
+            if (0.0 == sin || !axis.Unitize())
             {
                 axis.PerpendicularTo(startDirection);
                 axis.Unitize();
-                cos = 0;
-                sin = (sin < 0.0) ? -1.0 : 1.0;
+                sin = 0;
+                cos = (cos < 0.0) ? -1.0 : 1.0;
             }
 
-            return Rotation(cos, sin, axis, rotationCenter);
+            return Rotation(sin, cos, axis, rotationCenter);
         }
         /// <summary>
         /// Matrix a holds the start axes as rows and b holds the end axes as columns. b * a
