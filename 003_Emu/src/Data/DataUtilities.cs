@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Emu.Geometry.Base;
 using Emu.Geometry.Structs;
+using Emu.Mathematics;
 
 namespace Emu.Data
 {
@@ -331,7 +332,7 @@ namespace Emu.Data
         /// <returns></returns>
         public static bool IsValidDouble(this double x)
         {
-            return !(Math.Abs(x + 1.23432101234321E+308) < 0.001 || Double.IsInfinity(x) || Double.IsNaN(x));
+            return !(Math.Abs(x - EmuMath.UnsetValue) < 0.001 || Double.IsInfinity(x) || Double.IsNaN(x));
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Emu.Geometry.Base;
+using Emu.Mathematics;
 using Emu.Data;
 
 namespace Emu.Geometry.Structs
@@ -59,7 +60,7 @@ namespace Emu.Geometry.Structs
     /// </summary>
     public static EmuPoint Unset
     {
-      get { return new EmuPoint(-1.23432101234321e+308, -1.23432101234321e+308, -1.23432101234321e+308); }
+      get { return new EmuPoint(EmuMath.UnsetValue, EmuMath.UnsetValue, EmuMath.UnsetValue); }
     }
     #endregion
 

@@ -3,6 +3,7 @@ using System.Runtime.InteropServices;
 using System.Runtime.Serialization;
 using Emu.Data;
 using Emu.Geometry.Base;
+using Emu.Mathematics;
 namespace Emu.Geometry.Structs
 {
     /// <summary>
@@ -76,7 +77,7 @@ namespace Emu.Geometry.Structs
         {
             // Every coordinate holds the same sentinel, and VectorAngle returns this value when a
             // vector cannot be unitized, so callers can test a result against it.
-            get { return new EmuVector(-1.23432101234321e+308, -1.23432101234321e+308, -1.23432101234321e+308); }
+            get { return new EmuVector(EmuMath.UnsetValue, EmuMath.UnsetValue, EmuMath.UnsetValue); }
         }
 
         /// <summary>
@@ -268,7 +269,7 @@ namespace Emu.Geometry.Structs
               )
                 return false;
 
-            double zeroTolerance = 1.0E-09;
+            double zeroTolerance = Configuration.DoubleZeroTolerance;
             // The axis is a copy, so unitizing it here does not change the caller's vector.
             rotationAxis.Unitize();
             double d1 = Math.Sin(angleRadians);
@@ -439,7 +440,7 @@ namespace Emu.Geometry.Structs
             // a and b are copies, so unitizing them leaves the caller's vectors unchanged.
             if (!a.Unitize() || !b.Unitize())
             {
-                return -1.23432101234321e+308;
+                return EmuMath.UnsetValue;
             }
             double c = EmuVector.DotProduct(a, b);
             // Rounding can push the dot product of two unit vectors slightly past ±1, and
@@ -459,7 +460,7 @@ namespace Emu.Geometry.Structs
         {
             if (!a.Unitize() || !b.Unitize())
             {
-                return -1.23432101234321e+308;
+                return EmuMath.UnsetValue;
             }
             double c = EmuVector.DotProduct(a, b);
             if (c > 1.0)
@@ -543,10 +544,10 @@ namespace Emu.Geometry.Structs
             b = pt2 - plane.Origin;
 
             if (!a.Unitize())
-                return -1.23432101234321e+308;
+                return EmuMath.UnsetValue;
 
             if (!b.Unitize())
-                return -1.23432101234321e+308;
+                return EmuMath.UnsetValue;
 
             double f = (double)(a * b);
             if (f >= 1.0)
@@ -584,10 +585,10 @@ namespace Emu.Geometry.Structs
             b = pt2 - plane.Origin;
 
             if (!a.Unitize())
-                return -1.23432101234321e+308;
+                return EmuMath.UnsetValue;
 
             if (!b.Unitize())
-                return -1.23432101234321e+308;
+                return EmuMath.UnsetValue;
 
             double f = (double)(a * b);
             if (f >= 1.0)
