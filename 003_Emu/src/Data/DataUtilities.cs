@@ -40,7 +40,7 @@ namespace Emu.Data
                 return 0;
 
             double scale = Math.Pow(10, Math.Floor(Math.Log10(Math.Abs(d))) + 1);
-            scale *= Math.Round((double)(d / scale), digits);
+            scale *= Math.Round(d / scale, digits);
             return scale;
         }
 

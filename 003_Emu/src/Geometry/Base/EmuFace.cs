@@ -321,7 +321,7 @@ namespace Emu.Geometry.Base
 
         // For a triangle, the area is half the cross-product length; corners (0,0,0), (1,0,0),
         // (0,1,0) give 0.5.
-        _area = (double)_normal.Length / 2;
+        _area = _normal.Length / 2;
       }
       else if (_type == 4)
       {
@@ -333,10 +333,10 @@ namespace Emu.Geometry.Base
 
         // A quad is split along its 1–3 diagonal into two triangles whose areas add up.
         _normal += Structs.EmuVector.CrossProduct(l0, l1);
-        _area = (double)_normal.Length / 2;
+        _area = _normal.Length / 2;
 
         Structs.EmuVector cross23 = Structs.EmuVector.CrossProduct(l2, l3);
-        _area += (double)cross23.Length / 2;
+        _area += cross23.Length / 2;
 
         _normal = _normal + cross23;
       }
@@ -349,10 +349,10 @@ namespace Emu.Geometry.Base
         Structs.EmuVector l3 = (_corners[1].Point - _corners[2].Point);
 
         _normal += Structs.EmuVector.CrossProduct(l0, l1);
-        _area = (double)_normal.Length / 2;
+        _area = _normal.Length / 2;
 
         Structs.EmuVector cross23 = Structs.EmuVector.CrossProduct(l2, l3);
-        _area += (double)cross23.Length / 2;
+        _area += cross23.Length / 2;
 
         _normal = _normal + cross23;
 
@@ -361,7 +361,7 @@ namespace Emu.Geometry.Base
         l0 = (_corners[4].Point - _corners[0].Point);
         l1 = (_corners[4].Point - _corners[3].Point);
         Structs.EmuVector cross41 = Structs.EmuVector.CrossProduct(l0, l1);
-        _area += (double)cross41.Length / 2;
+        _area += cross41.Length / 2;
 
         _normal = _normal + cross41;
       }

@@ -65,7 +65,7 @@ namespace Emu.Geometry.Base
       // Factors act along the plane's own X, Y and Z axes, so non-uniform scaling depends on the
       // plane's orientation.
       Transform scaling = Emu.Geometry.Transform.Scale(plane, xScaleFactor, yScaleFactor, zScaleFactor);
-      ((ITransformable)this).Transform(scaling);
+      Transform(scaling);
     }
 
     public void Translate(double x, double y, double z)
@@ -76,7 +76,7 @@ namespace Emu.Geometry.Base
     public virtual void Translate(Structs.EmuVector translationVector)
     {
       Transform translation = Emu.Geometry.Transform.Translation(translationVector);
-      ((ITransformable)this).Transform(translation);
+      Transform(translation);
     }
   }
 }

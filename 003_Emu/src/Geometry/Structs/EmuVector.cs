@@ -549,7 +549,7 @@ namespace Emu.Geometry.Structs
             if (!b.Unitize())
                 return EmuMath.UnsetValue;
 
-            double f = (double)(a * b);
+            double f = a * b;
             if (f >= 1.0)
                 f = 1.0;
             else if (f < -1.0)
@@ -590,7 +590,7 @@ namespace Emu.Geometry.Structs
             if (!b.Unitize())
                 return EmuMath.UnsetValue;
 
-            double f = (double)(a * b);
+            double f = a * b;
             if (f >= 1.0)
                 f = 1.0;
             else if (f < -1.0)

@@ -42,22 +42,20 @@ namespace Emu.Structural.Data
 
 
 
-            MatrixBar bar = _bar as MatrixBar;
-
             // Compute N
 
             //Find direction cosine for vector between nodes.
             IFeMatrix tempDCos = MatrixFactory.CreateDefaultMatrix(3, 1); // direction cosine
 
-            tempDCos[0, 0] = bar.End.Location.X - bar.Start.Location.X;
-            tempDCos[1, 0] = bar.End.Location.Y - bar.Start.Location.Y;
-            tempDCos[2, 0] = bar.End.Location.Z - bar.Start.Location.Z;
+            tempDCos[0, 0] = _bar.End.Location.X - _bar.Start.Location.X;
+            tempDCos[1, 0] = _bar.End.Location.Y - _bar.Start.Location.Y;
+            tempDCos[2, 0] = _bar.End.Location.Z - _bar.Start.Location.Z;
 
             IFeMatrix dCos = tempDCos.Transpose();
 
             // Dividing by the length gives unit direction cosines; a zero-length bar produces
             // infinities here.
-            dCos.Multiply(1 / bar.Length);
+            dCos.Multiply(1 / _bar.Length);
 
             // Block-diagonal 2x6 matrix that projects each end's displacement onto the bar axis.
             IFeMatrix n = MatrixUtilities.CreateNestedMatrix(new IFeMatrix[,]
@@ -74,7 +72,7 @@ namespace Emu.Structural.Data
 
             // [-1, 1] times EA/L turns the axial elongation into a force: N = EA/L * (u_end -
             // u_start). For example, EA/L = 1000 and an elongation of 0.002 gives N = 2.
-            nWithGrad.Multiply(bar.Material.E * bar.CrossSection.A / bar.Length);
+            nWithGrad.Multiply(_bar.Material.E * _bar.CrossSection.A / _bar.Length);
 
             return nWithGrad.Multiply(n).Multiply(edTilde);
         }

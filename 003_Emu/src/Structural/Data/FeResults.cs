@@ -16,7 +16,7 @@ namespace Emu.Structural.Data
 		/// <summary>
 		/// With no inner model, any method that reads elements throws.
 		/// </summary>
-		public FeResults() : this((IHasInnerModel) null)
+		public FeResults() : this(null)
 		{
 		}
 

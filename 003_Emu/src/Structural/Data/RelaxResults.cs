@@ -33,7 +33,7 @@ namespace Emu.Structural.Data
 
     public override ICartesian DisplacedNode(int index)
     {
-      return (ICartesian)this.m_model.NodeDict[index].CurrentPosition;
+      return this.m_model.NodeDict[index].CurrentPosition;
     }
 
     /// <summary>
@@ -46,7 +46,7 @@ namespace Emu.Structural.Data
       var initalPt = m_model.NodeDict[index].InitialPosition;
       var displacement = displacedPt - initalPt;
 
-      return (ICartesian)(initalPt + displacement * amplification);
+      return initalPt + displacement * amplification;
     }
 
     public override int[] LinearElementEndIndex(int index)
@@ -70,15 +70,15 @@ namespace Emu.Structural.Data
       var node6Dof = m_model.NodeDict[index] as RelaxNode6Dof;
       if (node6Dof == null)
       {
-        return (ICartesian)new EmuVector(0, 0, 0);
+        return new EmuVector(0, 0, 0);
       }
 
-      return (ICartesian)node6Dof.RotDof.InternalMoment;
+      return node6Dof.RotDof.InternalMoment;
     }
 
     public override ICartesian ForceInNode(int index)
     {
-      return (ICartesian)m_model.NodeDict[index].InternalForce;
+      return m_model.NodeDict[index].InternalForce;
     }
 
     /// <summary>
@@ -105,12 +105,12 @@ namespace Emu.Structural.Data
 
     public override ICartesian TranslationalAccelerationInNode(int index)
     {
-      return (ICartesian)m_model.NodeDict[index].AccelerationTranslational;
+      return m_model.NodeDict[index].AccelerationTranslational;
     }
 
     public override ICartesian TranslationalVelocitynNode(int index)
     {
-      return (ICartesian)m_model.NodeDict[index].VelocityTranslational;
+      return m_model.NodeDict[index].VelocityTranslational;
     }
 
     public override double TranslationalMassInNode(int index)
@@ -307,8 +307,7 @@ namespace Emu.Structural.Data
     {
       var displacedPt = (EmuPoint)DisplacedNode(index);
       var initalPt = m_model.NodeDict[index].InitialPosition;
-      var displacement = (ICartesian)(displacedPt - initalPt);
-      return displacement;
+      return displacedPt - initalPt;
     }
 
     public override ICartesian NodeReactionForce(int index)
@@ -601,8 +600,8 @@ namespace Emu.Structural.Data
         var node1 = beam.Nodes[0];
         var node2 = beam.Nodes[1];
 
-        results[0] = (ICartesian)beam.Moment1;
-        results[1] = (ICartesian)beam.Moment2;
+        results[0] = beam.Moment1;
+        results[1] = beam.Moment2;
       }
       else
       {
@@ -638,8 +637,8 @@ namespace Emu.Structural.Data
         var node2 = beam.Nodes[1];
 
         // These two entries are overwritten by the station loop that follows.
-        results[0] = (ICartesian)beam.Moment1;
-        results[1] = (ICartesian)beam.Moment2;
+        results[0] = beam.Moment1;
+        results[1] = beam.Moment2;
 
         //Create domain
         EmuDomain beamDomain = new EmuDomain(-.5, .5);

@@ -258,7 +258,7 @@ namespace Emu.Structural.ForceDensity
       IFeMatrix iFeMatrix = MatrixFactory.CreateDefaultMatrix(count, count);
       // The cast to FdBar throws InvalidCastException for any force density element of another
       // type.
-      foreach (FdBar item in (IEnumerable<IFdElement>)a.Elements)
+      foreach (FdBar item in a.Elements)
       {
         iFeMatrix[item.RowInCMatrix, item.RowInCMatrix] = item.ForceDensity;
       }
@@ -275,7 +275,7 @@ namespace Emu.Structural.ForceDensity
       int count = model.Elements.Count;
       int count2 = model.Nodes.Count;
       IFeMatrix iFeMatrix = MatrixFactory.CreateDefaultMatrix(count, count2);
-      foreach (FdBar item in (IEnumerable<IFdElement>)model.Elements)
+      foreach (FdBar item in model.Elements)
       {
         int rowInCMatrix = item.RowInCMatrix;
         int startColumnInCMatrix = item.Start.ColumnInCMatrix;

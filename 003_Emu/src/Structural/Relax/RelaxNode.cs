@@ -224,24 +224,24 @@ namespace Emu.Structural.Relax
         /// </summary>
         public double X
         {
-            get { return ((ICartesian)_originalNode).X; }
+            get { return _originalNode.X; }
             set { }
         }
         public double Y
         {
-            get { return ((ICartesian)_originalNode).Y; }
+            get { return _originalNode.Y; }
             set { }
         }
         public double Z
         {
-            get { return ((ICartesian)_originalNode).Z; }
+            get { return _originalNode.Z; }
             set { }
         }
         #endregion
 
         public double Length
         {
-            get { return ((ICartesian)_originalNode).Length; }
+            get { return _originalNode.Length; }
         }
 
         #region operators
