@@ -21,15 +21,15 @@ namespace Emu.Structural.Factory
     /// </summary>
     public class ForceFactory
     {
-        private ForceRepository di;
-        private NodeRepository dj;
-        private ElementRepository dk;
+        private ForceRepository forceRepository;
+        private NodeRepository nodeRepository;
+        private ElementRepository elementRepository;
 
         internal ForceFactory(ForceRepository forceRepository, NodeRepository nodeRepository, ElementRepository elementRepository)
         {
-            di = forceRepository;
-            dj = nodeRepository;
-            dk = elementRepository;
+            this.forceRepository = forceRepository;
+            this.nodeRepository = nodeRepository;
+            this.elementRepository = elementRepository;
 
         }
 
@@ -67,7 +67,7 @@ namespace Emu.Structural.Factory
         {
             // The new load takes the current count of the force repository as its index, so each
             // call gets the next free number.
-            int index = this.di.Count;
+            int index = this.forceRepository.Count;
             return ApplyPointLoad(index, location, force, moment);
         }
 
@@ -79,7 +79,7 @@ namespace Emu.Structural.Factory
         /// <returns>Returns the Force vector that has been added to the model</returns>
         public ForceVector ApplyPointLoad(EmuPoint location, EmuVector force)
         {
-            int index = this.di.Count;
+            int index = this.forceRepository.Count;
             return ApplyPointLoad(index, location, force);
         }
 
@@ -92,7 +92,7 @@ namespace Emu.Structural.Factory
             // on this path.
             force1.IndexInModel = GetClosestNodeIndex(location);
 
-            this.di.Add(force1);
+            this.forceRepository.Add(force1);
             return force1;
         }
 
@@ -103,7 +103,7 @@ namespace Emu.Structural.Factory
 
             force1.IndexInModel = GetClosestNodeIndex(location);
 
-            this.di.Add(force1);
+            this.forceRepository.Add(force1);
 
             return force1;
         }
@@ -116,13 +116,13 @@ namespace Emu.Structural.Factory
         public ForceVector[] ApplyLinearLoad(EmuLine line, EmuVector force, bool local)
         {
             // Both end loads produced for this line share this one index.
-            int index = this.di.Count;
+            int index = this.forceRepository.Count;
             return ComputeLineLoadInducedMoments(index, line, force, local);
         }
 
         public ForceVector[] ApplyLinearLoad(Element1D linearElement, EmuVector force)
         {
-            int index = this.di.Count;
+            int index = this.forceRepository.Count;
             EmuLine line = linearElement.Geometry;
 
             return ComputeLineLoadInducedMoments(index, line, force);
@@ -143,7 +143,6 @@ namespace Emu.Structural.Factory
             double L = line.Length;
 
             EmuVector direction = line.Direction;
-            double magnitude = force.Length;
 
             // The load is turned to the axes of a plane whose Z axis runs along the line, the axes
             // the helper below takes it in (its start moment is Z × q · L²/12, its end moment the
@@ -160,23 +159,21 @@ namespace Emu.Structural.Factory
             // to global axes.
             double[] res = ComputeDofLoadsFromDistributedLoadInLocalCoordEMU(L, qx, qy, qz, qw);
 
-            EmuVector resForce = new EmuVector(res[0], res[1], res[2]);
             EmuVector resMomFrom = res[3] * plane.XAxis + res[4] * plane.YAxis + res[5] * plane.ZAxis;
-            EmuVector resMomTo = new EmuVector(res[6], res[7], res[8]);
-            EmuVector resMomTo2 = res[9] * plane.XAxis + res[10] * plane.YAxis + res[11] * plane.ZAxis;
+            EmuVector resMomTo = res[9] * plane.XAxis + res[10] * plane.YAxis + res[11] * plane.ZAxis;
 
             //Test if force in global is equal
             ForceVector from = new ForceVector(index, line.From, force * (line.Length / 2), resMomFrom);
 
-            ForceVector to = new ForceVector(index, line.To, force * (line.Length / 2), resMomTo2);
+            ForceVector to = new ForceVector(index, line.To, force * (line.Length / 2), resMomTo);
 
 
 
             from.IndexInModel = GetClosestNodeIndex(line.From);
             to.IndexInModel = GetClosestNodeIndex(line.To);
 
-            this.di.Add(from);
-            this.di.Add(to);
+            this.forceRepository.Add(from);
+            this.forceRepository.Add(to);
 
             return new ForceVector[2] { from, to };
 
@@ -229,31 +226,23 @@ namespace Emu.Structural.Factory
                 EmuVector resMomTo = new EmuVector(transposedMatrix[9, 0], transposedMatrix[10, 0], transposedMatrix[11, 0]);
 
 
-                // These names are crossed: resMomFromGlobal holds the force and resForceFromGlobal
-                // holds the moment, and they are passed in that order to the ForceVector
-                // constructor.
-                EmuVector resMomFromGlobal = resForceFrom;
-                EmuVector resMomToGlobal = resForceTo;
-                EmuVector resForceFromGlobal = resMomFrom;
-                EmuVector resForceToGlobal = resMomTo;
-
                 // Both end loads are created with index 0, whatever index was passed in.
-                ForceVector from = new ForceVector(0, line.From, resMomFromGlobal, resForceFromGlobal);
-                ForceVector to = new ForceVector(0, line.To, resMomToGlobal, resForceToGlobal);
+                ForceVector from = new ForceVector(0, line.From, resForceFrom, resMomFrom);
+                ForceVector to = new ForceVector(0, line.To, resForceTo, resMomTo);
 
 
 
                 from.IndexInModel = GetClosestNodeIndex(line.From);
                 to.IndexInModel = GetClosestNodeIndex(line.To);
 
-                this.di.Add(from);
-                this.di.Add(to);
+                this.forceRepository.Add(from);
+                this.forceRepository.Add(to);
 
                 //7. Store the load on the deic for visualization purposes.
-                double[] renaming = new double[4] { qx, qy, qz, qw };
+                double[] lineLoad = new double[4] { qx, qy, qz, qw };
                 // Only the per-length components are kept against the beam index; the nodal loads
                 // were already added above.
-                this.di.StoreElementLineLoad(beam.Index, renaming);
+                this.forceRepository.StoreElementLineLoad(beam.Index, lineLoad);
 
                 return new ForceVector[2] { from, to };
             }
@@ -267,7 +256,7 @@ namespace Emu.Structural.Factory
         /// </summary>
         private Element1D GetBeamFromLine(EmuLine line)
         {
-            foreach (IElement item in this.dk)
+            foreach (IElement item in this.elementRepository)
             {
                 Element1D element1D = item as Element1D;
                 if (element1D != null)
@@ -370,7 +359,7 @@ namespace Emu.Structural.Factory
         {
             // The first node within Model.Tolerance wins, so the result depends on the order of
             // the repository when nodes lie closer together than the tolerance.
-            foreach (Node item in this.dj)
+            foreach (Node item in this.nodeRepository)
             {
                 if (item.Location.Point.DistanceTo(location) < Model.Tolerance)
                 {
@@ -384,7 +373,7 @@ namespace Emu.Structural.Factory
 
         public ForceVector[] ApplyMeshLoad(EmuMesh mesh, EmuVector force)
         {
-            int index = this.di.Count;
+            int index = this.forceRepository.Count;
             return ApplyMeshLoad(index, mesh, force);
         }
 
@@ -419,7 +408,7 @@ namespace Emu.Structural.Factory
 
                 forces.Add(current);
 
-                this.di.Add(current);
+                this.forceRepository.Add(current);
             }
 
 
@@ -496,7 +485,7 @@ namespace Emu.Structural.Factory
 
             foreach (ForceVector item in forces)
             {
-                this.di.Add(item);
+                this.forceRepository.Add(item);
             }
 
             return forces.ToArray();
