@@ -46,34 +46,30 @@ namespace Emu.Structural.ForceDensity
     public IFeResults Solve()
     {
       IFeMatrix cmatrix = CreateCMatrix(this._model);
-      IFeMatrix a = CreateForceDensityMatrix(this._model);
-      GetPrescribedAndFreeNodeIndices(_model, out HashSet<int> lockedNodes, out HashSet<int> validNodes);
-      IFeMatrix _Cpres_ = null;
-      IFeMatrix _Cfree_ = null;
-      // The out arguments are swapped relative to the names, so _Cpres_ receives the free columns
-      // and _Cfree_ the prescribed ones.
-      CreateCpresCfreeMatrices(cmatrix, lockedNodes, out _Cpres_, out _Cfree_);
-      IFeMatrix _Cftcf_Dlambda_C = CreateFreeStiffnessMatrix(_Cpres_, a);
-      IFeMatrix _Cftcf_Dlambda_Cfc = CreateCouplingMatrix(_Cpres_, _Cfree_, a);
-      IFeMatrix Y = null;
-      IFeMatrix Z = null;
-      IFeMatrix X = null;
-      IFeMatrix Y1 = null;
-      IFeMatrix Z1 = null;
-      IFeMatrix X1 = null;
-      // Out arguments are also swapped here, so X1 holds the locked x coordinates and Y the free
-      // ones.
-      CreateFreeLockedCoordColumns(_model, lockedNodes, 0, out X1, out Y);
-      CreateFreeLockedCoordColumns(_model, lockedNodes, 1, out Y1, out Z);
-      CreateFreeLockedCoordColumns(_model, lockedNodes, 2, out Z1, out X);
+      IFeMatrix q = CreateForceDensityMatrix(this._model);
+      GetPrescribedAndFreeNodeIndices(_model, out HashSet<int> lockedNodes, out HashSet<int> freeNodes);
+      IFeMatrix cFree = null;
+      IFeMatrix cPres = null;
+      CreateCpresCfreeMatrices(cmatrix, lockedNodes, out cFree, out cPres);
+      IFeMatrix _Cftcf_Dlambda_C = CreateFreeStiffnessMatrix(cFree, q);
+      IFeMatrix _Cftcf_Dlambda_Cfc = CreateCouplingMatrix(cFree, cPres, q);
+      IFeMatrix freeX = null;
+      IFeMatrix freeY = null;
+      IFeMatrix freeZ = null;
+      IFeMatrix lockedY = null;
+      IFeMatrix lockedZ = null;
+      IFeMatrix lockedX = null;
+      CreateFreeLockedCoordColumns(_model, lockedNodes, 0, out lockedX, out freeX);
+      CreateFreeLockedCoordColumns(_model, lockedNodes, 1, out lockedY, out freeY);
+      CreateFreeLockedCoordColumns(_model, lockedNodes, 2, out lockedZ, out freeZ);
       IFeMatrix forceMatrix_free = CreateFreeForceMatrix(_model, lockedNodes);
-      IFeMatrix a2 = forceMatrix_free.GetRow(0);
-      IFeMatrix a3 = forceMatrix_free.GetRow(1);
-      IFeMatrix a4 = forceMatrix_free.GetRow(2);
-      IFeMatrix x = SolveFreeCoordinates(_Cftcf_Dlambda_C, _Cftcf_Dlambda_Cfc, X1, a2);
-      IFeMatrix y = SolveFreeCoordinates(_Cftcf_Dlambda_C, _Cftcf_Dlambda_Cfc, Y1, a3);
-      IFeMatrix z = SolveFreeCoordinates(_Cftcf_Dlambda_C, _Cftcf_Dlambda_Cfc, Z1, a4);
-      IFeMatrix xyz = AssembleCoordinateMatrix(lockedNodes, validNodes, X1, Y1, Z1, x, y, z);
+      IFeMatrix loadX = forceMatrix_free.GetRow(0);
+      IFeMatrix loadY = forceMatrix_free.GetRow(1);
+      IFeMatrix loadZ = forceMatrix_free.GetRow(2);
+      IFeMatrix x = SolveFreeCoordinates(_Cftcf_Dlambda_C, _Cftcf_Dlambda_Cfc, lockedX, loadX);
+      IFeMatrix y = SolveFreeCoordinates(_Cftcf_Dlambda_C, _Cftcf_Dlambda_Cfc, lockedY, loadY);
+      IFeMatrix z = SolveFreeCoordinates(_Cftcf_Dlambda_C, _Cftcf_Dlambda_Cfc, lockedZ, loadZ);
+      IFeMatrix xyz = AssembleCoordinateMatrix(lockedNodes, freeNodes, lockedX, lockedY, lockedZ, x, y, z);
       return CreateResults(xyz, _model);
     }
 
@@ -82,23 +78,23 @@ namespace Emu.Structural.ForceDensity
     /// locked set, so both sets must enumerate in ascending column order to match the column
     /// matrices.
     /// </summary>
-    IFeMatrix AssembleCoordinateMatrix(HashSet<int> a, HashSet<int> b, IFeMatrix c, IFeMatrix d, IFeMatrix e, IFeMatrix f, IFeMatrix h, IFeMatrix i)
+    IFeMatrix AssembleCoordinateMatrix(HashSet<int> lockedNodes, HashSet<int> freeNodes, IFeMatrix lockedX, IFeMatrix lockedY, IFeMatrix lockedZ, IFeMatrix freeX, IFeMatrix freeY, IFeMatrix freeZ)
     {
       IFeMatrix iFeMatrix = MatrixFactory.CreateDefaultMatrix(_model.Nodes.Count, 3);
-      for (int j = 0; j < f.RowCount; j++)
+      for (int j = 0; j < freeX.RowCount; j++)
       {
-        int item = b.ElementAt(j);
-        iFeMatrix[item, 0] = f[j, 0];
-        iFeMatrix[item, 1] = h[j, 0];
-        iFeMatrix[item, 2] = i[j, 0];
+        int item = freeNodes.ElementAt(j);
+        iFeMatrix[item, 0] = freeX[j, 0];
+        iFeMatrix[item, 1] = freeY[j, 0];
+        iFeMatrix[item, 2] = freeZ[j, 0];
       }
 
-      for (int k = 0; k < c.ColumnCount; k++)
+      for (int k = 0; k < lockedX.ColumnCount; k++)
       {
-        int item2 = a.ElementAt(k);
-        iFeMatrix[item2, 0] = c[0, k];
-        iFeMatrix[item2, 1] = d[0, k];
-        iFeMatrix[item2, 2] = e[0, k];
+        int item2 = lockedNodes.ElementAt(k);
+        iFeMatrix[item2, 0] = lockedX[0, k];
+        iFeMatrix[item2, 1] = lockedY[0, k];
+        iFeMatrix[item2, 2] = lockedZ[0, k];
       }
 
       return iFeMatrix;
@@ -121,17 +117,17 @@ namespace Emu.Structural.ForceDensity
     /// <summary>
     /// The free column count is nodes minus prescribed nodes.
     /// </summary>
-    IFeMatrix CreateFreeForceMatrix(ForceDensityModel a, HashSet<int> b)
+    IFeMatrix CreateFreeForceMatrix(ForceDensityModel model, HashSet<int> lockedNodes)
     {
-      int count = a.Nodes.Count;
-      IFeMatrix iFeMatrix = MatrixFactory.CreateDefaultMatrix(3, count - b.Count);
+      int count = model.Nodes.Count;
+      IFeMatrix iFeMatrix = MatrixFactory.CreateDefaultMatrix(3, count - lockedNodes.Count);
       int num = 0;
-      foreach (IFdNode node in a.Nodes)
+      foreach (IFdNode node in model.Nodes)
       {
         int columnInCMatrix = node.ColumnInCMatrix;
-        if (!b.Contains(columnInCMatrix))
+        if (!lockedNodes.Contains(columnInCMatrix))
         {
-          EmuVector emuVector = GetNodeForce(a, node.Index);
+          EmuVector emuVector = GetNodeForce(model, node.Index);
           iFeMatrix[0, num] = emuVector.X;
           iFeMatrix[1, num] = emuVector.Y;
           iFeMatrix[2, num] = emuVector.Z;
@@ -142,23 +138,22 @@ namespace Emu.Structural.ForceDensity
       return iFeMatrix;
     }
 
-    IFeResults CreateResults(IFeMatrix d, ForceDensityModel e)
+    IFeResults CreateResults(IFeMatrix coordinates, ForceDensityModel model)
     {
-      return new ForceDensityResults(e, d);
+      return new ForceDensityResults(model, coordinates);
     }
 
     /// <summary>
-    /// Solves a x = d^T - b c^T, moving the known prescribed coordinates to the right hand side; a
-    /// must be non-singular, so each free node needs a path of nonzero force densities to a
-    /// support.
+    /// Solves freeStiffness x = freeLoads^T - coupling lockedCoordinates^T, moving the known
+    /// prescribed coordinates to the right hand side; freeStiffness must be non-singular, so each
+    /// free node needs a path of nonzero force densities to a support.
     /// </summary>
-    IFeMatrix SolveFreeCoordinates(IFeMatrix a, IFeMatrix b, IFeMatrix c, IFeMatrix d)
+    IFeMatrix SolveFreeCoordinates(IFeMatrix freeStiffness, IFeMatrix coupling, IFeMatrix lockedCoordinates, IFeMatrix freeLoads)
     {
-      IFeMatrix iFeMatrix = b.Multiply(c.Transpose());
-      d = d.Transpose();
-      d.Subtract(iFeMatrix);
-      iFeMatrix = d;
-      return a.Inverse().Multiply(iFeMatrix);
+      IFeMatrix iFeMatrix = coupling.Multiply(lockedCoordinates.Transpose());
+      freeLoads = freeLoads.Transpose();
+      freeLoads.Subtract(iFeMatrix);
+      return freeStiffness.Inverse().Multiply(freeLoads);
     }
 
 
@@ -211,14 +206,14 @@ namespace Emu.Structural.ForceDensity
     /// <summary>
     /// Forms C^T Q C for the given columns, with Q the diagonal force density matrix.
     /// </summary>
-    IFeMatrix CreateFreeStiffnessMatrix(IFeMatrix a, IFeMatrix b)
+    IFeMatrix CreateFreeStiffnessMatrix(IFeMatrix cFree, IFeMatrix q)
     {
-      return a.Transpose().Multiply(b).Multiply(a);
+      return cFree.Transpose().Multiply(q).Multiply(cFree);
     }
 
-    IFeMatrix CreateCouplingMatrix(IFeMatrix a, IFeMatrix b, IFeMatrix c)
+    IFeMatrix CreateCouplingMatrix(IFeMatrix cFree, IFeMatrix cPres, IFeMatrix q)
     {
-      return a.Transpose().Multiply(c).Multiply(b);
+      return cFree.Transpose().Multiply(q).Multiply(cPres);
     }
 
     public void GetPrescribedAndFreeNodeIndices(out HashSet<int> prescribedNodes, out HashSet<int> freeNodes)
@@ -232,33 +227,33 @@ namespace Emu.Structural.ForceDensity
     /// </summary>
     public void GetPrescribedAndFreeNodeIndices(ForceDensityModel model, out HashSet<int> prescribedNodes, out HashSet<int> freeNodes)
     {
-      HashSet<int> hashSet = new HashSet<int>();
-      HashSet<int> hashSet2 = new HashSet<int>();
+      HashSet<int> prescribed = new HashSet<int>();
+      HashSet<int> free = new HashSet<int>();
       foreach (IFdNode node in model.Nodes)
       {
-        SupportRepository val = model.Support as SupportRepository;
+        SupportRepository supports = model.Support as SupportRepository;
         int columnInCMatrix = node.ColumnInCMatrix;
-        if (val.GetSupportFromNodeIndex(node.Index) == null)
+        if (supports.GetSupportFromNodeIndex(node.Index) == null)
         {
-          hashSet2.Add(columnInCMatrix);
+          free.Add(columnInCMatrix);
         }
         else
         {
-          hashSet.Add(columnInCMatrix);
+          prescribed.Add(columnInCMatrix);
         }
       }
 
-      prescribedNodes = hashSet;
-      freeNodes = hashSet2;
+      prescribedNodes = prescribed;
+      freeNodes = free;
     }
 
-    IFeMatrix CreateForceDensityMatrix(ForceDensityModel a)
+    IFeMatrix CreateForceDensityMatrix(ForceDensityModel model)
     {
-      int count = a.Elements.Count;
+      int count = model.Elements.Count;
       IFeMatrix iFeMatrix = MatrixFactory.CreateDefaultMatrix(count, count);
       // The cast to FdBar throws InvalidCastException for any force density element of another
       // type.
-      foreach (FdBar item in a.Elements)
+      foreach (FdBar item in model.Elements)
       {
         iFeMatrix[item.RowInCMatrix, item.RowInCMatrix] = item.ForceDensity;
       }
