@@ -49,7 +49,7 @@ namespace Emu.Grasshopper
                 }
                 else
                 {
-                    xsec = model.Model.XSectons.GetMaterialWithTextIndex(CrossSectionId);
+                    xsec = model.Model.XSectons.GetSectionWithTextIndex(CrossSectionId);
                     if (xsec == null)
                     {
                         // An unknown text index throws, which stops assembly of the whole model.

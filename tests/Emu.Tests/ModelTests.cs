@@ -108,7 +108,7 @@ namespace Emu.Tests
             Assert.Equal(2 * 0.25 * 0.038 + 0.3 * 0.025, ishape.First<double>(1), 9);
             Assert.Equal(5, Inner(model).XSectons.Count);
             Assert.Equal(4.0, ((Bar)Inner(model).Elements[1]).CrossSection.J);
-            Assert.Same(Inner(model).XSectons.GetMaterialWithTextIndex("HollowBox"), ((Bar)Inner(model).Elements[0]).CrossSection);
+            Assert.Same(Inner(model).XSectons.GetSectionWithTextIndex("HollowBox"), ((Bar)Inner(model).Elements[0]).CrossSection);
 
             // An edit reaches both the component's outputs and the section already in the model.
             hollow.Set(3, 0.02);

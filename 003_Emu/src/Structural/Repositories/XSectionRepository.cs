@@ -29,9 +29,9 @@ namespace Emu.Structural.Repositories
         }
 
         /// <summary>
-        /// Despite its name this finds a cross-section; first match on TextIndex, or null.
+        /// First cross-section whose TextIndex matches, or null.
         /// </summary>
-        public XSection GetMaterialWithTextIndex(string textId)
+        public XSection GetSectionWithTextIndex(string textId)
         {
             foreach (var m in _internalStore)
             {
