@@ -14,7 +14,7 @@ namespace Emu.Structural.Elements
         /// Weight per unit length, set through SetTheoreticalLinearWeight; it starts at 0, so
         /// Weight starts at 0.
         /// </summary>
-        private double _youngCoef;
+        private double _linearWeight;
         private double _springConstant;
 
         /// <summary>
@@ -36,7 +36,7 @@ namespace Emu.Structural.Elements
             this.SpringConstant = springConstant;
             this._innerEdge = innerEdge;
             this.TargetLength = targetLength;
-            this._youngCoef = 0;
+            this._linearWeight = 0;
         }
 
         public double SpringConstant
@@ -57,7 +57,7 @@ namespace Emu.Structural.Elements
         /// </summary>
         public override double Weight
         {
-            get { return _initialLength * this._youngCoef; }
+            get { return _initialLength * this._linearWeight; }
         }
         #endregion
 
@@ -92,7 +92,7 @@ namespace Emu.Structural.Elements
 
         public void SetTheoreticalLinearWeight(double w)
         {
-            this._youngCoef = w;
+            this._linearWeight = w;
         }
     }
 }

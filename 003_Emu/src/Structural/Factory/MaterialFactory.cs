@@ -19,9 +19,9 @@ namespace Emu.Structural.Factory {
 
         public TimberMaterial CreateTimberMaterial()
         {
-            TimberMaterial section = new TimberMaterial();
-            this.repository.Add(section);
-            return section;
+            TimberMaterial material = new TimberMaterial();
+            this.repository.Add(material);
+            return material;
         }
 
         /// <summary>

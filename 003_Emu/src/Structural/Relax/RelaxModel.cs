@@ -68,10 +68,10 @@ namespace Emu.Structural.Relax
             //calc topology of elements
             CalcTopology();
 
-            calcDt();
+            preProcessNodes();
         }
 
-        private void calcDt()
+        private void preProcessNodes()
         {
             foreach (KeyValuePair<int, RelaxNode> n in NodeDict)
             {

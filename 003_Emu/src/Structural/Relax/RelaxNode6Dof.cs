@@ -124,25 +124,25 @@ namespace Emu.Structural.Relax
                 if (relElement is RelaxBeam)
                 {
                     RelaxBeam relBeam = relElement as RelaxBeam;
-                    Double compTrans = 0.0;
+                    Double maxCompRot = 0.0;
                     mTrans += relBeam.Material.E * relBeam.CrossSection.A / relBeam.InitialLength;
                     Double compRot1 = 4 * relBeam.Material.E * relBeam.CrossSection.Ix / relBeam.InitialLength;
                     Double compRot2 = 4 * relBeam.Material.E * relBeam.CrossSection.Iy / relBeam.InitialLength;
                     Double compRot3 = relBeam.CrossSection.J;
 
-                    if (compRot1 > compTrans)
+                    if (compRot1 > maxCompRot)
                     {
-                        compTrans = compRot1;
+                        maxCompRot = compRot1;
                     }
-                    if (compRot2 > compTrans)
+                    if (compRot2 > maxCompRot)
                     {
-                        compTrans = compRot2;
+                        maxCompRot = compRot2;
                     }
-                    if (compRot3 > compTrans)
+                    if (compRot3 > maxCompRot)
                     {
-                        compTrans = compRot3;
+                        maxCompRot = compRot3;
                     }
-                    mRot += compTrans;
+                    mRot += maxCompRot;
                 }
             }
             _transMass = alpha * mTrans;

@@ -28,7 +28,7 @@ namespace Emu.Structural.Solvers
         /// <summary>
         /// Always false here, so every step runs serially.
         /// </summary>
-        bool _isActive = false;
+        bool _runParallel = false;
 
         double _kineticTranslationalEnergy;
 
@@ -113,8 +113,8 @@ namespace Emu.Structural.Solvers
       ProcessElementsAndNodes();
 
       IFeResults results = new RelaxResults(_model);
-      results.OutOfBalanceForce = this.MaxOutOfBalanceForce();
-      results.OutOfBalanceMoment = this.MaxOutOfBalanceMoment();
+      results.OutOfBalanceForce = this.SumOutOfBalanceForce();
+      results.OutOfBalanceMoment = this.SumOutOfBalanceMoment();
       return results;
     }
 
@@ -155,7 +155,7 @@ namespace Emu.Structural.Solvers
 
         private void InitialPositionUpdate()
         {
-            if (_isActive)
+            if (_runParallel)
             {
                 Parallel.ForEach(_model.NodeDict, n => n.Value.ResetForces());
             }
@@ -170,7 +170,7 @@ namespace Emu.Structural.Solvers
 
         private void CalculateInternalForces()
         {
-            if (_isActive)
+            if (_runParallel)
             {
                 Parallel.ForEach(_model.ElemDict, element => element.Value.CalcInternalForce());
             }
@@ -197,7 +197,7 @@ namespace Emu.Structural.Solvers
 
         private void AddExternalForces()
         {
-            if (_isActive)
+            if (_runParallel)
             {
                 Parallel.ForEach(_originalModel.Forces, a => AddExternalForces(a));
             }
@@ -303,12 +303,12 @@ namespace Emu.Structural.Solvers
             return false;
         }
         /// <summary>
-        /// Despite the name, this sums the moment residual magnitudes over free nodes rather than
-        /// taking a maximum. It is zero for nodes without rotations.
+        /// Sums the moment residual magnitudes over free nodes. It is zero for nodes without
+        /// rotations.
         /// </summary>
-        private double MaxOutOfBalanceMoment()
+        private double SumOutOfBalanceMoment()
         {
-            var maxRes = 0.0;
+            var sumRes = 0.0;
 
             foreach (var item in _model.NodeDict)
             {
@@ -319,21 +319,21 @@ namespace Emu.Structural.Solvers
                     if (relax != null)
                     {
                         var rotDofs = relax.RotDof;
-                        EmuVector resForce = rotDofs.InternalMoment + rotDofs.ExternalMoment;
-                        maxRes += resForce.Length;
+                        EmuVector resMoment = rotDofs.InternalMoment + rotDofs.ExternalMoment;
+                        sumRes += resMoment.Length;
                     }
                 }
             }
-            return maxRes;
+            return sumRes;
 
         }
         /// <summary>
         /// Sums the force residual magnitudes over unsupported nodes. The convergence tolerance
         /// applies to this total.
         /// </summary>
-        private double MaxOutOfBalanceForce()
+        private double SumOutOfBalanceForce()
         {
-            var maxRes = 0.0;
+            var sumRes = 0.0;
 
             foreach (var item in _model.NodeDict)
             {
@@ -342,11 +342,11 @@ namespace Emu.Structural.Solvers
                 {
                     var resForce = node.InternalForce + node.ExternalForce;
                     {
-                        maxRes += resForce.Length;
+                        sumRes += resForce.Length;
                     }
                 }
             }
-            return maxRes;
+            return sumRes;
         }
 
 

@@ -17,7 +17,7 @@ namespace Emu.Structural.Support
 
         EmuVertex _internalPt;
 
-        INode _element;
+        INode _nodeInModel;
 
         #region Constructors
 
@@ -93,7 +93,7 @@ namespace Emu.Structural.Support
 
         public EmuVertex InternalPoint { get { return _internalPt; } set { _internalPt = value; } }
 
-        public INode NodeInModel { get { return _element; } set { _element = value; } }
+        public INode NodeInModel { get { return _nodeInModel; } set { _nodeInModel = value; } }
 
         /// <summary>
         /// These forward to InternalPoint, which must be set first.

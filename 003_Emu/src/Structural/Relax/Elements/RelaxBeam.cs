@@ -29,7 +29,7 @@ namespace Emu.Structural.Relax.Elements
     private double[] _localShearS = null;
     private double _torsionRotation = 0;
     private double[] _errorRotStiffness = null;
-    private double _torsionStiffness = 0;
+    private double _restTwist = 0;
     private double _normalLengthByInitialLength = 1;
     private double _initialRotation = 0;
 
@@ -292,14 +292,14 @@ namespace Emu.Structural.Relax.Elements
       // Relative twist from the cross terms of the two end frames; subtracting the value stored at
       // Initialize makes the rest geometry twist-free.
       double fi = (EmuVector.DotProduct(_localCoordS.XAxis, _localCoordE.YAxis) - EmuVector.DotProduct(_localCoordE.XAxis, _localCoordS.YAxis)) / 2;
-      _initialRotation = fi - _torsionStiffness;
+      _initialRotation = fi - _restTwist;
 
     }
 
     private void calculateInitialRotationMatrix()
     {
-      // Despite its name, this stores the rest twist, taken once from the initial frames.
-      _torsionStiffness = (EmuVector.DotProduct(_localCoordS.XAxis, _localCoordE.YAxis) - EmuVector.DotProduct(_localCoordE.XAxis, _localCoordS.YAxis)) / 2;
+      // Stores the rest twist, taken once from the initial frames.
+      _restTwist = (EmuVector.DotProduct(_localCoordS.XAxis, _localCoordE.YAxis) - EmuVector.DotProduct(_localCoordE.XAxis, _localCoordS.YAxis)) / 2;
 
     }
 

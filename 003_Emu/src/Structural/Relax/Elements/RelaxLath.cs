@@ -10,12 +10,12 @@ namespace Emu.Structural.Relax.Elements
     {
         // ########################  CLASS 
 
-        private Lath _innerLatch;
+        private Lath _innerLath;
         public RelaxLath(Beam beam)
             : base(beam)
         {
             // as returns null when the beam is not a Lath. SetTopology then fails.
-            _innerLatch = beam as Lath;
+            _innerLath = beam as Lath;
         }
 
         protected override void ApplyMomentsToNodes(double[] _nM1, double[] _nM2)
@@ -36,8 +36,8 @@ namespace Emu.Structural.Relax.Elements
 
         public override void SetTopology(System.Collections.Generic.Dictionary<int, RelaxNode> allNodesInModel, System.Collections.Generic.Dictionary<int, RelaxElement> allElementsInModel)
         {
-            int iStart = _innerLatch.Start.Index;
-            int iEnd = _innerLatch.End.Index;
+            int iStart = _innerLath.Start.Index;
+            int iEnd = _innerLath.End.Index;
 
             Set1DTopology(allNodesInModel, iStart, iEnd);
 

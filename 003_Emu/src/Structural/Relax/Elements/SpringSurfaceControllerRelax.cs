@@ -194,9 +194,9 @@ namespace Emu.Structural.Relax.Elements
                         }
 
                         double strong = StructualUtilities.ComputeBendingStess(forcesAtNode.X, relaxLath.CrossSection.Ix, relaxLath.CrossSection.MaximumDepth / 2.0d);
-                        double week = StructualUtilities.ComputeBendingStess(forcesAtNode.Y, relaxLath.CrossSection.Iy, relaxLath.CrossSection.MaximumWidth / 2.0d);
+                        double weak = StructualUtilities.ComputeBendingStess(forcesAtNode.Y, relaxLath.CrossSection.Iy, relaxLath.CrossSection.MaximumWidth / 2.0d);
                         double km = StructualUtilities.GetKm(relaxLath.CrossSection);
-                        double utilization = StructualUtilities.ComputeBiAxialBendingUtilization(strong, week, timberMaterial.Fmk, timberMaterial.Fmk, km);
+                        double utilization = StructualUtilities.ComputeBiAxialBendingUtilization(strong, weak, timberMaterial.Fmk, timberMaterial.Fmk, km);
                         if (utilization > util)
                         {
                             util = utilization;

@@ -36,9 +36,9 @@ namespace Emu.Structural.Relax.Integration
         /// Gets the worst case stiffness for elements.
         /// </summary>
         /// <param name="elemntDictionary">All elements.</param>
-        /// <param name="minStiffTran">Max translational stiffness.</param>
-        /// <param name="minStiffRot">Max rotational stiffness.</param>
-        private void GetMaxStiffness(Dictionary<int, RelaxElement> elemntDictionary, out RelaxElement minStiffTran, out RelaxElement minStiffRot)
+        /// <param name="maxStiffTran">Max translational stiffness.</param>
+        /// <param name="maxStiffRot">Max rotational stiffness.</param>
+        private void GetMaxStiffness(Dictionary<int, RelaxElement> elemntDictionary, out RelaxElement maxStiffTran, out RelaxElement maxStiffRot)
         {
             // Scans start at zero, so an element with zero or negative stiffness is never picked.
             // If no element has positive stiffness, both outputs stay null.
@@ -62,8 +62,8 @@ namespace Emu.Structural.Relax.Integration
                     rotElem = elem;
                 }
             }
-            minStiffTran = tranElem;
-            minStiffRot = rotElem;
+            maxStiffTran = tranElem;
+            maxStiffRot = rotElem;
         }
         /// <summary>
         /// Gets all fictitius masses and angular fictitious masses.
