@@ -224,8 +224,7 @@ namespace Emu.Geometry
             };
 
             //then translate back
-            Transform rc = Translation(rotationCenter - EmuPoint.Origin) * xftm * r0;
-            return rc;
+            return Translation(rotationCenter - EmuPoint.Origin) * xftm * r0;
         }
         public static Transform Rotation(double angleRadians, EmuPoint rotationCenter)
         {

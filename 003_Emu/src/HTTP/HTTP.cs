@@ -17,8 +17,7 @@ namespace Emu.HTTP {
     }
     public static string DynamicSerialize(dynamic json) {
       JavaScriptSerializer jss = new JavaScriptSerializer();
-      dynamic retrunJSON = jss.Serialize(json);
-      return retrunJSON;
+      return jss.Serialize(json);
     }
 
     public static string GET(string URL, WebHeaderCollection headers = null) {

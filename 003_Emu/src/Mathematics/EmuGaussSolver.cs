@@ -35,8 +35,7 @@ namespace Emu.Mathematics
 
             double[] soln = EmuMath.AxBMatrixSolver(data, cloneA.InnerMatrix.OneDData);
             // The solution comes back as an n×1 matrix.
-            IFeMatrix solMat = MatrixFactory.CreateDefaultMatrix(soln.Length, 1, soln);
-            return solMat;
+            return MatrixFactory.CreateDefaultMatrix(soln.Length, 1, soln);
         }
     }
 }

@@ -177,8 +177,7 @@ namespace Emu.Mathematics
             var mid = size / 2;
             // Odd size takes the middle item; even size averages the two middle items. For
             // example, {4,1,3,2} sorts to {1,2,3,4}, and the median is (3+2)/2 = 2.5.
-            var median = (size % 2 != 0) ? sortedPNumbers[mid] : (sortedPNumbers[mid] + sortedPNumbers[mid - 1]) / 2;
-            return median;
+            return (size % 2 != 0) ? sortedPNumbers[mid] : (sortedPNumbers[mid] + sortedPNumbers[mid - 1]) / 2;
         }
 
         /// <summary>
@@ -254,8 +253,7 @@ namespace Emu.Mathematics
             // of the scaled vectors equals 1.
             var qH = (v1 + v2 + EmuVector.CrossProduct(v2, v1)) / (1 - EmuVector.DotProduct(v1, v2));
             // The third rotation is combined with the result of the first two in the same way.
-            var newVector = (v3 + qH + EmuVector.CrossProduct(qH, v3)) / (1 - EmuVector.DotProduct(v3, qH));
-            return newVector;
+            return (v3 + qH + EmuVector.CrossProduct(qH, v3)) / (1 - EmuVector.DotProduct(v3, qH));
         }
     }
 }

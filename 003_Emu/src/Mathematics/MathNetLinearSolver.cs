@@ -12,8 +12,7 @@ namespace Emu.Mathematics
         public override IFeMatrix Solve(IFeMatrix K, IFeMatrix a)
         {
             if (!(K is MathNetMatrix mnmatK)) throw new NotImplementedException("BuilderBug: MathNetMatrix type expected for IFeMatrix K");
-            var solveMat = mnmatK.Solve(a);
-            return solveMat;
+            return mnmatK.Solve(a);
         }
     }
 }

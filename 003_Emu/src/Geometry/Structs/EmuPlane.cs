@@ -663,8 +663,7 @@ namespace Emu.Geometry.Structs {
    /// <returns>True if success, false on failure.</returns>
    public bool Rotate(double angle, EmuVector axis) {
       // The angle is in radians.
-      var p = Rotate(Math.Sin(angle), Math.Cos(angle), axis);
-      return p;
+      return Rotate(Math.Sin(angle), Math.Cos(angle), axis);
    }
 
       /// <summary>
@@ -675,8 +674,7 @@ namespace Emu.Geometry.Structs {
       /// <param name="centerOfRotation">Center of rotation.</param>
       /// <returns>True if success, false on failure.</returns>
       public bool Rotate(double angle, EmuVector axis, EmuPoint centerOfRotation) {
-      var p = Rotate(Math.Sin(angle), Math.Cos(angle), axis, centerOfRotation);
-      return p;
+      return Rotate(Math.Sin(angle), Math.Cos(angle), axis, centerOfRotation);
       }
 
     /// <summary>
@@ -689,8 +687,7 @@ namespace Emu.Geometry.Structs {
       // origin maps (1,2,3) to (1,2,-3). This relies on a unit normal.
       var c = ClosestPoint(point);
       var d = DistanceToSigned(point);
-      var p = c - Normal * d;
-      return p;
+      return c - Normal * d;
     }
 
     /// <summary>
@@ -750,14 +747,13 @@ namespace Emu.Geometry.Structs {
       /// <returns>A human readable string/</returns>
       public override string ToString() {
       // Shows only the origin and the normal, each rounded to three decimals.
-      var s = "O[" +
+      return "O[" +
                 Math.Round(this.Origin.X, 3) + "," +
                 Math.Round(this.Origin.Y, 3) + "," +
                 Math.Round(this.Origin.Z, 3) + "], " +
                 "N[" + Math.Round(this.ZAxis.X, 3) + "," +
                 Math.Round(this.ZAxis.Y, 3) + "," +
                 Math.Round(this.ZAxis.Z, 3) + "]";
-      return s;
       }
    }
 }

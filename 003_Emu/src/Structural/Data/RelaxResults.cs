@@ -157,7 +157,6 @@ namespace Emu.Structural.Data
       }
       else
       {
-        var currentLineVector = element1D.CurrentLineVector;
         coords[0] = Element1D.CreateDefualtCoords(element1D.Nodes[0].CurrentPosition, element1D.CurrentLineVector);
         coords[1] = Element1D.CreateDefualtCoords(element1D.Nodes[1].CurrentPosition, element1D.CurrentLineVector); ;
       }
@@ -236,9 +235,7 @@ namespace Emu.Structural.Data
     {
       var sigX = StructualUtilities.ComputeBendingStess(moments.X, sec.Ix, sec.MaximumDepth / 2.0);
       var sigY = StructualUtilities.ComputeBendingStess(moments.Y, sec.Iy, sec.MaximumWidth / 2.0);
-      var stress = new EmuVector(sigX, sigY, -1);
-
-      return stress;
+      return new EmuVector(sigX, sigY, -1);
     }
 
     public override ICartesian[] StressesInElementNodes(int index)
@@ -257,7 +254,6 @@ namespace Emu.Structural.Data
       {
         var beam = element as RelaxBeam;
         var sec = beam.CrossSection;
-        var normalForce = beam.NormalForce;
         results[0] = CalculateStresses(beam.Moment1, sec, beam.NormalForce);
         results[1] = CalculateStresses(beam.Moment2, sec, beam.NormalForce);
       }
@@ -413,18 +409,17 @@ namespace Emu.Structural.Data
     private static List<BeamResult> CreateDefaultFrameResults(double length, double normal, int numStations)
     {
       var currentStationResults = new List<BeamResult>();
-      var Stations = numStations;
 
-      for (int i = 0; i < Stations; i++)
+      for (int i = 0; i < numStations; i++)
       {
         double xParameter;
-        if (Stations == 1)
+        if (numStations == 1)
         {
           xParameter = length / 2;
         }
         else
         {
-          xParameter = (i * length) / (Stations - 1);
+          xParameter = (i * length) / (numStations - 1);
         }
 
         BeamResult r = new BeamResult();
@@ -597,9 +592,6 @@ namespace Emu.Structural.Data
       if (element is RelaxBeam)
       {
         var beam = element as RelaxBeam;
-        var node1 = beam.Nodes[0];
-        var node2 = beam.Nodes[1];
-
         results[0] = beam.Moment1;
         results[1] = beam.Moment2;
       }
@@ -633,9 +625,6 @@ namespace Emu.Structural.Data
       if (element is RelaxBeam)
       {
         var beam = element as RelaxBeam;
-        var node1 = beam.Nodes[0];
-        var node2 = beam.Nodes[1];
-
         // These two entries are overwritten by the station loop that follows.
         results[0] = beam.Moment1;
         results[1] = beam.Moment2;
@@ -693,8 +682,7 @@ namespace Emu.Structural.Data
     {
       int numE = m_model.ElemDict.Count;
       int numN = m_model.NodeDict.Count;
-      var descr = ResultUtilities.CreateResultString(Resources.Summary, numE, numN);
-      return descr;
+      return ResultUtilities.CreateResultString(Resources.Summary, numE, numN);
     }
   }
 }

@@ -79,12 +79,8 @@ namespace Emu.Structural.Factory
         {
             //Check if the Support is already in this repository.
             //Only point coordinates need to be cheked
-            int index = this.supRep.Count;
-
             try
             {
-                // The index computed above is not used; this call takes the overload that computes
-                // its own index.
                 return CreateNodalSupport(node, true, true, true, true, true, true);
             }
             catch (Exception e)

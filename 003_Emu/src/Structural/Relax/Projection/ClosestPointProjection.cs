@@ -16,8 +16,7 @@ namespace Emu.Structural.Relax.Projection
             foreach (EmuPoint pt in pts)
             {
                 surf.ClosestPoint(pt, out double closestU, out double closestV);
-                EmuPoint ptAt = surf.PointAt(closestU, closestV);
-                projected[i] = ptAt;
+                projected[i] = surf.PointAt(closestU, closestV);
                 i++;
             }
             return projected;
