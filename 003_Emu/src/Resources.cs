@@ -54,7 +54,7 @@ namespace Emu.Mathematics
     internal static class Strings
     {
         internal const string EXCEPTION_LinearSolverNotImplemented = "Linear solver not implemented.";
-        internal const string EXCEPTION_OnlyMathOKey = "Only MathNet matrices can be used here.";
+        internal const string EXCEPTION_OnlyMathNet = "Only MathNet matrices can be used here.";
     }
 
     internal static class ErrorMessages

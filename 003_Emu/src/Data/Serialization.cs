@@ -99,13 +99,13 @@ namespace Emu.Data
         /// <returns>the re-constructed object</returns>
         public static T BinaryArrayDeSerialize<T>(byte[] serializedObject)
         {
-            var rstVal = new MemoryStream();
-            rstVal.Write(serializedObject, 0, serializedObject.Length);
-            rstVal.Seek(0, SeekOrigin.Begin);
+            var stream = new MemoryStream();
+            stream.Write(serializedObject, 0, serializedObject.Length);
+            stream.Seek(0, SeekOrigin.Begin);
 
             var formatter = new BinaryFormatter() { Binder = new WrittenTypesBinder() };
-            var obj = formatter.Deserialize(rstVal);
-            rstVal.Close();
+            var obj = formatter.Deserialize(stream);
+            stream.Close();
             return (T)obj;
         }
 
@@ -161,18 +161,18 @@ namespace Emu.Data
             XmlSerializer xmlSerializer = new XmlSerializer(typeof(T));
 
 
-            TextReader writer = new StreamReader(filePath);
+            TextReader reader = new StreamReader(filePath);
 
             try
             {
-                return (T)xmlSerializer.Deserialize(writer);
+                return (T)xmlSerializer.Deserialize(reader);
             }
             catch { throw; }
             finally
             {
-                if (writer != null)
+                if (reader != null)
                 {
-                    writer.Close();
+                    reader.Close();
                 }
             }
         }
@@ -181,18 +181,18 @@ namespace Emu.Data
             // Deserialization of the XML file that should alredy containe the serialized model
             XmlSerializer xmlSerializer = new XmlSerializer(typeof(T));
 
-            TextReader writer = new StreamReader(filePath);
+            TextReader reader = new StreamReader(filePath);
 
             try
             {
-                return (T)xmlSerializer.Deserialize(writer);
+                return (T)xmlSerializer.Deserialize(reader);
             }
             catch { throw; }
             finally
             {
-                if (writer != null)
+                if (reader != null)
                 {
-                    writer.Close();
+                    reader.Close();
                 }
             }
         }

@@ -233,14 +233,14 @@ namespace Emu.Geometry
             List<int> nodeIndex = new List<int>() { nodes[0].Index, nodes[1].Index, nodes[2].Index, nodes[3].Index };
             nodeSum = nodes[0].Index + nodes[1].Index + nodes[2].Index + nodes[3].Index;
 
-            foreach (EmuFace qq in structure.GetFaces())
+            foreach (EmuFace face in structure.GetFaces())
             {
-                if (qq.Type == EmuWires.Structures.Base.TypeMesh.Quadrilateral)
+                if (face.Type == EmuWires.Structures.Base.TypeMesh.Quadrilateral)
                 {
-                    int nodeSum2 = qq.GetCorners()[0].Index + qq.GetCorners()[1].Index + qq.GetCorners()[2].Index + qq.GetCorners()[3].Index;
+                    int nodeSum2 = face.GetCorners()[0].Index + face.GetCorners()[1].Index + face.GetCorners()[2].Index + face.GetCorners()[3].Index;
                     if (nodeSum == nodeSum2)
                     {
-                        List<int> nodeIndex1 = new List<int>() { qq.GetCorners()[0].Index, qq.GetCorners()[1].Index, qq.GetCorners()[2].Index, qq.GetCorners()[3].Index };
+                        List<int> nodeIndex1 = new List<int>() { face.GetCorners()[0].Index, face.GetCorners()[1].Index, face.GetCorners()[2].Index, face.GetCorners()[3].Index };
                         // Order does not matter, so any cyclic or reversed listing of the same
                         // four corners counts as a match.
                         if (nodeIndex.Contains(nodeIndex1[0]) &&
@@ -262,14 +262,14 @@ namespace Emu.Geometry
             List<int> nodeIndex = new List<int>() { nodes[0].Index, nodes[1].Index, nodes[2].Index };
             nodeSum = nodes[0].Index + nodes[1].Index + nodes[2].Index;
 
-            foreach (EmuFace qq in faces)
+            foreach (EmuFace face in faces)
             {
-                if (qq.Type == EmuWires.Structures.Base.TypeMesh.Triangle)
+                if (face.Type == EmuWires.Structures.Base.TypeMesh.Triangle)
                 {
-                    int nodeSum2 = qq.GetCorners()[0].Index + qq.GetCorners()[1].Index + qq.GetCorners()[2].Index;
+                    int nodeSum2 = face.GetCorners()[0].Index + face.GetCorners()[1].Index + face.GetCorners()[2].Index;
                     if (nodeSum == nodeSum2)
                     {
-                        List<int> nodeIndex1 = new List<int>() { qq.GetCorners()[0].Index, qq.GetCorners()[1].Index, qq.GetCorners()[2].Index };
+                        List<int> nodeIndex1 = new List<int>() { face.GetCorners()[0].Index, face.GetCorners()[1].Index, face.GetCorners()[2].Index };
                         if (nodeIndex.Contains(nodeIndex1[0]) &&
                             nodeIndex.Contains(nodeIndex1[1]) &&
                             nodeIndex.Contains(nodeIndex1[2]))

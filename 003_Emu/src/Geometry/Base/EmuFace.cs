@@ -741,7 +741,7 @@ namespace Emu.Geometry.Base
       return true;
     }
 
-    public EmuFace CloneEdge()
+    public EmuFace CloneFace()
     {
       return Clone() as EmuFace;
     }
@@ -749,20 +749,20 @@ namespace Emu.Geometry.Base
 
     public override Geometry Clone()
     {
-        List<EmuEdge> newemuEdge = new List<EmuEdge>();
-        List<EmuVertex> ccmuEdges = new List<EmuVertex>();
+        List<EmuEdge> newEdges = new List<EmuEdge>();
+        List<EmuVertex> newCorners = new List<EmuVertex>();
 
     foreach (EmuVertex v in _corners){
-      ccmuEdges.Add(v.CloneVertex());
+      newCorners.Add(v.CloneVertex());
     }
 
     foreach (EmuEdge e in _edges){
-      newemuEdge.Add(e.CloneEdge());
+      newEdges.Add(e.CloneEdge());
     }
 
         // Cloned edges are separate from the cloned corners, so the new face's edges do not share
         // vertices with its corners.
-        return new EmuFace(ccmuEdges, newemuEdge, this.Index);
+        return new EmuFace(newCorners, newEdges, this.Index);
     }
 
     public override Structs.EmuBoundingBox GetBoundingBox()

@@ -107,15 +107,15 @@ namespace Emu.Geometry.Danzer
 
         public Tetrahedron CreateInitialTile(int initial, double scale)
         {
-            double[] quaternions = null;
+            double[] initTile = null;
             switch (initial)
             {
-                case 0: quaternions = new double[] { 0, 0, 0, 0,
+                case 0: initTile = new double[] { 0, 0, 0, 0,
                     0.9510565, 0, 1.3763819, 0.68819094, 0, 0.68819094, 0.52573115, 0.5, 0 }; break;
-                case 1: quaternions = new double[] { 0, 0, 0, 0,
+                case 1: initTile = new double[] { 0, 0, 0, 0,
                     0.9510565, 0, 1.3763819, 0.26286548, 0,0.42532536, 0.2628655, 0.3090171, 1 }; break;
-                case 2: quaternions = new double[] { 0,0.58778524, 0, 0, 0, 0,1.3763818, 0.85065114, 0,0.688191, 0.42532533, 0.4999999, 2 }; break;
-                case 3: quaternions = new double[] { 0, 0, 0, 0,
+                case 2: initTile = new double[] { 0,0.58778524, 0, 0, 0, 0,1.3763818, 0.85065114, 0,0.688191, 0.42532533, 0.4999999, 2 }; break;
+                case 3: initTile = new double[] { 0, 0, 0, 0,
                     0.9510565, 0, 0.52573115, 0.2628655, 0, 0.34409553, 0.2628655, 0.24999997, 3 }; break;
                 // An index outside 0 to 3 leaves the array null, and the loop below then throws
                 // NullReferenceException.
@@ -124,11 +124,11 @@ namespace Emu.Geometry.Danzer
             }
             // The last entry is the tile type and is left unscaled; only the twelve coordinates
             // are multiplied by scale.
-            for (int i = 0; i < quaternions.Length - 1; i++)
+            for (int i = 0; i < initTile.Length - 1; i++)
             {
-                quaternions[i] *= scale;
+                initTile[i] *= scale;
             }
-            return new Tetrahedron(quaternions);
+            return new Tetrahedron(initTile);
         }
 
         #region static

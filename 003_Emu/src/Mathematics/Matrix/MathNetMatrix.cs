@@ -229,7 +229,7 @@ namespace Emu.Mathematics.Matrix
             var math = other as MathNetMatrix;
             if (math == null)
             {
-                throw new System.InvalidOperationException(Strings.EXCEPTION_OnlyMathOKey);
+                throw new System.InvalidOperationException(Strings.EXCEPTION_OnlyMathNet);
             }
 
             return math;
