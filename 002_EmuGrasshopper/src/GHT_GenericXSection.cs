@@ -15,7 +15,7 @@ namespace Emu.Grasshopper
 
 		public double Iy { get; set; }
 
-		public double G { get; set; }
+		public double J { get; set; }
 
 		public override string XSecDescription
 		{
@@ -35,16 +35,16 @@ namespace Emu.Grasshopper
 
 		/// <summary>
 		/// The engine section is created on the first call. Later calls push the current Index and
-		/// the A, Ix, Iy and G values into the cached instance.
+		/// the A, Ix, Iy and J values into the cached instance.
 		/// </summary>
 		public override XSection ToEmuXSection(GHT_Model model)
 		{
 			if (_innerSection == null)
-				this._innerSection = model.Model.XSectionFactory.CreateGenericXSection(Index, A, Ix, Iy, G);
+				this._innerSection = model.Model.XSectionFactory.CreateGenericXSection(Index, A, Ix, Iy, J);
 			else
 			{
 				this._innerSection.Index = Index;
-				this._innerSection.SetProperties(A, Ix, Iy, G);
+				this._innerSection.SetProperties(A, Ix, Iy, J);
 			}
 			// As for the other sections, the text id reaches the engine section so elements can refer to it.
 			this._innerSection.TextIndex = TextIndex;

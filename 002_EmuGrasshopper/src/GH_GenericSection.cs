@@ -70,8 +70,7 @@ namespace Emu.Grasshopper
             _section.A = area;
             _section.Ix = ix;
             _section.Iy = iy;
-            // The J input is stored in the G property.
-            _section.G = j;
+            _section.J = j;
 
             DA.SetData(0, _section);
         }

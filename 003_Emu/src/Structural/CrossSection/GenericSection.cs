@@ -7,16 +7,15 @@ namespace Emu.Structural.CrossSection
     public class GenericSection : XSection
     {
         /// <summary>
-        /// Stores the supplied values without deriving anything. The value passed as G is what J
-        /// reports.
+        /// Stores the supplied values without deriving anything.
         /// </summary>
-        public GenericSection(int index, double A, double Ix, double Iy, double G)
+        public GenericSection(int index, double A, double Ix, double Iy, double J)
         {
             Index = index;
             base.A = A; ;
             this.Ix = Ix;
             this.Iy = Iy;
-            J = G;
+            this.J = J;
         }
 
         public override double MaximumDepth => throw new NotImplementedException();

@@ -34,11 +34,11 @@ namespace Emu.Structural.Factory
         /// <param name="A"></param>
         /// <param name="Ix"></param>
         /// <param name="Iy"></param>
-        /// <param name="G"></param>
+        /// <param name="J"></param>
         /// <returns></returns>
-        public GenericSection CreateGenericXSection(int index, double A, double Ix, double Iy, double G)
+        public GenericSection CreateGenericXSection(int index, double A, double Ix, double Iy, double J)
         {
-            GenericSection section = new GenericSection(index, A, Ix, Iy, G);
+            GenericSection section = new GenericSection(index, A, Ix, Iy, J);
             this.repository.Add(section);
             return section;
         }
