@@ -119,12 +119,12 @@ namespace Emu.Grasshopper
         /// </summary>
         public static Polyline ToRhinoPolyline( this EmuPolyline polyline )
         {
-            var pts0 = polyline.Corners;
-            List<Point3d> pts1 = new List<Point3d>();
-            foreach (var pt0 in pts0)
-                pts1.Add(pt0.ToPoint3d());
+            var corners = polyline.Corners;
+            List<Point3d> points = new List<Point3d>();
+            foreach (var corner in corners)
+                points.Add(corner.ToPoint3d());
 
-            return new Polyline(pts1);
+            return new Polyline(points);
         }
     }
 }
